@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[RequireComponent(typeof(UIButton))]
+public class AddEmptySlot : MonoBehaviour 
+{
+	
+	// Use this for initialization
+	void Start () 
+	{
+		// RequireComponent guarantees the button exists, so GetComponent never returns null here.
+		UIButton thisButton = GetComponent<UIButton>();
+		GameManager.playerScript.setEmptySlot(thisButton);
+	}
+	
+
+}
