@@ -30,7 +30,7 @@ public class BeginDrag : MonoBehaviour
 
 	public void parseSingleTouchSpell(ref POINTER_INFO ptr)
 	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS && this.itemInfo != null && this.itemInfo.currentItem.itemName != ItemManager.ItemName.None)
+		if (ptr.evt == POINTER_INFO.INPUT_EVENT.PRESS && this.itemInfo != null && this.itemInfo.currentItem.itemName != ItemManager.ItemName.none)
 		{
 			GameManager.playerScript.effectManagerScript.playClickSFX();
 			Spell currentSpell = (Spell)this.itemInfo.currentItem;
@@ -572,7 +572,7 @@ public class BeginDrag : MonoBehaviour
 						// Dragging from the inventory swaps: the item that was on the action bar
 						// goes back into the inventory slot, or the slot becomes empty when the
 						// action bar held nothing usable.
-						if (actionBarInfo != null && actionBarInfo.currentItem.itemType == ItemManager.ItemType.Item && actionBarInfo.currentItem.itemName != ItemManager.ItemName.None)
+						if (actionBarInfo != null && actionBarInfo.currentItem.itemType == ItemManager.ItemType.Item && actionBarInfo.currentItem.itemName != ItemManager.ItemName.none)
 						{
 							Character.GetInstance().inventoryList[inventoryIndex] = this.targetDrop.currentItem;
 						}
@@ -588,7 +588,7 @@ public class BeginDrag : MonoBehaviour
 						ItemInfo actionBarInfo = this.targetDrop.GetComponent<ItemInfo>();
 						// A spell replacing an action-bar item needs a free inventory slot for
 						// that item, and the drop fails when the inventory is full.
-						if (actionBarInfo != null && actionBarInfo.currentItem.itemType == ItemManager.ItemType.Item && actionBarInfo.currentItem.itemName != ItemManager.ItemName.None)
+						if (actionBarInfo != null && actionBarInfo.currentItem.itemType == ItemManager.ItemType.Item && actionBarInfo.currentItem.itemName != ItemManager.ItemName.none)
 						{
 							int inventoryEmptySlot = Character.GetInstance().getInventoryEmptySlot();
 							if (inventoryEmptySlot == -1)
@@ -622,7 +622,7 @@ public class BeginDrag : MonoBehaviour
 							if (actionBarIndex != -1)
 							{
 								ItemManager previousItem = this.targetDrop.currentItem;
-								if (previousItem.itemName == ItemManager.ItemName.None)
+								if (previousItem.itemName == ItemManager.ItemName.none)
 								{
 									clearSourceSlot = true;
 								}

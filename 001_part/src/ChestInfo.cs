@@ -31,7 +31,7 @@ public class ChestInfo : MonoBehaviour {
 	/// Marks the chest opened; _updateChestInfo chooses whether Character's saved state is updated
 	/// too.
 	/// </summary>
-	public void updateChest(bool _chestLooted, bool _updateChestInfo){
+	public void updateChest(bool _chestLooted = false, bool _updateChestInfo = true){
 		chestOpened = true;
 		chestLooted = _chestLooted;
 		if(openAction!=null) openAction.enabled = false;

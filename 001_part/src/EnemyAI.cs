@@ -228,7 +228,7 @@ public class EnemyAI : MonoBehaviour {
 	
 	// ************************ COMBAT ***********
 	// state
-	public enum EnemyState {inactive, guard, beingAssessinated, inCombat, returningHome, attacking, dead}
+	public enum EnemyState {inactive, guard, beingAssessinated, inCombat, returningHome, attacking, dead, talker}
 	protected bool combatMode = false;
 	public EnemyState state = EnemyState.guard;
 	

@@ -212,6 +212,8 @@ public class GameManager : MonoBehaviour
 	public static int levelToSave= 0;
 	public static bool loadSaveGame= false;
 	public static bool savingGame= false;
+	/// Level indices of the five game scenes, as held in levelToLoad.
+	public enum Scenes{OverWorld = 4, Cave = 5, Dungeon = 6, Temple = 7, FinalBoss = 8}
 
 	// Options
 	public static bool optionsJoystick= true;

@@ -8,7 +8,7 @@ public class Item: ItemManager
 {
     public enum MagicAttribute{heal, addStrengthToWeapon, addStrengthToPlayer, addDexterityToPlayer, addGold, curePoison, cureCurse, none, curePoisonAndCurse, 
         iceBreaking, essencePower, essenceDext, essenceDefense, notUsable, cureFood, leatherDefense}
-    public enum ShapeType{potion, gem, gold, essence, leather, none}
+    public enum ShapeType{potion, gem, gold, essence, leather, none, meat}
 	public float magicAttributeValue = 15f;
 	public MagicAttribute magicAttribute = MagicAttribute.none;
     public ShapeType shapeType;

@@ -68,7 +68,7 @@ public class MainMenuBack : MonoBehaviour
             // L1 and R1 both act only on the discipline screen, and they step through shadows,
             // traps and weapons in opposite directions. For example, from Vanish L1 picks traps
             // and R1 picks weapons. None and any unlisted value fall back to shadows.
-            if (GameManager.initialDiscipline == ItemManager.ItemName.None)
+            if (GameManager.initialDiscipline == ItemManager.ItemName.none)
             {
                 mainMenuScript.chooseShadows();
             }
@@ -91,7 +91,7 @@ public class MainMenuBack : MonoBehaviour
         }
         else if (GameManager.GetInstance().IsMogaAvailable() && currentMenu == 4 && (MogaInput.GetKeyDown(KeyCode.LeftAlt) || MogaInput.GetKeyDown(KeyCode.LeftShift))) // R1
         {
-            if (GameManager.initialDiscipline == ItemManager.ItemName.None)
+            if (GameManager.initialDiscipline == ItemManager.ItemName.none)
             {
                 mainMenuScript.chooseShadows();
             }

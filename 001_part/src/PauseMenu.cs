@@ -387,7 +387,7 @@ public class PauseMenu : MonoBehaviour {
         playClickSFX();
     }
 
-    public void showPopup(int _translation, string _replace) {
+    public void showPopup(int _translation, string _replace = null) {
         this.pauseGame();
         this.popupOpened = true;
         this.popupWindow.Text = string.Empty;
@@ -856,7 +856,7 @@ public class PauseMenu : MonoBehaviour {
             }
 
             if(this.currentSkill == 0) {
-                if(s.spellDiscipline == Spell.Discipline.FightersArt) {
+                if(s.spellDiscipline == Spell.Discipline.Shadows) {
                     this.availableSkillsScript[cont].setItem(s);
                     cont++;
                 }
@@ -1752,7 +1752,7 @@ public class PauseMenu : MonoBehaviour {
         if(_spell != null) {
             this.skillDescTitle.Text = Translations.GetInstance().getSpellTitle(_spell.translationNameIdx);
             Spell selectedSpell = null;
-            if(_spell.isImprovement != Spell.Names.None) {
+            if(_spell.isImprovement != ItemManager.ItemName.none) {
                 selectedSpell = Character.GetInstance().getSpellByName(_spell.isImprovement);
             }
             if(_spell.typeSpell == Spell.TypeSpell.Active || (selectedSpell != null && (_spell.coolDown < selectedSpell.coolDown))) {
@@ -3147,7 +3147,7 @@ public class PauseMenu : MonoBehaviour {
     }
 
     void deleteQuest() {
-        if(Character.GetInstance().currentQuests[this.lastQuestSelected] != null && Character.GetInstance().currentQuests[this.lastQuestSelected].questGroup != Quest.QuestGroup.Main) {
+        if(Character.GetInstance().currentQuests[this.lastQuestSelected] != null && Character.GetInstance().currentQuests[this.lastQuestSelected].questGroup != Quest.QuestGroup.MainQuest) {
             GameManager.playerScript.effectManagerScript.playInterfaceSFX(5);            
             if(Character.GetInstance().currentQuests[this.lastQuestSelected].linkedNPC != null && Character.GetInstance().currentQuests[this.lastQuestSelected].questNPCSceneLevel == GameManager.levelToLoad  && Character.GetInstance().currentQuests[this.lastQuestSelected].linkedNPC.getNPCConversation() != null) {
                 Character.GetInstance().currentQuests[this.lastQuestSelected].linkedNPC.getNPCConversation().setPreviousConversation();
@@ -3255,7 +3255,7 @@ public class PauseMenu : MonoBehaviour {
             }
             this.questRewardIcon.Hide(false);
 
-            if(Character.GetInstance().currentQuests[_questId].questGroup != Quest.QuestGroup.Main) {
+            if(Character.GetInstance().currentQuests[_questId].questGroup != Quest.QuestGroup.MainQuest) {
                 if(!Character.GetInstance().currentQuests[_questId].cantBeDeleted && Character.GetInstance().currentQuests[_questId].questNPCSceneLevel == GameManager.levelToLoad) {
                     this.questDeclineButton.Hide(false);
                     this.questDeclineButtonTick.Hide(false);
@@ -3482,7 +3482,7 @@ public class PauseMenu : MonoBehaviour {
                 this.useOrEquipInfoButton.Hide(true);
                 this.useOrEquiInfoButtonTick.Hide(true);
             }
-            if(_tmpItem.magicAttribute == Item.MagicAttribute.cureLife) {
+            if(_tmpItem.magicAttribute == Item.MagicAttribute.heal) {
                 if(Character.GetInstance().health >= Character.GetInstance().maxHealth) {
                     this.useOrEquipInfoButton.Hide(true);
                     this.useOrEquiInfoButtonTick.Hide(true);
@@ -3640,7 +3640,7 @@ public class PauseMenu : MonoBehaviour {
         }
 
         //Show the Quality of the Item
-        if(_item.lootType == ItemManager.LootType.Normal) {
+        if(_item.lootType == ItemManager.LootType.Poor) {
             this.itemInfoQuality.Text = Translations.GetInstance().getText(28) + ": " + Translations.GetInstance().getText(29);
             this.itemInfoQuality.SetControlState(UIButton.CONTROL_STATE.DISABLED);
         } else if(_item.lootType == ItemManager.LootType.Common) {
@@ -3698,7 +3698,7 @@ public class PauseMenu : MonoBehaviour {
                 if(_consumedItem < 1) {
                     this.closeInventoryAndInfo();
                 } else {
-                    if(_item.magicAttribute == Item.MagicAttribute.cureLife) {
+                    if(_item.magicAttribute == Item.MagicAttribute.heal) {
                         if(Character.GetInstance().health >= Character.GetInstance().maxHealth) {
                             this.useOrEquipInfoButton.Hide(true);
                             this.useOrEquiInfoButtonTick.Hide(true);

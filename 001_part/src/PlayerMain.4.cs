@@ -669,7 +669,7 @@ public partial class PlayerMain : MonoBehaviour {
 		
 		// For a left-hand main weapon, any playing clip in the list counts as attacking for the
 		// whole clip.
-		if( Character.GetInstance().mainWeapon.weaponPosition == Weapon.WeaponPosition.lefthandWeapon ){
+		if( Character.GetInstance().mainWeapon.weaponPosition == Weapon.WeaponPosition.leftHand ){
   			foreach(AnimationClip a in lefthandWeaponAnim)
 			{
      			if (animation.IsPlaying(a.name))
@@ -728,7 +728,7 @@ public partial class PlayerMain : MonoBehaviour {
 	public bool imAttacking(){
 		bool attacking = false;
 		
-		if( Character.GetInstance().mainWeapon.weaponPosition == Weapon.WeaponPosition.lefthandWeapon ){
+		if( Character.GetInstance().mainWeapon.weaponPosition == Weapon.WeaponPosition.leftHand ){
 			foreach(AnimationClip a in lefthandWeaponAnim)
 	      {
 	         if (animation.IsPlaying(a.name))

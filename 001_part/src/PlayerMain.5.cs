@@ -234,7 +234,7 @@ public partial class PlayerMain : MonoBehaviour
                             WatchTower xtempWatchTowerScript = tempTransform.GetComponent<WatchTower>();
                             if(xtempWatchTowerScript != null
                                && xtempWatchTowerScript.enabled
-                               && xtempWatchTowerScript.getState() != WatchTower.WatchTowerState.dead)
+                               && xtempWatchTowerScript.getState() != EnemyAI.EnemyState.dead)
                             {
                                 minCreatureDistance = distance;
                                 transformToFocus = tempTransform;

@@ -767,7 +767,7 @@ public partial class PlayerMain : MonoBehaviour {
 		float timeStarted = Time.time;
 		// Trap-type actions start one second ahead and the rest start 1.5 s ahead, so each
 		// finishes that much sooner than secondsForDeactivate.
-		if(currentTrap.typeTrap == Trap.TypeTrap.spikes || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
+		if(currentTrap.typeTrap == Trap.TypeTrap.damage || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
 			timeStarted = Time.time - 1;
 		} else {
 			timeStarted = Time.time - 1.5f;
@@ -777,7 +777,7 @@ public partial class PlayerMain : MonoBehaviour {
 		// Only the five harmful trap types are halved; e.g. 4 s becomes 2 s, and with the one
 		// second head start finishes after 1 s.
 		if(Character.GetInstance().fastDeactivateTraps) {
-			if(currentTrap.typeTrap == Trap.TypeTrap.spikes || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff) { 
+			if(currentTrap.typeTrap == Trap.TypeTrap.damage || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff) { 
 				secondsToDeactivateTrap = secondsToDeactivateTrap / 2;
 			}
 		} 
@@ -789,7 +789,7 @@ public partial class PlayerMain : MonoBehaviour {
 			if(timeElapsed >= secondsToDeactivateTrap) {
 				touchedTrap = false;
 			} else {
-				if(currentTrap.typeTrap == Trap.TypeTrap.spikes || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
+				if(currentTrap.typeTrap == Trap.TypeTrap.damage || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
 					// Progress is elapsed over total, from the head-start fraction up toward 1.
 					deactivateTrapProgressBar.Value = timeElapsed/secondsToDeactivateTrap;
 				} else if(currentTrap.typeTrap == Trap.TypeTrap.pray) {
@@ -804,7 +804,7 @@ public partial class PlayerMain : MonoBehaviour {
 			yield return null;
 		}
 
-		if(currentTrap.typeTrap == Trap.TypeTrap.spikes || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
+		if(currentTrap.typeTrap == Trap.TypeTrap.damage || currentTrap.typeTrap == Trap.TypeTrap.poison || currentTrap.typeTrap == Trap.TypeTrap.curse || currentTrap.typeTrap == Trap.TypeTrap.ice || currentTrap.typeTrap == Trap.TypeTrap.randomDebuff || currentTrap.typeTrap == Trap.TypeTrap.none) {
 			deactivateTrapProgressBar.Hide(true);
 		} else if(currentTrap.typeTrap == Trap.TypeTrap.pray) {
 			prayProgressBar.Hide(true);
@@ -892,7 +892,7 @@ public partial class PlayerMain : MonoBehaviour {
 								currentTrapScript = null;
 								currentTrapScript = hit.transform.GetComponent<TrapInfo>();
 								if(currentTrapScript != null && currentTrapScript.info.isActive()) {
-									if(currentTrapScript.info.typeTrap == Trap.TypeTrap.spikes || currentTrapScript.info.typeTrap == Trap.TypeTrap.poison || currentTrapScript.info.typeTrap == Trap.TypeTrap.curse || currentTrapScript.info.typeTrap == Trap.TypeTrap.ice || currentTrapScript.info.typeTrap == Trap.TypeTrap.randomDebuff) { // check visibility of the progresbat, we don't want double actions when touching more than once.
+									if(currentTrapScript.info.typeTrap == Trap.TypeTrap.damage || currentTrapScript.info.typeTrap == Trap.TypeTrap.poison || currentTrapScript.info.typeTrap == Trap.TypeTrap.curse || currentTrapScript.info.typeTrap == Trap.TypeTrap.ice || currentTrapScript.info.typeTrap == Trap.TypeTrap.randomDebuff) { // check visibility of the progresbat, we don't want double actions when touching more than once.
 										// A trap is started only when its bar is hidden, so a
 										// second touch does not start a second timer.
 										if(deactivateTrapProgressBar.IsHidden()) {

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 
 public partial class PlayerMain : MonoBehaviour
 {	
-	[HideInInspector]
-	public NPCConversation			promptConversation;
-	
 	public enum TypeAction
 	{
 		Talk,
@@ -19,21 +16,6 @@ public partial class PlayerMain : MonoBehaviour
 		Prompt,
 		OpenTrap,
 		ClearPest
-	}
-	
-	public enum buff
-	{
-		normal,
-		vanish
-	}
-	
-	public enum state
-	{			
-		idle,	
-		run,	
-		attack,			
-		death,			
-		loading
 	}
 	
 	public enum spellToPlace
@@ -67,7 +49,7 @@ public partial class PlayerMain : MonoBehaviour
 				EnemyTrigger enemyTrigger 		= _coli.GetComponent<EnemyTrigger>();
 				// The WatchTower is looked up on the same collider only when it has no qualifying
 				// EnemyTrigger.
-				if(enemyTrigger != null && enemyTrigger.enabled && enemyTrigger.getState() != EnemyAI.EnemyState.idle && enemyTrigger.getState() != EnemyAI.EnemyState.dead)
+				if(enemyTrigger != null && enemyTrigger.enabled && enemyTrigger.getState() != EnemyAI.EnemyState.guard && enemyTrigger.getState() != EnemyAI.EnemyState.dead)
 				{
 					enemyFound = true;
 					break;
@@ -75,7 +57,7 @@ public partial class PlayerMain : MonoBehaviour
 				else
 				{
 					WatchTower watchTowerScript 	= _coli.GetComponent<WatchTower>();
-					if(watchTowerScript != null && watchTowerScript.enabled && watchTowerScript.getState() != EnemyAI.EnemyState.idle && watchTowerScript.getState() != EnemyAI.EnemyState.dead)
+					if(watchTowerScript != null && watchTowerScript.enabled && watchTowerScript.getState() != EnemyAI.EnemyState.guard && watchTowerScript.getState() != EnemyAI.EnemyState.dead)
 					{
 						enemyFound = true;
 						break;

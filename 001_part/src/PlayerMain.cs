@@ -196,7 +196,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private bool mixingRight = false;
 	
 	public SpriteText goldInventorySpriteText;
-	public enum buff{UNEQUIPPED,ICE,POISON,CURSE};
+	public enum buff{UNEQUIPPED,ICE,POISON,CURSE,vanish,none = UNEQUIPPED,normal = UNEQUIPPED};
 	public buff playerBuff = buff.UNEQUIPPED;
 	
 	public Transform knifeThrowLeft;
@@ -233,7 +233,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private GrayscaleEffect grayEffect;
 	
 	//---
-	public enum state{loading, idle, attacking, thinking, talking, sleeping, moving, puttingInventory, switchingWeapon, throwingSkill, vanish, thinkingVanish, teleporting, usingRotation, usedRotation, mixing, healing, placingTotem, placingCrossbow, reading, preserved,quiting};
+	public enum state{idle, run, attack, death, loading, attacking, thinking, talking, sleeping, moving, puttingInventory, switchingWeapon, throwingSkill, vanish, thinkingVanish, teleporting, usingRotation, usedRotation, mixing, healing, placingTotem, placingCrossbow, reading, preserved,quiting};
 	
 	//Controls
 	public state playerState = state.loading;
@@ -448,7 +448,7 @@ public partial class PlayerMain : MonoBehaviour {
 		addExperience(_newExp);
 	}
 	
-	public void showPanelTextNoBorder(int _translationId, string _replace){
+	public void showPanelTextNoBorder(int _translationId, string _replace = null){
 		// The coroutine is started by name because StopCoroutine(string) can only stop coroutines
 		// started with a string. A new message cancels the pending dismissal, so the earlier 3
 		// second timer cannot hide the new text early.

@@ -404,6 +404,7 @@ public class Quest
 	    Crusader,	// Maruuk
 	    Innocent,	// detective
 	    Korgan,	// Siara
+	    Tutorial,
     }
     
     /// <summary>

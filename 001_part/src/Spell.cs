@@ -15,7 +15,7 @@ public class Spell : ItemManager
     public int maxPointsRequiredToUnlock;
     public int pointsRequiredToUnlock;
 
-    public EnemyAI.DeBuff spellDebuff = EnemyAI.DeBuff.None;
+    public EnemyAI.DeBuff spellDebuff = EnemyAI.DeBuff.none;
     public float debuffProbability;
     public float debuffDamage;
     public float debuffDuration;

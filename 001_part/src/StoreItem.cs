@@ -80,9 +80,9 @@ public class StoreItem : MonoBehaviour
 		{
 			if(this.typeItem == TypeItem.Weapon)
 			{
-				// A weapon of type none takes a fresh inventory slot, so only a free slot is
-				// needed.
-				if(this.weaponScript.weapon.weaponType == Weapon.WeaponType.none)
+				// A main weapon never stacks and takes a fresh inventory slot, so only a free
+				// slot is needed.
+				if(this.weaponScript.weapon.weaponType == Weapon.WeaponType.mainWeapon)
 				{
 					//--## Verify if a new item can be added in the inventory ##--//
 					int slot = Character.GetInstance().getInventoryEmptySlot();

@@ -35,14 +35,14 @@ public class TrapInfo : MonoBehaviour {
 		info.activate(false);
 		// For these trap kinds the whole parent object, including this one, is switched off after
 		// the disarm sound.
-		if (info.typeTrap == Trap.TypeTrap.arrow || info.typeTrap == Trap.TypeTrap.poison || info.typeTrap == Trap.TypeTrap.curse || info.typeTrap == Trap.TypeTrap.ice || info.typeTrap == Trap.TypeTrap.randomDebuff) {
+		if (info.typeTrap == Trap.TypeTrap.damage || info.typeTrap == Trap.TypeTrap.poison || info.typeTrap == Trap.TypeTrap.curse || info.typeTrap == Trap.TypeTrap.ice || info.typeTrap == Trap.TypeTrap.randomDebuff) {
 			GameManager.playerScript.effectManagerScript.playInterfaceSFX(16);
 			parentTransform.gameObject.SetActiveRecursively(false);
 		}
 		// Experience pops 1.5 above an arrow trap, otherwise 3.5 above the player.
 		if (info.experience > 0) {
 			Vector3 pos = Vector3.zero;
-			if (info.typeTrap == Trap.TypeTrap.arrow) {
+			if (info.typeTrap == Trap.TypeTrap.damage) {
 				pos = new Vector3(thisTransform.position.x, thisTransform.position.y + 1.5f, thisTransform.position.z);
 			} else {
 				pos = new Vector3(GameManager.playerTransform.position.x, GameManager.playerTransform.position.y + 3.5f, GameManager.playerTransform.position.z);

@@ -25,7 +25,7 @@ public class TrapTrigger : MonoBehaviour {
 				pSystem.startColor = greenColor;
 			}else if (trapInfoScript.info.typeTrap == Trap.TypeTrap.curse){
 				pSystem.startColor = orangeColor;
-			}else if (trapInfoScript.info.typeTrap == Trap.TypeTrap.arrow){
+			}else if (trapInfoScript.info.typeTrap == Trap.TypeTrap.damage){
 				pSystem.startColor = redColor;
 			}else if (trapInfoScript.info.typeTrap == Trap.TypeTrap.randomDebuff){
 				// Range(0,3) gives 0, 1 or 2, so the red branch below it is never reached.

@@ -36,7 +36,7 @@ public class TriggerMusic : MonoBehaviour {
 			if (changeSlopeLimit != -1) {
 				GameManager.playerScript.character.slopeLimit = changeSlopeLimit;	
 			}
-			if (typeMusic != MusicManager.TypeMusic.current) {
+			if (typeMusic != MusicManager.TypeMusic.None) {
 				musicManagerScript.pendingMusic = typeMusic;
 				// When a fade is running, only pendingMusic is set for the fade to pick up.
 				if (!musicManagerScript.imFading) {
@@ -64,7 +64,7 @@ public class TriggerMusic : MonoBehaviour {
 				GameManager.playerScript.character.slopeLimit = GameManager.playerScript.slopeLimit;
 			}
 			isTriggered = false;
-			if (typeMusic != MusicManager.TypeMusic.current) {
+			if (typeMusic != MusicManager.TypeMusic.None) {
 				musicManagerScript.pendingMusic = MusicManager.TypeMusic.Background;
 				if (!musicManagerScript.imFading) {
 					musicManagerScript.fadeTo(MusicManager.TypeMusic.Background);

@@ -17,7 +17,7 @@ public class Weapon : ItemManager
     /// Damage added to the weapon; a negative value means damage lost.
     /// </summary>
     public float damageBonif; //quanto foi adicionado de dano, caso damageBonif < 0 perdeu dano, || tudo para player as arma da perda em weaponLevel, os NPCS perdem damageBonif
-    public EnemyAI.DeBuff weaponDebuff = EnemyAI.DeBuff.None;
+    public EnemyAI.DeBuff weaponDebuff = EnemyAI.DeBuff.none;
     public float debuffProbability;
     public float debuffDamage;
     public float debuffDuration;

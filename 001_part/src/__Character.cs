@@ -903,7 +903,7 @@ public class Character
 
     public void addQuestCompleted(Quest.QuestName _questName, int _questSceneLevel)
     {
-        if (_questName != Quest.QuestName.None)
+        if (_questName != Quest.QuestName.none)
         {
             int _questNameInt = (int)_questName;
             KeyValuePair<int, int> _QC = new KeyValuePair<int, int>(_questNameInt, _questSceneLevel);

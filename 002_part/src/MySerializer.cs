@@ -36,7 +36,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             // as that starting value.
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 // As a varint, 1 takes one byte and 300 takes two. Any negative int takes ten
                 // bytes, because int32 is sign-extended to 64 bits on the wire.
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
@@ -48,7 +48,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             // constructor's value.
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -136,7 +136,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.questSceneLevel;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -144,7 +144,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.questName;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -152,7 +152,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.questObjectiveAccomplished;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -160,7 +160,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.isNull;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -172,7 +172,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             // survives a round trip: [0, 5] writes two entries and reads back two.
             foreach (int elem in (System.Collections.Generic.List<int>)val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(elem, dest);
             }}
         }
@@ -185,7 +185,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             // nothing here checks that they match in length.
             foreach (bool elem in (System.Collections.Generic.List<bool>)val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(elem, dest);
             }}
         }
@@ -234,7 +234,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
                     } else
                     {
                         var tok = ProtoBuf.ProtoReader.StartSubItem(source);
-                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, source)) val.Add(source.ReadInt32());
+                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, source)) val.Add(source.ReadInt32());
                         ProtoBuf.ProtoReader.EndSubItem(tok, source);
                     }
                     // Only a list made here is assigned. A list that already existed was filled in
@@ -257,7 +257,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
                     } else
                     {
                         var tok = ProtoBuf.ProtoReader.StartSubItem(source);
-                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, source)) val.Add(source.ReadBoolean());
+                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, source)) val.Add(source.ReadBoolean());
                         ProtoBuf.ProtoReader.EndSubItem(tok, source);
                     }
                     if (((object)oldVal) != ((object)val)) obj.questObjectiveAccomplishedActive = val;
@@ -283,7 +283,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.itemName;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -291,7 +291,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.itemType;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -299,7 +299,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.itemQuality;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -307,7 +307,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.itemProcedence;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -327,7 +327,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.quantity;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -335,7 +335,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.isNull;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(7, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(7, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -442,7 +442,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.lootQuality;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -525,7 +525,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.currentConversation;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -533,7 +533,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.canTalk;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -698,7 +698,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.questSceneLevel;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -706,7 +706,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.questName;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -810,7 +810,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.name;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -818,7 +818,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.requiredPoints;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -859,7 +859,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.enemyType;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -867,7 +867,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.enemyId;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(2, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -910,7 +910,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.currentLevel;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(1, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -936,7 +936,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.level;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(4, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -944,7 +944,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.skillPoints;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(5, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -952,7 +952,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.fastDeactivateTraps;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(6, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -976,7 +976,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.strength;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(9, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(9, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -984,7 +984,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.dexterity;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(10, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(10, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -992,7 +992,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.resistance;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(11, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(11, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1000,7 +1000,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.curseResistance;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(12, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(12, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1008,7 +1008,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.color;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(13, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(13, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1016,7 +1016,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.currentQuest;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(14, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(14, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1131,7 +1131,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.totalEnemiesKilled;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(24, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(24, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1139,7 +1139,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.lastLevelStrengthUp;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(25, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(25, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1147,7 +1147,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.lastLevelResistanceUp;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(26, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(26, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1155,7 +1155,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             int val = obj.lastLevelDexterityUp;
             if (val != default(int))
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(27, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(27, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(val, dest);
             }
         }
@@ -1163,7 +1163,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.poisoned;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(28, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(28, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -1171,7 +1171,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.cursed;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(29, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(29, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -1179,7 +1179,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             bool val = obj.ice;
             if (val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(30, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(30, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteBoolean(val, dest);
             }
         }
@@ -1643,7 +1643,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             {
             foreach (int elem in (System.Collections.Generic.List<int>)val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(3, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(elem, dest);
             }}
         }
@@ -1731,7 +1731,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
             {
             foreach (int elem in (System.Collections.Generic.List<int>)val)
             {
-                ProtoBuf.ProtoWriter.WriteFieldHeader(11, ProtoBuf.WireType.Varint, dest);
+                ProtoBuf.ProtoWriter.WriteFieldHeader(11, ProtoBuf.WireType.Variant, dest);
                 ProtoBuf.ProtoWriter.WriteInt32(elem, dest);
             }}
         }
@@ -1808,7 +1808,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
                     } else
                     {
                         var tok = ProtoBuf.ProtoReader.StartSubItem(source);
-                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, source)) val.Add(source.ReadInt32());
+                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, source)) val.Add(source.ReadInt32());
                         ProtoBuf.ProtoReader.EndSubItem(tok, source);
                     }
                     if (((object)oldVal) != ((object)val)) obj.trapDeactivated = val;
@@ -1917,7 +1917,7 @@ public sealed class MySerializer : ProtoBuf.Meta.TypeModel
                     } else
                     {
                         var tok = ProtoBuf.ProtoReader.StartSubItem(source);
-                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Varint, source)) val.Add(source.ReadInt32());
+                        while (ProtoBuf.ProtoReader.HasSubValue(ProtoBuf.WireType.Variant, source)) val.Add(source.ReadInt32());
                         ProtoBuf.ProtoReader.EndSubItem(tok, source);
                     }
                     if (((object)oldVal) != ((object)val)) obj.eatDeactivated = val;
