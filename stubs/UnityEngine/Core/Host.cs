@@ -64,6 +64,9 @@ namespace UnityEngine
 			return prefab;
 		}
 
+		// The components of that type on live objects (what the display shows).
+		public static IEnumerable<T> All<T>() where T : Component { return Engine.All<T>(); }
+
 		// One frame of stepSeconds.
 		public static void Step() { Engine.Step(stepSeconds); }
 

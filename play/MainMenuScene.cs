@@ -1,0 +1,9 @@
+// Scene 1: the main menu.
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static void MainMenu()
+	{
+	}
+}
