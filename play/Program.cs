@@ -37,16 +37,20 @@ public static class Program
 	// Runs one command; false to stop.
 	static bool Command(string line)
 	{
-		string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+		string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		switch (words[0])
 		{
 		case "tap":
-			EZControl control = Control(words);
-			if (control != null && !control.Tap()) Console.WriteLine("(" + words[1] + " can't be touched now)");
+			EZControl control = Control(line.Substring(3).Trim());
+			if (control != null && !control.Tap()) Console.WriteLine("(" + control.name + " can't be touched now)");
 			break;
 		case "type":
-			UITextField field = Control(words) as UITextField;
-			if (field != null) field.Type(words.Length > 2 ? words[2] : "");
+			// The longest run of leading words that names an object is the field; the rest is typed.
+			string[] parts = line.Substring(4).Trim().Split(' ');
+			int n = parts.Length;
+			while (n > 1 && GameObject.Find(string.Join(" ", parts, 0, n)) == null) n--;
+			UITextField field = Control(string.Join(" ", parts, 0, n)) as UITextField;
+			if (field != null) field.Type(string.Join(" ", parts, n, parts.Length - n));
 			break;
 		case "key":
 			KeyCode key;
@@ -54,9 +58,8 @@ public static class Program
 			else Console.WriteLine("(no such key)");
 			break;
 		case "touch":
-			string[] xy = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			float x, y;
-			if (xy.Length < 3 || !float.TryParse(xy[1], out x) || !float.TryParse(xy[2], out y)) { Console.WriteLine("(touch <x> <y>)"); break; }
+			if (words.Length < 3 || !float.TryParse(words[1], out x) || !float.TryParse(words[2], out y)) { Console.WriteLine("(touch <x> <y>)"); break; }
 			Input.QueueTouch(0, new Vector2(x, y), TouchPhase.Began);
 			Host.Step();
 			Input.QueueTouch(0, new Vector2(x, y), TouchPhase.Ended);
@@ -78,11 +81,11 @@ public static class Program
 		return !Host.quitRequested;
 	}
 
-	static EZControl Control(string[] words)
+	static EZControl Control(string name)
 	{
-		GameObject g = words.Length > 1 ? GameObject.Find(words[1]) : null;
+		GameObject g = name.Length > 0 ? GameObject.Find(name) : null;
 		EZControl control = g != null ? g.GetComponent<EZControl>() : null;
-		if (control == null) Console.WriteLine("(no control named " + (words.Length > 1 ? words[1] : "") + ")");
+		if (control == null) Console.WriteLine("(no control named " + name + ")");
 		return control;
 	}
 
@@ -92,6 +95,8 @@ public static class Program
 		Console.WriteLine("-- level " + Application.loadedLevel + " --");
 		foreach (EZControl c in Host.All<EZControl>().Where(c => c.OnScreen))
 		{
+			UIButton owner = c.transform.parent != null ? c.transform.parent.GetComponent<UIButton>() : null;
+			if (owner != null && owner.spriteText == c) continue;
 			string text = c is SpriteText ? ((SpriteText)c).Text : c is UIButton ? ((UIButton)c).Text : c is UITextField ? ((UITextField)c).Text : "";
 			Console.WriteLine("  " + c.name + (text.Length > 0 ? ": " + text : ""));
 		}

@@ -245,21 +245,30 @@ public class UITextField : EZControl
 
 	EZValueChangedDelegate changed;
 
-	public string Text { get { return text; } set { text = value ?? ""; } }
+	// A new text, typed or set by code, raises the value-changed delegates.
+	public string Text
+	{
+		get { return text; }
+		set
+		{
+			if (text == (value ?? "")) return;
+			text = value ?? "";
+			Changed(changed);
+		}
+	}
 
 	public string Content { get { return text; } }
 
 	public void AddValueChangedDelegate(EZValueChangedDelegate del) { changed += del; }
 
 	// Stand-in only: the player taps the field and types, leaving typed as its whole content; the
-	// value-changed delegates run. Setting Text from code raises nothing.
+	// value-changed delegates run.
 	public bool Type(string typed)
 	{
 		if (!Touchable()) return false;
 		Send(POINTER_INFO.INPUT_EVENT.PRESS);
 		Send(POINTER_INFO.INPUT_EVENT.RELEASE);
-		text = typed ?? "";
-		Changed(changed);
+		Text = typed;
 		return true;
 	}
 }

@@ -56,13 +56,19 @@ public class SpawnPool : MonoBehaviour
 	readonly Dictionary<Transform, List<Transform>> idle = new Dictionary<Transform, List<Transform>>();
 	readonly Dictionary<Transform, Transform> prefabOf = new Dictionary<Transform, Transform>();
 
-	// Stand-in only: adds a pool named poolName on host and makes it PoolManager.Pools[poolName].
+	// Stand-in only: adds a pool named poolName on host. A live pool is PoolManager.Pools[poolName]
+	// at once; one in a prefab becomes it when its copy wakes (Awake), as PoolManager's pools do.
 	public static SpawnPool Create(string poolName, GameObject host)
 	{
 		SpawnPool pool = host.AddComponent<SpawnPool>();
 		pool.poolName = poolName;
-		PoolManager.Pools.Add(pool);
+		if (host.live) PoolManager.Pools.Add(pool);
 		return pool;
+	}
+
+	void Awake()
+	{
+		if (poolName.Length > 0) PoolManager.Pools.Add(this);
 	}
 
 	// Stand-in only: makes prefab this pool's prefabs[prefab.name].

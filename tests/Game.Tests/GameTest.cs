@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Reflection.Emit;
 using com.melvofen.rogue;
 using UnityEngine;
 
@@ -20,6 +22,7 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
 		Environment.SetEnvironmentVariable("EXPANSION_PATH", obb);
 		Host.Reset();
+		FreshStatics();
 		PreviewLabs.PlayerPrefs.Reload();
 		RogueMain.Reset();
 	}
@@ -29,6 +32,24 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", null);
 		Host.Reset();
 		Directory.Delete(root, true);
+	}
+
+	// The game's statics as a new process has them: cleared, then their initialisers run again.
+	static void FreshStatics()
+	{
+		const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+		{
+			if (type.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo field in type.GetFields(flags))
+				if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+			if (type.TypeInitializer == null) continue;
+			DynamicMethod rerun = new DynamicMethod("rerun", null, Type.EmptyTypes, type, true);
+			ILGenerator il = rerun.GetILGenerator();
+			il.Emit(OpCodes.Call, type.TypeInitializer);
+			il.Emit(OpCodes.Ret);
+			rerun.Invoke(null, null);
+		}
 	}
 
 	// Frames until the condition holds; false if it doesn't within that many seconds.

@@ -12,7 +12,7 @@ public class StartUpTests : GameTest
 		Scenes.Start();
 		Assert.Equal("Text 69", GameObject.Find("Preload Text").GetComponent<SpriteText>().Text);
 
-		Assert.True(RunUntil(() => Application.loadedLevel == 1));
+		Assert.True(RunUntil(() => Application.loadedLevel == 1), string.Join("\n", Host.errors));
 		Assert.Equal(20, PreviewLabs.PlayerPrefs.GetInt("VERSION"));
 		Assert.False(RogueMain.downloadRequested);
 		Assert.Empty(Host.errors);

@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		public static AsyncOperation LoadLevelAsync(string levelName)
 		{
-			return Engine.QueueLoad(Engine.scenes.FirstOrDefault(s => s.name == levelName), levelName, false) ?? new AsyncOperation();
+			return Engine.QueueLoad(Engine.scenes.FirstOrDefault(s => s.name == levelName), levelName, false, true) ?? new AsyncOperation();
 		}
 
 		public static void OpenURL(string url)

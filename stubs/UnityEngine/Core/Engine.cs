@@ -466,7 +466,7 @@ namespace UnityEngine
 		// ---- scenes and bundles ----
 
 		internal sealed class Scene { internal int index; internal string name; internal Action build; }
-		sealed class Load { internal Scene scene; internal bool additive; internal AsyncOperation op; }
+		sealed class Load { internal Scene scene; internal bool additive; internal AsyncOperation op; internal int frame; }
 
 		internal static readonly List<Scene> scenes = new List<Scene>();
 		static readonly List<Load> loads = new List<Load>();
@@ -474,9 +474,10 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, string> bundleScenes = new Dictionary<string, string>();
 		internal static readonly HashSet<string> loadedBundles = new HashSet<string>();
 
-		// Queues a load for the end of the frame, as Unity does; a scene inside a bundle needs that
-		// bundle to be loaded first.
-		internal static AsyncOperation QueueLoad(Scene s, string what, bool additive)
+		// Queues a load for the end of the frame, as Unity does (an asynchronous one for the end of
+		// the next frame, so what was made this frame has its Start first); a scene inside a bundle
+		// needs that bundle to be loaded first.
+		internal static AsyncOperation QueueLoad(Scene s, string what, bool additive, bool async = false)
 		{
 			if (s == null)
 			{
@@ -490,14 +491,14 @@ namespace UnityEngine
 				return null;
 			}
 			AsyncOperation op = new AsyncOperation();
-			loads.Add(new Load { scene = s, additive = additive, op = op });
+			loads.Add(new Load { scene = s, additive = additive, op = op, frame = async ? Time.frameCount + 1 : 0 });
 			return op;
 		}
 
 		static void RunLoads()
 		{
-			Load[] list = loads.ToArray();
-			loads.Clear();
+			Load[] list = loads.Where(l => l.frame <= Time.frameCount).ToArray();
+			loads.RemoveAll(l => l.frame <= Time.frameCount);
 			foreach (Load l in list)
 			{
 				if (!l.additive)
