@@ -32,6 +32,12 @@ public static partial class Scenes
 		quest1.currentQuest.cantBeDeleted = true;
 
 		IntroNPC();
+		Level4Travel();
+		Level4Combat();
+		Level4Loot();
+		Level4Traps();
+		Level4Quests();
+		Level4Helpers();
 	}
 
 	static void CheckpointObject(Transform parent, int id, Vector3 position)

@@ -13,6 +13,10 @@ public static partial class Scenes
 		Host.RegisterScene(2, "Loading", Loading);
 		Host.RegisterScene(4, "newScene2", Level4);
 		Host.RegisterBundleScene("sw.so", "newScene2");
+		Host.RegisterScene(5, "cave_scene", Level5);
+		Host.RegisterBundleScene("sc.so", "cave_scene");
+		Host.RegisterScene(8, "lastlevel", Level8);
+		Host.RegisterBundleScene("sl.so", "lastlevel");
 		Host.RegisterBundle("pl.so", "Player", PlayerPrefab());
 	}
 

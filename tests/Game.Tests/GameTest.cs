@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using com.melvofen.rogue;
 using UnityEngine;
+using Xunit;
 
 // A fresh world for each test: its own data and expansion-file folders (the expansion file and
 // bundles that play/ ships), no objects, prefs or phone state left from another test.
@@ -50,6 +51,49 @@ public abstract class GameTest : IDisposable
 			il.Emit(OpCodes.Ret);
 			rerun.Invoke(null, null);
 		}
+	}
+
+	protected static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
+
+	// A touch on that EZ GUI control, which must reach it.
+	protected static void Tap(string name) { Assert.True(Find<EZControl>(name).Tap(), name + " can't be touched"); }
+
+	protected static void StartAtMenu()
+	{
+		Scenes.Start();
+		Assert.True(RunUntil(() => Application.loadedLevel == 1));
+		Host.Run(1f);
+	}
+
+	// From the main menu: a new game, the name typed (the discipline panel is next).
+	protected static void NameTyped(string name)
+	{
+		Tap("Start Button");
+		Host.Run(2.2f);
+		Find<UITextField>("Name Field").Type(name);
+	}
+
+	// A new game as a player starts it (the discipline button's name, or null for the default
+	// Vanish), through the loading scene into level 4, with the intro talk and the help it opens
+	// closed.
+	protected static void NewGameInLevel4(string discipline = null)
+	{
+		StartAtMenu();
+		NameTyped("Garrett");
+		Tap("Next Button");
+		Host.Run(3f);
+		if (discipline != null) Tap(discipline);
+		Tap("Play Button");
+		Assert.True(RunUntil(() => Application.loadedLevel == 4 && GameManager.playerScript != null && GameManager.playerScript.enabled, 20f), string.Join("\n", Host.errors));
+		Host.Run(0.5f);
+		for (int i = 0; i < 10 && Find<SpriteText>("Talking Content").OnScreen; i++)
+		{
+			Find<UIButton>("Next Talking Button").Tap();
+			Host.Run(1f);
+		}
+		Assert.True(RunUntil(() => GameObject.Find("Close Help") != null && Find<UIButton>("Close Help").OnScreen, 3f));
+		Tap("Close Help");
+		Host.Run(0.5f);
 	}
 
 	// Frames until the condition holds; false if it doesn't within that many seconds.

@@ -6,24 +6,6 @@ using Xunit;
 // J2: the main menu, and J3's new-game path through the loading scene into level 4.
 public class MenuTests : GameTest
 {
-	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
-	static void Tap(string name) { Assert.True(Find<EZControl>(name).Tap(), name + " can't be touched"); }
-
-	void StartAtMenu()
-	{
-		Scenes.Start();
-		Assert.True(RunUntil(() => Application.loadedLevel == 1));
-		Host.Run(1f);
-	}
-
-	void NameTyped(string name)
-	{
-		Tap("Start Button");
-		Host.Run(2.2f);
-		Find<UITextField>("Name Field").Type(name);
-	}
-
 	[Fact]
 	public void ANewGameWithATypedNameAndTheDefaultDisciplineReachesLevelFourWithTheKit()
 	{
