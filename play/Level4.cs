@@ -8,10 +8,7 @@ public static partial class Scenes
 	// intro that a new game plays.
 	static void Level4()
 	{
-		GameObject ground = Obj("Ground");
-		ground.layer = 23;
-		ground.transform.position = new Vector3(0f, -0.5f, 0f);
-		ground.AddComponent<BoxCollider>().size = new Vector3(2000f, 1f, 2000f);
+		GroundObject();
 
 		// The player's CharacterController is centred on the player, 1 unit above its feet.
 		Transform spawn = Obj("Spawn Point").transform;
@@ -30,6 +27,8 @@ public static partial class Scenes
 		QuestManager quest1 = QuestObject(Obj("Quests").transform, Quest.QuestName.InitialQuest, new Vector3(60f, 0f, 30f));
 		quest1.currentQuest.questGroup = Quest.QuestGroup.MainQuest;
 		quest1.currentQuest.cantBeDeleted = true;
+		quest1.currentQuest.questReward = ItemManager.ItemName.Experience;
+		quest1.currentQuest.questRewardValue = 50;
 
 		IntroNPC();
 		Level4Travel();
@@ -38,6 +37,15 @@ public static partial class Scenes
 		Level4Traps();
 		Level4Quests();
 		Level4Helpers();
+	}
+
+	// The ground the player stands on (layer 23), its top at height 0.
+	static void GroundObject()
+	{
+		GameObject ground = Obj("Ground");
+		ground.layer = 23;
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(2000f, 1f, 2000f);
 	}
 
 	static void CheckpointObject(Transform parent, int id, Vector3 position)
@@ -70,16 +78,17 @@ public static partial class Scenes
 	}
 
 	// "Quest <number>" holding the quest, with its target area "Collider" and the point the map
-	// path leads to.
+	// path leads to (made before the QuestManager, whose Awake reads them).
 	static QuestManager QuestObject(Transform parent, Quest.QuestName name, Vector3 area)
 	{
-		QuestManager manager = Add<QuestManager>("Quest " + (int)name, parent);
-		Transform collider = Obj("Collider", manager.transform).transform;
+		GameObject quest = Obj("Quest " + (int)name, parent);
+		Transform collider = Obj("Collider", quest.transform).transform;
 		collider.position = area;
 		SphereCollider sphere = collider.gameObject.AddComponent<SphereCollider>();
 		sphere.isTrigger = true;
 		sphere.radius = 5f;
 		Obj("Map destination offset", collider).transform.position = area + new Vector3(0f, 0f, -5f);
+		QuestManager manager = quest.AddComponent<QuestManager>();
 		manager.activators = new GameObject[0];
 		manager.otherActivatorsAlwaysEnabled = new GameObject[0];
 		manager.otherActivatorsAlwaysDisabled = new GameObject[0];

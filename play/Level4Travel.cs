@@ -1,9 +1,36 @@
-// Level 4: the portal to the cave (travel between areas).
+// Level 4: the portal to the cave (travel between areas), for characters of level 2 and up. The
+// cave quest's objective is reaching it (LinkQuestToPortal); the player comes back to the overworld
+// at the portal's return point.
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static void Level4Travel()
 	{
+		QuestManager cave = QuestObject(GameObject.Find("Quests").transform, Quest.QuestName.GoToTheCave, new Vector3(70f, 0f, -70f));
+		cave.currentQuest.questGroup = Quest.QuestGroup.MainQuest;
+		cave.currentQuest.questReward = ItemManager.ItemName.Gold;
+		cave.currentQuest.questRewardValue = 50;
+		LinkQuestToPortal link = Add<LinkQuestToPortal>("Cave Portal Quest Link");
+		link.questToLink = cave;
+		link.portal = Portal("Cave Portal", new Vector3(70f, 1f, -70f), (int)GameManager.Scenes.Cave, 2, new Vector3(70f, 1f, -64f), 0f);
+	}
+
+	// A portal: a trigger sphere with DebugLoadLevel and, in front of it, the point the player is
+	// saved at (where the player stands on coming back to this level).
+	static DebugLoadLevel Portal(string name, Vector3 position, int level, int levelRequired, Vector3 returnPoint, float returnYaw)
+	{
+		GameObject portal = Obj(name);
+		portal.transform.position = position;
+		SphereCollider sphere = portal.AddComponent<SphereCollider>();
+		sphere.isTrigger = true;
+		sphere.radius = 2f;
+		DebugLoadLevel load = portal.AddComponent<DebugLoadLevel>();
+		load.levelToLoad = level;
+		load.levelRequired = levelRequired;
+		load.saveThisPlayerPosition = Obj(name + " Return Point", portal.transform).transform;
+		load.saveThisPlayerPosition.position = returnPoint;
+		load.saveThisPlayerPosition.rotation = Quaternion.Euler(0f, returnYaw, 0f);
+		return load;
 	}
 }

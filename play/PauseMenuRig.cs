@@ -194,13 +194,16 @@ public static partial class Scenes
 		pm.panelMap = PausePanels("Map Panel Manager", root, "Panel Map");
 		Transform map = pm.panelMap.transform.Find("Panel Map");
 		PauseButton(pm, "Close Map", map, "closeMapPanel");
-		PauseButton(pm, "Map Center Player", map, "centerMapToPlayer");
+		UIButton centerPlayer = PauseButton(pm, "Map Center Player", map, "centerMapToPlayer");
 		UIButton centerQuest = PauseButton(pm, "Map Center Quest", map, "centerMapToQuest");
 		Transform fullMap = Descendant(parent.root, "Full Map Camera");
 		if (fullMap != null)
 		{
 			pm.fullMapCamera = fullMap.GetComponent<FullMap>();
 			pm.fullMapCamera.centerMapQuestButton = centerQuest;
+			// The centring buttons move the map's camera (FullMap, which hides the quest one when
+			// there is no quest); PauseMenu's methods of the same names only click.
+			centerPlayer.scriptWithMethodToInvoke = centerQuest.scriptWithMethodToInvoke = pm.fullMapCamera;
 		}
 
 		// ---- popups, saving, help, the end, ads ----

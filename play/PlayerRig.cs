@@ -41,6 +41,8 @@ public static partial class Scenes
 		foreach (string n in loopedClips) anim[n].wrapMode = WrapMode.Loop;
 		anim.clip = clips["idle1"];
 		PlayerMain main = player.AddComponent<PlayerMain>();
+		// The player hears the world (Save and Exit switches its listener off).
+		player.AddComponent<AudioListener>();
 
 		Obj("Assassination Point", p).transform.localPosition = new Vector3(0f, 0f, 1f);
 		Transform circle = Obj("Target Circle", p).transform;
@@ -48,7 +50,8 @@ public static partial class Scenes
 		circle.gameObject.AddComponent<MeshRenderer>().enabled = false;
 		Add<TrailRenderer>("Speed Trail", p).enabled = false;
 		Transform spine = Nest("Bip01/Bip01 Pelvis/Bip01 Spine/Bip01 Spine1", p);
-		spine.localPosition = new Vector3(0f, 1.2f, 0f);
+		// The chest, 1.4 above the feet (the player's origin is the middle of its 2-unit capsule).
+		spine.localPosition = new Vector3(0f, 0.4f, 0f);
 		Obj("Left Hand Position", spine).transform.localPosition = new Vector3(-0.4f, 0f, 0.2f);
 		Obj("Right Hand Position", spine).transform.localPosition = new Vector3(0.4f, 0f, 0.2f);
 		main.playerHead = Add<MeshRenderer>("Head", spine).gameObject;
@@ -74,7 +77,6 @@ public static partial class Scenes
 		follow.target = p;
 		mainCamera.gameObject.AddComponent<MobileBloom>();
 		mainCamera.gameObject.AddComponent<GrayscaleEffect>().enabled = false;
-		mainCamera.gameObject.AddComponent<AudioListener>();
 		main.mainCamera = mainCamera.transform;
 
 		Camera minimapCamera = Add<Camera>("Minimap Camera", r);
@@ -88,6 +90,7 @@ public static partial class Scenes
 		Camera mapCamera = Add<Camera>("Full Map Camera", r);
 		mapCamera.transform.position = new Vector3(0f, 140f, 0f);
 		mapCamera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		mapCamera.orthographicSize = 100f;
 		mapCamera.enabled = false;
 		FullMap fullMap = mapCamera.gameObject.AddComponent<FullMap>();
 		fullMap.enabled = false;
@@ -121,6 +124,8 @@ public static partial class Scenes
 
 		PauseMenuRig(r);
 		PauseMenu pause = Descendant(r, "PauseMenu").GetComponent<PauseMenu>();
+		// The catalogue's store entries are the store's own (a saved store item is found there).
+		managers.storeItem = pause.storeItem;
 		main.recycleBin = Descendant(r, "Recycle Bin").GetComponent<UIButton>();
 		main.recycleBinPlacement = main.recycleBin.GetComponent<EZScreenPlacement>();
 		main.goldInventorySpriteText = Descendant(r, "Inventory Gold").GetComponent<SpriteText>();
@@ -147,6 +152,7 @@ public static partial class Scenes
 		main.offhandWeaponAnim = new[] { clips["throw1"], clips["throw2"] };
 		main.castingAnim = new[] { clips["spell1"], clips["newCasting"] };
 		main.runattackAnim = new[] { clips["runattack1"] };
+		PlayerHelpers(r);
 		return root;
 	}
 
@@ -304,15 +310,12 @@ public static partial class Scenes
 
 	// ---- the item catalogue (Managers) ----
 
-	// What a new game hands out (the three discipline spells, MinorHeal, Sword and ThrowKnife), the
-	// gold that loot drops as items[0] and the experience quests reward. An item's icon and
-	// translation ids are its ItemName value.
+	// Every spell of the skill tree (SkillTreeSpells), what a new game hands out (MinorHeal, Sword
+	// and ThrowKnife), the gold that loot drops as items[0] and the experience quests reward. An
+	// item's icon and translation ids are its ItemName value.
 	static void ItemCatalogue(Managers m)
 	{
-		m.spells = new[] {
-			NewSpell(ItemManager.ItemName.Vanish, Spell.Discipline.Shadows, 20f, 10f),
-			NewSpell(ItemManager.ItemName.DamageTrap, Spell.Discipline.Traps, 15f, 60f),
-			NewSpell(ItemManager.ItemName.CrossbowWeapon, Spell.Discipline.Weapons, 20f, 30f) };
+		m.spells = SkillTreeSpells();
 		Item heal = NewItem(ItemManager.ItemName.MinorHeal, Item.MagicAttribute.heal, 25f, Item.ShapeType.potion);
 		heal.isConsumable = true;
 		heal.coolDown = 5f;
@@ -328,7 +331,6 @@ public static partial class Scenes
 			NewWeapon(ItemManager.ItemName.ThrowKnife, Weapon.WeaponType.offhandWeapon, 4f, 20) };
 		m.commonWeapons = new Weapon[0];
 		m.epicWeapons = new Weapon[0];
-		m.storeItem = new StoreItem[0];
 		m.questInfo = new[] { new QuestInfo { questName = Quest.QuestName.InitialQuest, questSceneLevel = 4 } };
 	}
 
@@ -418,11 +420,16 @@ public static partial class Scenes
 		fx.voiceSFXWhenDeath = Sounds("Voice When Death", 2);
 		fx.voiceSFXBattleStart = Sounds("Voice Battle Start", 2);
 
-		SpawnPool.Create("Enemies", Obj("Enemies", pools.transform));
+		SpawnPool enemies = SpawnPool.Create("Enemies", Obj("Enemies", pools.transform));
 		SpawnPool effects = SpawnPool.Create("Effects", Obj("Effects", pools.transform));
 		effects.AddPrefab(ExperienceTextPrefab());
+		// The glow round the player when health is given back (PlayerMain.addHealth).
+		effects.AddPrefab(Host.MakePrefab(new GameObject("heailngRitual")).transform);
 		SpawnPool weapons = SpawnPool.Create("Weapons", Obj("Weapons", pools.transform));
 		weapons.AddPrefab(ThrowKnifePrefab());
+		CombatPrefabs(fx, enemies, effects, weapons);
+		DebuffEffects(effects);
+		SpellPrefabs(fx, effects, weapons);
 	}
 
 	// The floating "+N" of experience gained (PlayerMain.spawnExperience).
@@ -440,7 +447,11 @@ public static partial class Scenes
 		GameObject g = Host.MakePrefab(new GameObject("ThrowKnife"));
 		g.AddComponent<BoxCollider>().size = new Vector3(0.1f, 0.1f, 0.5f);
 		g.AddComponent<Rigidbody>().useGravity = false;
-		g.AddComponent<KnifeCollision>().rotationPivot = g.transform;
+		KnifeCollision knife = g.AddComponent<KnifeCollision>();
+		knife.rotationPivot = g.transform;
+		// The hidden spell field holds the blank Spell that Unity's serializer gives it.
+		knife.spellInfo = NewSpell(ItemManager.ItemName.none, Spell.Discipline.Shadows, 0f, 0f);
+		g.AddComponent<TrailFade>().TrailMaterial = Mat("Knife Trail");
 		return g.transform;
 	}
 }

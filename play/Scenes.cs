@@ -8,6 +8,7 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
+		PhysicsLayers();
 		Host.RegisterScene(0, "Preload", Preload);
 		Host.RegisterScene(1, "MainMenu", MainMenu);
 		Host.RegisterScene(2, "Loading", Loading);
@@ -18,6 +19,7 @@ public static partial class Scenes
 		Host.RegisterScene(8, "lastlevel", Level8);
 		Host.RegisterBundleScene("sl.so", "lastlevel");
 		Host.RegisterBundle("pl.so", "Player", PlayerPrefab());
+		Host.RegisterBundle("sd.so", "Watchtower Ruins", WatchtowerRuins());
 	}
 
 	// What the phone does when the game is started: scene 0 is loaded.
@@ -59,7 +61,7 @@ public static partial class Scenes
 	// ---- translations: placeholder texts, as long as the tables the code reads ----
 
 	// Text ids whose text has a %STRING marker (getTextReplaced, or a replacement handed in).
-	static readonly int[] textsReplaced = { 52, 53, 71, 95, 101, 102, 103, 104, 105, 106, 107, 167, 168, 169, 172 };
+	static readonly int[] textsReplaced = { 52, 53, 68, 71, 95, 101, 102, 103, 104, 105, 106, 107, 167, 168, 169, 172 };
 	static readonly int[] errorsReplaced = { 32, 33 };
 
 	static void TranslationsObject()

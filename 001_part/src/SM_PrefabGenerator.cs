@@ -3,8 +3,9 @@ using System.Collections;
 
 /// <summary>
 /// Spawns a spell's pieces (for example the arrows of an arrow storm) one by one around this
-/// object and hands the spell to each piece's SpellTrigger, so every piece deals the spell's
-/// damage. The SpellTrigger that owns this generator passes the spell on and deals none itself.
+/// object and hands the spell to each piece's SpellTrigger (or its MagicArrow, through
+/// LinkToMagicArrow), so every piece deals the spell's damage. The SpellTrigger that owns this
+/// generator passes the spell on and deals none itself.
 /// </summary>
 public class SM_PrefabGenerator : MonoBehaviour
 {
@@ -46,6 +47,9 @@ public class SM_PrefabGenerator : MonoBehaviour
 			SpellTrigger trigger = piece.GetComponent<SpellTrigger>();
 			if(trigger != null && this.spellInfo != null)
 				trigger.setSpellInfo(this.spellInfo);
+			LinkToMagicArrow arrow = piece.GetComponent<LinkToMagicArrow>();
+			if(arrow != null && this.spellInfo != null)
+				arrow.defineSpell(this.spellInfo);
 			if(wait > 0f)
 				yield return new WaitForSeconds(wait);
 		}

@@ -3,9 +3,9 @@
 // UnityPlayer.UnitySendMessage (delivered on the next frame): the versions come from settings
 // (env ANDROID_VERSION_CODE, ANDROID_SDK_RELEASE), the expansion files are looked up in
 // Host.expansionPath under Google's names (main.<version>.<package>.obb), a mount answers with that
-// folder, r3 is the device id (env ANDROID_DEVICE_ID), billing is unavailable, and there is no
-// download server and no MOGA controller. What was asked for is kept in the stand-in-only statics
-// below for the tests.
+// folder, r3 is the device id (env ANDROID_DEVICE_ID), billing is unavailable, there is no
+// download server, and no MOGA controller until a test pairs one. What was asked for is kept in
+// the stand-in-only statics below for the tests.
 using System.Collections.Generic;
 using System.IO;
 using com.unity3d.player;
@@ -34,9 +34,19 @@ namespace com.melvofen.rogue
 		// Stand-in only: a test marks a product as bought on this account (b2 reports it).
 		public static void MarkOwned(string productId) { owned.Add(productId); }
 
+		// Stand-in only: a MOGA controller pairs with the phone; the activity hands GameManager its
+		// Java object and reports it connected, as the MOGA service's listener does.
+		public static void ConnectMOGA()
+		{
+			MOGAController = new object();
+			UnityPlayer.UnitySendMessage("GameManager", "OnMOGAInit", "");
+			UnityPlayer.UnitySendMessage("GameManager", "OnMOGAStateEvent", "1");
+		}
+
 		// Stand-in only: forgets everything above, for a fresh test.
 		public static void Reset()
 		{
+			MOGAController = null;
 			mainFile = patchFile = null;
 			downloadRequested = adShown = false;
 			owned.Clear();

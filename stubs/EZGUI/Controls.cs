@@ -130,6 +130,7 @@ public class UIButton : EZControl
 
 	public float CancelDragDuration { get { return cancelDragDuration; } set { cancelDragDuration = value; } }
 
+	// The look the button is drawn in (the game greys out a buy button it still answers).
 	public void SetControlState(CONTROL_STATE s) { state = s; }
 
 	public override void Hide(bool hide)
@@ -148,9 +149,6 @@ public class UIButton : EZControl
 	public void SetTexture(Texture2D tex) { texture = tex; }
 
 	public void SetUVsFromPixelCoords(Rect pxCoords) { uvs = pxCoords; }
-
-	// A disabled button takes no touch.
-	internal override bool Touchable() { return state != CONTROL_STATE.DISABLED && base.Touchable(); }
 
 	// After the release, methodToInvoke is called on scriptWithMethodToInvoke by name (any
 	// visibility, no arguments), as EZ GUI does.

@@ -1,9 +1,10 @@
 // Stand-in for the MOGA controller plug-in for Unity (PowerA): MogaInput, MogaController,
-// ControllerState and SupportedControllerVersion. There is no controller: keys and named buttons
-// ("joystick button 0" is KeyCode.JoystickButton0) are read from the Input stand-in, a key queued
-// there going down for one frame and up the frame after; sticks rest at 0; touches pass through to
-// Input. The controller reports connected only once the Android side has handed a MogaController
-// to a MogaInput (GameManager's OnMOGAInit), and never as a MOGA Pro.
+// ControllerState and SupportedControllerVersion, mapped onto the Input stand-in: keys and named
+// buttons ("joystick button 0" is KeyCode.JoystickButton0) are read from it, a key queued there
+// going down for one frame and up the frame after; a registered stick axis reads its axis of that
+// name (0 unless one is queued); touches pass through to Input. The controller reports connected
+// only once the Android side has handed a MogaController to a MogaInput (GameManager's
+// OnMOGAInit), and never as a MOGA Pro.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -64,7 +65,8 @@ public class MogaInput : MonoBehaviour
 
 	public static int GetControllerSupportedVersion() { return SupportedControllerVersion.NotEstablished; }
 
-	public static float GetAxis(string name) { return 0f; }
+	// A registered axis reads the Input stand-in's axis of that name.
+	public static float GetAxis(string name) { return axes.ContainsKey(name) ? Input.Axis(name) : 0f; }
 
 	public static bool GetKeyDown(KeyCode key) { Observe(); return Input.GetKeyDown(key); }
 

@@ -18,7 +18,9 @@ namespace UnityEngine
 		float _volume = 1f;
 		bool playing;
 		internal AudioClip lastOneShot;
-		internal static AudioClip lastClipAtPoint;
+		// Stand-in only: the last clip played at a point and its volume, for the tests.
+		public static AudioClip lastClipAtPoint;
+		public static float lastVolumeAtPoint;
 
 		public AudioClip clip { get { return _clip; } set { _clip = value; } }
 		public float volume { get { return _volume; } set { _volume = Mathf.Clamp(value, 0f, 1f); } }
@@ -31,6 +33,10 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { lastClipAtPoint = clip; }
+		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+		{
+			lastClipAtPoint = clip;
+			lastVolumeAtPoint = volume;
+		}
 	}
 }

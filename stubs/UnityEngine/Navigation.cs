@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.NavMeshAgent, NavMesh, NavMeshHit and NavMeshPath (Unity 4 engine):
-// there is no baked mesh, so every path is the straight line to the destination.
+// there is no baked mesh, so every path is the straight line to the destination, on flat ground
+// (an agent keeps its height).
 using System;
 
 namespace UnityEngine
@@ -28,11 +29,13 @@ namespace UnityEngine
 
 		public void Stop() { moving = false; }
 
-		// Each frame: step straight towards the destination, turning to face the way it goes.
+		// Each frame: step straight towards the destination over the ground, keeping its height as
+		// an agent on a flat mesh does, turning to face the way it goes.
 		void Update()
 		{
 			if (!moving) return;
 			Vector3 to = destination - transform.position;
+			to.y = 0f;
 			float distance = to.magnitude;
 			if (distance <= Math.Max(_stoppingDistance, 1e-3f))
 			{

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Collider, SphereCollider, BoxCollider, CapsuleCollider,
 // CharacterController, Rigidbody, Physics, RaycastHit, Collision and ContactPoint (Unity 4 engine):
 // colliders with world shapes taken from their transform, queries against them, and a small
-// fixed-step simulation (velocity and gravity, trigger and collision messages).
+// fixed-step simulation (velocity and gravity, trigger and collision messages between layers that
+// the project's layer collision matrix lets touch).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -196,10 +197,13 @@ namespace UnityEngine
 			}
 		}
 
-		// An upright capsule (along the object's Y axis) centred on the object.
-		internal Shape RoundShape(float radius, float height)
+		// An upright capsule (along the object's Y axis) centred on the object, or on the local point
+		// centre.
+		internal Shape RoundShape(float radius, float height) { return RoundShape(radius, height, Vector3.zero); }
+
+		internal Shape RoundShape(float radius, float height, Vector3 centre)
 		{
-			Vector3 c = transform.position, along = Axis(Vector3.up);
+			Vector3 c = transform.TransformPoint(centre), along = Axis(Vector3.up);
 			float side = Math.Max(Axis(Vector3.right).magnitude, Axis(Vector3.forward).magnitude);
 			float r = radius * side, half = Math.Max(height * along.magnitude * 0.5f - r, 0f);
 			Vector3 u = along.normalized * half;
@@ -241,11 +245,14 @@ namespace UnityEngine
 	{
 		float _radius = 0.5f;
 		float _height = 2f;
+		Vector3 _center;
 
 		public float radius { get { return _radius; } set { _radius = value; } }
 		public float height { get { return _height; } set { _height = value; } }
+		// Stand-in-only entry (Unity's name): how play/ sets a capsule off its object's origin.
+		public Vector3 center { get { return _center; } set { _center = value; } }
 
-		internal override Shape WorldShape() { return RoundShape(_radius, _height); }
+		internal override Shape WorldShape() { return RoundShape(_radius, _height, _center); }
 	}
 
 	// An upright capsule (radius 0.5, height 2) moved by Move: walls stop it and it stands on the ground.
@@ -297,8 +304,9 @@ namespace UnityEngine
 			Vector3 from = mid + flat;
 			if (dy <= 0f)
 			{
+				// Looking down from its top, so one put partly into the ground comes out on it.
 				float bottom = from.y - halfHeight;
-				if (Physics.Cast(from, Vector3.down, halfHeight - dy + skin, -1, skip, out hit) && bottom + dy <= hit.point.y + skin)
+				if (Physics.Cast(from + Vector3.up * halfHeight, Vector3.down, 2f * halfHeight - dy + skin, -1, skip, out hit) && bottom + dy <= hit.point.y + skin)
 				{
 					dy = hit.point.y - bottom;
 					grounded = true;
@@ -408,6 +416,28 @@ namespace UnityEngine
 
 		static HashSet<(Collider, Collider)> triggerPairs = new HashSet<(Collider, Collider)>(new PairComparer());
 		static HashSet<(Collider, Collider)> solidPairs = new HashSet<(Collider, Collider)>(new PairComparer());
+		// The project's layer collision matrix: pairs of layers (lower * 32 + higher) that never touch.
+		static readonly HashSet<int> ignoredLayers = new HashSet<int>();
+
+		// Stand-in-only entry (Unity's name; the game never calls it): how play/ sets the project's
+		// layer collision matrix, which the project's physics settings hold.
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			ignoredLayers.Add(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2));
+		}
+
+		static bool Ignored(Collider a, Collider b)
+		{
+			int p = a.gameObject.layer, q = b.gameObject.layer;
+			return ignoredLayers.Contains(Math.Min(p, q) * 32 + Math.Max(p, q));
+		}
+
+		internal static void Reset()
+		{
+			ignoredLayers.Clear();
+			triggerPairs.Clear();
+			solidPairs.Clear();
+		}
 
 		static IEnumerable<Collider> Live(int mask)
 		{
@@ -486,7 +516,7 @@ namespace UnityEngine
 				{
 					Collider o = all[j];
 					Component ob = bodies[o];
-					if (i == j || (ob != null && j < i) || (ob != null && ReferenceEquals(ob, mb))) continue;
+					if (i == j || (ob != null && j < i) || (ob != null && ReferenceEquals(ob, mb)) || Ignored(m, o)) continue;
 					bool trigger = m.isTrigger || o.isTrigger;
 					Rigidbody moving = Moving(mb) ?? Moving(ob);
 					if (!trigger && moving == null) continue;

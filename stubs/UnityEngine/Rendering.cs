@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine's rendering types (Unity 4 engine): Renderer, MeshRenderer,
 // SkinnedMeshRenderer, TrailRenderer, Material, Shader, Texture, Texture2D, TextureFormat,
 // RenderTexture, Camera, RenderingPath, Light, Projector, ParticleSystem, ParticleEmitter,
-// GUITexture, TextAsset, RenderSettings and GeometryUtility. Nothing is drawn: these hold their
-// properties; the camera maps between screen and world with a fixed field of view.
+// GUITexture, TextAsset, RenderSettings, GeometryUtility and the Halo that scripts find by name.
+// Nothing is drawn: these hold their properties; the camera maps between screen and world with a
+// fixed field of view, and a renderer in a camera's view is reported visible (OnBecameVisible).
 using System;
 using System.Collections.Generic;
 
@@ -101,7 +102,73 @@ namespace UnityEngine
 			}
 		}
 
-		internal override void AfterClone(Component source) { instanced = false; }
+		internal override void AfterClone(Component source) { instanced = false; seen = false; }
+
+		// Whether a camera saw it when the last frame was rendered.
+		internal bool seen;
+
+		// Rendering, after LateUpdate: an enabled renderer is visible while its position (a unit box
+		// there, or a skinned mesh's bounds) is inside the view of an enabled camera. When that
+		// changes, every script on its object gets OnBecameVisible or OnBecameInvisible, disabled
+		// ones too, as in Unity; an inactive object's renderer counts as unseen, without a message.
+		// Only objects with a script that takes these messages are looked at, once their scripts
+		// have started (an object made during a frame is first drawn after its Start).
+		internal static void Cull()
+		{
+			List<Plane[]> views = null;
+			List<Renderer> changed = new List<Renderer>();
+			foreach (GameObject g in Engine.objects)
+			{
+				Renderer r = null;
+				bool listened = false, starting = false;
+				foreach (Component c in g.components)
+				{
+					if (c.destroyed) continue;
+					if (r == null) r = c as Renderer;
+					Behaviour b = c as Behaviour;
+					if (b == null || !Listens(b.GetType())) continue;
+					listened = true;
+					if (b.isEnabled && !b.started) starting = true;
+				}
+				if (r == null || !listened || starting) continue;
+				if (!g.live) { r.seen = false; continue; }
+				bool visible = false;
+				if (r._enabled)
+				{
+					if (views == null)
+					{
+						views = new List<Plane[]>();
+						foreach (Camera cam in Engine.All<Camera>()) if (cam.enabled) views.Add(cam.FrustumPlanes());
+					}
+					SkinnedMeshRenderer skinned = r as SkinnedMeshRenderer;
+					Bounds box = skinned != null ? skinned.bounds : new Bounds(r.transform.position, Vector3.one);
+					visible = views.Exists(v => GeometryUtility.TestPlanesAABB(v, box));
+				}
+				if (visible != r.seen) { r.seen = visible; changed.Add(r); }
+			}
+			foreach (Renderer r in changed)
+				foreach (Component c in r.go.components.ToArray())
+				{
+					Behaviour b = c as Behaviour;
+					if (b != null && b.awoken && !b.destroyed && r.go.live) Engine.Send(b, r.seen ? "OnBecameVisible" : "OnBecameInvisible");
+				}
+		}
+
+		static readonly Dictionary<Type, bool> listeners = new Dictionary<Type, bool>();
+
+		static bool Listens(Type type)
+		{
+			bool found;
+			if (!listeners.TryGetValue(type, out found))
+				listeners[type] = found = Engine.FindMessage(type, "OnBecameVisible", null) != null || Engine.FindMessage(type, "OnBecameInvisible", null) != null;
+			return found;
+		}
+	}
+
+	// Unity's halo effect, which scripts reach only by its name (GetComponent("Halo")); it holds
+	// whether it is on.
+	internal sealed class Halo : Behaviour
+	{
 	}
 
 	public class MeshRenderer : Renderer

@@ -1,7 +1,9 @@
 // Stand-in for Vectrosity's VectorLine (Starscene Software, Asset Store; the API before
 // Vectrosity 5): a line holds its points and settings and nothing is drawn. MakeSpline fills the
-// points with a Catmull-Rom spline through the given points.
+// points with a Catmull-Rom spline through the given points. The lines drawn and not destroyed are
+// kept in `shown` (what the screen would show), for the tests.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Vectrosity
@@ -14,6 +16,9 @@ namespace Vectrosity
 	{
 		public static int vectorLayer3D;
 		internal static Camera camera3D;
+
+		// Stand-in only: the lines drawn (Draw3D) and not yet destroyed; a new world empties it.
+		public static readonly List<VectorLine> shown = new List<VectorLine>();
 
 		// Stand-in only: the line's name and points, for the tests.
 		public readonly string name;
@@ -37,9 +42,17 @@ namespace Vectrosity
 
 		public static void SetCamera3D(Camera camera) { camera3D = camera; }
 
-		public static void Destroy(ref VectorLine line) { line = null; }
+		public static void Destroy(ref VectorLine line)
+		{
+			shown.Remove(line);
+			line = null;
+		}
 
-		public void Draw3D() { drawn = true; }
+		public void Draw3D()
+		{
+			drawn = true;
+			if (!shown.Contains(this)) shown.Add(this);
+		}
 
 		public void SetTextureScale(float scale) { textureScale = scale; }
 

@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
 	}
 
 	// The game's statics as a new process has them: cleared, then their initialisers run again.
-	static void FreshStatics()
+	protected static void FreshStatics()
 	{
 		const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		foreach (Type type in typeof(GameManager).Assembly.GetTypes())
@@ -84,7 +84,7 @@ public abstract class GameTest : IDisposable
 		Host.Run(3f);
 		if (discipline != null) Tap(discipline);
 		Tap("Play Button");
-		Assert.True(RunUntil(() => Application.loadedLevel == 4 && GameManager.playerScript != null && GameManager.playerScript.enabled, 20f), string.Join("\n", Host.errors));
+		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
 		Host.Run(0.5f);
 		for (int i = 0; i < 10 && Find<SpriteText>("Talking Content").OnScreen; i++)
 		{
@@ -94,6 +94,13 @@ public abstract class GameTest : IDisposable
 		Assert.True(RunUntil(() => GameObject.Find("Close Help") != null && Find<UIButton>("Close Help").OnScreen, 3f));
 		Tap("Close Help");
 		Host.Run(0.5f);
+	}
+
+	// The player is playing that level: a game level (a scene of a bundle, whose index reads -1)
+	// that the game loaded as levelToLoad.
+	protected static bool Playing(int level)
+	{
+		return Application.loadedLevel == -1 && GameManager.levelToLoad == level && GameManager.playerScript != null && GameManager.playerScript.enabled;
 	}
 
 	// Frames until the condition holds; false if it doesn't within that many seconds.

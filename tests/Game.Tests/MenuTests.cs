@@ -17,7 +17,7 @@ public class MenuTests : GameTest
 		Host.Run(3f);
 		Tap("Play Button");
 
-		Assert.True(RunUntil(() => Application.loadedLevel == 4 && GameManager.playerScript != null && GameManager.playerScript.enabled, 20f), string.Join("\n", Host.errors));
+		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
 		Host.Run(1f);
 		Assert.Equal("Garrett", PreviewLabs.PlayerPrefs.GetString("DEFAULTNAME"));
 		Assert.False(GameManager.loadSaveGame);
@@ -45,12 +45,12 @@ public class MenuTests : GameTest
 		Host.Step();
 		Assert.StartsWith("Tip ", Find<SpriteText>("Tip Text").Text);
 		UIProgressBar progress = Find<UIProgressBar>("Loading Progress Bar");
-		Assert.True(RunUntil(() => Application.loadedLevel == 4, 20f));
+		Assert.True(RunUntil(() => Application.loadedLevel == -1, 20f));
 		Assert.True(progress.Value > 0.5f);
 
 		Application.LoadLevel(2);
 		Assert.True(RunUntil(() => Application.loadedLevel == 2));
-		Assert.True(RunUntil(() => Application.loadedLevel == 4, 20f), string.Join("\n", Host.errors));
+		Assert.True(RunUntil(() => Application.loadedLevel == -1, 20f), string.Join("\n", Host.errors));
 		Assert.Single(GameObject.FindGameObjectsWithTag("MainPlayer"));
 	}
 

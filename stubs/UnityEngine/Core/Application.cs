@@ -13,6 +13,7 @@ namespace UnityEngine
 	{
 		internal static int level;
 
+		// The build index of the scene loaded last; -1 for a scene loaded from a bundle.
 		public static int loadedLevel { get { return level; } }
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }

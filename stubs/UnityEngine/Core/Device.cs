@@ -1,8 +1,9 @@
 // Stand-in for UnityEngine.Input, Touch, TouchPhase, KeyCode, Screen, SleepTimeout, Debug, the
 // script attributes (RequireComponent, HideInInspector, SerializeField, ExecuteInEditMode,
-// AddComponentMenu) and AndroidJavaClass/AndroidJavaObject (Unity 4 engine). Touches and keys are
-// what the host queued for the next frame; the Java side is reached by reflection on the C# class
-// of the same full name in this assembly (stubs/Android), as JNI reaches the Java class.
+// AddComponentMenu) and AndroidJavaClass/AndroidJavaObject (Unity 4 engine). Touches, keys and a
+// controller's stick axes are what the host queued for the next frame; the Java side is reached
+// by reflection on the C# class of the same full name in this assembly (stubs/Android), as JNI
+// reaches the Java class.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace UnityEngine
 	{
 		static List<Touch> queuedTouches = new List<Touch>(), frameTouches = new List<Touch>();
 		static HashSet<KeyCode> queuedKeys = new HashSet<KeyCode>(), frameKeys = new HashSet<KeyCode>();
+		static Dictionary<string, float> queuedAxes = new Dictionary<string, float>(), frameAxes = new Dictionary<string, float>();
 		static readonly Dictionary<int, Vector2> lastPosition = new Dictionary<int, Vector2>();
 
 		public static bool GetKeyDown(KeyCode key) { return frameKeys.Contains(key); }
@@ -29,6 +31,12 @@ namespace UnityEngine
 
 		// Stand-in-only: the key goes down during the next frame.
 		public static void QueueKey(KeyCode key) { queuedKeys.Add(key); }
+
+		// Stand-in-only: a controller's stick axis of that input name (e.g. "Joystick X") holds that
+		// value during the next frame; otherwise it rests at 0.
+		public static void QueueAxis(string name, float value) { queuedAxes[name] = value; }
+
+		internal static float Axis(string name) { float v; return frameAxes.TryGetValue(name, out v) ? v : 0f; }
 
 		// Stand-in-only: a touch seen during the next frame; the movement since that finger's last
 		// queued touch becomes deltaPosition.
@@ -46,6 +54,8 @@ namespace UnityEngine
 			queuedTouches = new List<Touch>();
 			frameKeys = queuedKeys;
 			queuedKeys = new HashSet<KeyCode>();
+			frameAxes = queuedAxes;
+			queuedAxes = new Dictionary<string, float>();
 		}
 
 		internal static void Reset()
@@ -54,6 +64,8 @@ namespace UnityEngine
 			frameTouches.Clear();
 			queuedKeys.Clear();
 			frameKeys.Clear();
+			queuedAxes.Clear();
+			frameAxes.Clear();
 			lastPosition.Clear();
 		}
 	}

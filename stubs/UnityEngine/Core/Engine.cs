@@ -1,7 +1,8 @@
 // Stand-in for the Unity 4 engine's player loop (internal; Host in Host.cs drives it). It keeps
 // every game object, sends the script messages (Awake, OnEnable, Start, FixedUpdate, Update,
-// LateUpdate, OnGUI, OnDisable, OnDestroy, OnLevelWasLoaded) in Unity's order, runs coroutines and
-// repeated invokes, destroys objects at the end of the frame, loads scenes and clones objects.
+// LateUpdate, OnGUI, OnDisable, OnDestroy, OnLevelWasLoaded, OnApplicationPause) in Unity's
+// order, runs coroutines and repeated invokes, destroys objects at the end of the frame, loads
+// scenes and clones objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -135,6 +136,13 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToArray())
 				if (g.live) foreach (Component c in g.components) { Behaviour b = c as Behaviour; if (b != null && b.awoken) list.Add(b); }
 			return list;
+		}
+
+		// A message to every script of the live objects, with its argument (OnApplicationPause).
+		internal static void Broadcast(string message, object arg)
+		{
+			foreach (Behaviour b in Behaviours())
+				if (!b.destroyed && b.go.live) Send(b, message, arg);
 		}
 
 		static void SendAll(string message)
@@ -510,9 +518,11 @@ namespace UnityEngine
 				finally { Resume(); }
 				if (!l.additive)
 				{
-					Application.level = l.scene.index;
+					// A scene that a bundle holds is not in the build list: its index reads -1.
+					int index = bundleScenes.ContainsKey(l.scene.name ?? "") ? -1 : l.scene.index;
+					Application.level = index;
 					foreach (Behaviour b in Behaviours())
-						if (!b.destroyed && b.go.live) Send(b, "OnLevelWasLoaded", l.scene.index);
+						if (!b.destroyed && b.go.live) Send(b, "OnLevelWasLoaded", index);
 				}
 				l.op.done = true;
 			}
@@ -536,6 +546,8 @@ namespace UnityEngine
 				Time.fixedNow += Time.fixedDeltaTime;
 				Time.now = Time.fixedNow;
 				Time.delta = Time.fixedDeltaTime;
+				// What came into being during the last step (a trigger's Instantiate) starts first.
+				RunStarts();
 				SendAll("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
 			}
@@ -546,6 +558,7 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(false);
 			SendAll("LateUpdate");
+			Renderer.Cull();
 			SendAll("OnGUI");
 			RunCoroutines(true);
 			RunDestroys();
@@ -572,6 +585,8 @@ namespace UnityEngine
 			loadedBundles.Clear();
 			Time.Reset();
 			Input.Reset();
+			Physics.Reset();
+			Vectrosity.VectorLine.shown.Clear();
 			Application.level = 0;
 			Application.backgroundLoadingPriority = default(ThreadPriority);
 			Screen.sleepTimeout = 0;

@@ -77,6 +77,10 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Engine.Step(stepSeconds);
 		}
 
+		// The phone leaving the game (home button, a call) and coming back: every script gets
+		// OnApplicationPause(paused).
+		public static void PauseApplication(bool paused) { Engine.Broadcast("OnApplicationPause", paused); }
+
 		// Drops every object, scene, bundle, coroutine, timer, queued input and logged error.
 		public static void Reset()
 		{

@@ -1,0 +1,241 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.melvofen.rogue;
+using com.unity3d.player;
+using UnityEngine;
+using Xunit;
+
+// J4 saving (Save Game, Save and Exit, the silent save on pause, one field), J3's continue path
+// and J5 travel between areas; then the rules: a save survives a restart, a save of another device
+// or a missing one is refused, a one-field save keeps the rest.
+public class SaveTests : GameTest
+{
+	public override void Dispose()
+	{
+		Environment.SetEnvironmentVariable("ANDROID_DEVICE_ID", null);
+		base.Dispose();
+	}
+
+	// The game closed and started again on the same phone: a new process with the same data.
+	void Restart()
+	{
+		Host.Reset();
+		FreshStatics();
+		PreviewLabs.PlayerPrefs.Reload();
+		RogueMain.Reset();
+	}
+
+	// From the main menu with a save: the continue choice, then Continue.
+	static void Continue()
+	{
+		StartAtMenu();
+		Tap("Start Button");
+		Host.Run(0.5f);
+		Assert.Equal("Menu 6", Find<UIButton>("Start Button").Text);
+		Tap("Start Button");
+	}
+
+	static void WalkTo(float x, float z, float yaw = 0f)
+	{
+		GameManager.playerTransform.position = new Vector3(x, 1f, z);
+		GameManager.playerTransform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		Host.Run(0.3f);
+	}
+
+	static protosave.SaveData SavedGame()
+	{
+		Assert.True(SaveGame.GetInstance().LoadData(), GameManager.lastSaveError);
+		return SaveGame.GetInstance().loadedData;
+	}
+
+	// What a save keeps of the player and of the level, as text.
+	static string PlayerAndScene()
+	{
+		Character c = Character.GetInstance();
+		Func<ItemManager, string> item = i => i == null ? "-" : i.itemName + "x" + i.quantity;
+		return string.Join("\n",
+			c.name, c.level, c.experience, c.skillPoints, c.maxHealth, c.health, c.strength, c.dexterity, c.resistance, c.getGold(),
+			"cursed " + c.cursed + " poisoned " + c.poisoned,
+			"weapons " + item(c.mainWeapon) + " " + item(c.offhandWeapon),
+			"inventory " + string.Join(",", c.inventoryList.Select(item)),
+			"weapon list " + string.Join(",", c.weaponsList.Select(item)),
+			"action bar " + string.Join(",", c.actionBarSlots.Select(s => item(s.currentItemSlot.currentItem))),
+			"spells " + string.Join(",", c.currentSpells.Select(item)),
+			"quest " + c.currentQuest.questName + " " + string.Join(",", c.currentQuests.Select(q => q == null ? "-" : q.questName + ":" + q.questObjectiveAccomplished)),
+			"checkpoints " + string.Join(",", c.checkpoints.Select(p => p.Key)),
+			"at " + GameManager.playerTransform.position + " " + GameManager.playerTransform.eulerAngles);
+	}
+
+	[Fact]
+	public void SaveGameWithTheNoAdsPurchaseSavesWhereThePlayerIsAndResumes()
+	{
+		RogueMain.MarkOwned("a1");
+		NewGameInLevel4();
+		WalkTo(90f, -20f);
+		Tap("Menu Button");
+		Assert.Equal("Text 135", Find<UIButton>("Settings Button 4").Text);
+		Tap("Settings Button 4");
+		Host.Run(1f);
+		Assert.Equal("Text 136", Find<UIButton>("Save Game Text").Text);
+		Assert.Equal(new Vector3(90f, 1f, -20f), (Vector3)SavedGame().world.playerTransformPos);
+		Host.Run(1.5f);
+		Assert.False(Find<UIButton>("Save Game Text").OnScreen);
+		Assert.False(GameManager.playerScript.uiManager.blockInput);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Host.errors);
+	}
+
+	// Save and Exit, the game started again and continued: the same player in the same place of the
+	// same level, with what the level kept (the checkpoint reached).
+	[Fact]
+	public void SaveAndExitThenContinueAfterARestartGivesBackThePlayerAndTheLevel()
+	{
+		NewGameInLevel4();
+		Character c = Character.GetInstance();
+		WalkTo(40f, 0f);
+		c.addGold(1000);
+		Tap("Menu Button");
+		Tap("Settings Button 3");
+		Tap("Store Slot 1");
+		Tap("Store Buy");
+		Tap("Popup OK");
+		Tap("Store Slot 4");
+		Tap("Store Buy");
+		Tap("Popup OK");
+		Tap("Close Player Settings");
+		GameManager.playerScript.addExperience(1600f);
+		WalkTo(100f, -25f, 30f);
+		Assert.Equal(ItemManager.ItemName.Broadsword, c.mainWeapon.itemName);
+		Assert.Equal(ItemManager.ItemName.HealModerate, c.inventoryList[1].itemName);
+		Assert.Equal(2, c.level);
+
+		Tap("Menu Button");
+		Assert.Equal("Text 37", Find<UIButton>("Settings Button 4").Text);
+		Tap("Settings Button 5");
+		Host.Run(1f);
+		Assert.Equal("Text 128", Find<UIButton>("Save Game Text").Text);
+		Assert.False(Host.quitRequested);
+		Host.Run(1.5f);
+		Assert.True(Host.quitRequested);
+		string saved = PlayerAndScene();
+		Assert.Empty(Host.errors);
+
+		Restart();
+		Continue();
+		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
+		Host.Run(0.5f);
+		Assert.Equal(saved, PlayerAndScene());
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void PausingTheGameOnThePhoneSavesSilentlyInALevelOnly()
+	{
+		NewGameInLevel4();
+		WalkTo(95f, -30f);
+		Host.PauseApplication(true);
+		Host.PauseApplication(false);
+		Assert.Equal(new Vector3(95f, 1f, -30f), (Vector3)SavedGame().world.playerTransformPos);
+
+		// In the loading scene (where a portal leads) the player lives on, but nothing is saved.
+		File.Delete(GameManager.getSaveFilePath());
+		Application.LoadLevel(2);
+		Assert.True(RunUntil(() => Application.loadedLevel == 2));
+		Host.PauseApplication(true);
+		Assert.False(File.Exists(GameManager.getSaveFilePath()));
+		Assert.Empty(Host.errors);
+	}
+
+	// The portal refuses a character below its level; then it counts the cave quest, saves and
+	// takes the player through the loading scene to the cave's spawn point. The cave's exit
+	// brings the player back to the portal's return point.
+	[Fact]
+	public void APortalRefusesALowLevelThenSavesAndTakesThePlayerToTheCaveAndBack()
+	{
+		NewGameInLevel4();
+		Character c = Character.GetInstance();
+		// The cave quest, as a character hands it out.
+		Assert.True(c.addQuest(Find<QuestManager>("Quest " + (int)Quest.QuestName.GoToTheCave).currentQuest));
+		WalkTo(70f, -70f, 180f);
+		Assert.Equal("Text 68 2", Find<SpriteText>("Error Text No Border").Text);
+		Assert.True(Playing(4));
+
+		WalkTo(70f, -50f);
+		GameManager.playerScript.addExperience(1500f);
+		WalkTo(70f, -70f, 180f);
+		Assert.True(RunUntil(() => Application.loadedLevel == 2, 3f), string.Join("\n", Host.errors));
+		Assert.True(RunUntil(() => Playing(5), 20f), string.Join("\n", Host.errors));
+		Host.Run(0.5f);
+		Assert.Equal(new Vector3(0f, 1f, 0f), GameManager.playerTransform.position);
+		Assert.True(c.hasCompletedQuest(Quest.QuestName.GoToTheCave));
+		Assert.Equal(50, c.getGold());
+		protosave.SaveData save = SavedGame();
+		Assert.Equal(5, save.currentLevel);
+		Assert.Equal(new Vector3(70f, 1f, -64f), (Vector3)save.world.playerTransformPos);
+
+		WalkTo(0f, -15f, 180f);
+		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
+		Host.Run(0.5f);
+		Assert.Equal(new Vector3(70f, 1f, -64f), GameManager.playerTransform.position);
+		Assert.Equal(0f, GameManager.playerTransform.eulerAngles.y, 3);
+		Assert.Equal(4, SavedGame().currentLevel);
+		Assert.Empty(Host.errors);
+	}
+
+	// A save of another device is refused (text 152), and so is a save gone before the loading
+	// scene reads it (text 151): the loading screen shows why and goes no further.
+	[Fact]
+	public void ContinuingRefusesASaveOfAnotherDeviceAndAMissingSave()
+	{
+		Environment.SetEnvironmentVariable("ANDROID_DEVICE_ID", "phone-1");
+		NewGameInLevel4();
+		Host.PauseApplication(true);
+
+		Restart();
+		Environment.SetEnvironmentVariable("ANDROID_DEVICE_ID", "phone-2");
+		Continue();
+		Assert.True(RunUntil(() => Application.loadedLevel == 2));
+		Host.Run(3f);
+		Assert.Equal("Text 152", Find<SpriteText>("Tip Text").Text);
+		Assert.Equal(2, Application.loadedLevel);
+
+		Restart();
+		StartAtMenu();
+		Tap("Start Button");
+		Host.Run(0.5f);
+		File.Delete(GameManager.getSaveFilePath());
+		Tap("Start Button");
+		Assert.True(RunUntil(() => Application.loadedLevel == 2));
+		Host.Run(3f);
+		Assert.Equal("Text 151", Find<SpriteText>("Tip Text").Text);
+		Assert.Equal(2, Application.loadedLevel);
+	}
+
+	// Gold bought (the phone's answer 101) saves only the gold into the existing save; a save that
+	// can't be read is left as it is.
+	[Fact]
+	public void SavingOneFieldKeepsEveryOtherFieldAndNeverOverwritesAnUnreadableSave()
+	{
+		NewGameInLevel4();
+		WalkTo(95f, -30f);
+		Host.PauseApplication(true);
+		WalkTo(100f, -40f);
+		GameManager.playerScript.addExperience(1600f);
+		UnityPlayer.UnitySendMessage("PauseMenu", "handle", "101");
+		Host.Step();
+		Host.Step();
+		protosave.SaveData save = SavedGame();
+		Assert.Equal(1000, save.color);
+		Assert.Equal(1, save.level);
+		Assert.Equal("Garrett", save.name);
+		Assert.Equal(new Vector3(95f, 1f, -30f), (Vector3)save.world.playerTransformPos);
+		Assert.Equal(ItemManager.ItemName.MinorHeal, (ItemManager.ItemName)save.bottomSlots[1].itemName);
+		Assert.Empty(Host.errors);
+
+		byte[] unreadable = { 1, 2, 3 };
+		File.WriteAllBytes(GameManager.getSaveFilePath(), unreadable);
+		Assert.False(SaveGame.GetInstance().SaveData("color", 5));
+		Assert.Equal(unreadable, File.ReadAllBytes(GameManager.getSaveFilePath()));
+	}
+}
