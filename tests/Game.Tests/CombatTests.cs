@@ -13,24 +13,6 @@ public class CombatTests : GameTest
 	static bool Plays(string clip) { return Player.animation.IsPlaying(clip); }
 	static int LootBags() { return Host.All<TouchLoot>().Count(l => l.name == "Loot_Cooper"); }
 
-	// The joystick as a player steers it: a finger put down and pushed towards the spot (seen from
-	// above, screen up is north) until the player is within that distance of it, then lifted.
-	static void WalkTo(float x, float z, float within = 0.5f)
-	{
-		Vector2 at = new Vector2(250f, 150f);
-		Input.QueueTouch(1, at, TouchPhase.Began);
-		Host.Step();
-		for (float t = 0f; t < 12f; t += Host.stepSeconds)
-		{
-			Vector2 to = new Vector2(x - GameManager.playerTransform.position.x, z - GameManager.playerTransform.position.z);
-			if (to.magnitude <= within) break;
-			Input.QueueTouch(1, new Vector2(at.x + to.x / to.magnitude * 45f, at.y + to.y / to.magnitude * 45f), TouchPhase.Moved);
-			Host.Step();
-		}
-		Input.QueueTouch(1, at, TouchPhase.Ended);
-		Host.Step();
-	}
-
 	// The attack button, pressed again each time the last swing is over, until done.
 	static bool AttackUntil(System.Func<bool> done, float seconds = 20f)
 	{

@@ -22,6 +22,13 @@ public abstract class GameTest : IDisposable
 			File.Copy(file, Path.Combine(obb, Path.GetFileName(file)));
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", data);
 		Environment.SetEnvironmentVariable("EXPANSION_PATH", obb);
+		Restart();
+	}
+
+	// The game closed and started again on the same phone: a new process (fresh statics, nothing
+	// loaded, no phone state) with the same data folder.
+	protected static void Restart()
+	{
 		Host.Reset();
 		FreshStatics();
 		PreviewLabs.PlayerPrefs.Reload();
@@ -94,6 +101,46 @@ public abstract class GameTest : IDisposable
 		Assert.True(RunUntil(() => GameObject.Find("Close Help") != null && Find<UIButton>("Close Help").OnScreen, 3f));
 		Tap("Close Help");
 		Host.Run(0.5f);
+	}
+
+	// From the main menu with a save: the continue choice, then Continue.
+	protected static void Continue()
+	{
+		StartAtMenu();
+		Tap("Start Button");
+		Host.Run(0.5f);
+		Assert.Equal("Menu 6", Find<UIButton>("Start Button").Text);
+		Tap("Start Button");
+	}
+
+	// The joystick as a player steers it: a finger put down and pushed towards the spot (seen from
+	// above, screen up is north) until the player is within that distance of it, then lifted.
+	protected static bool WalkTo(float x, float z, float within = 0.5f)
+	{
+		Vector2 at = new Vector2(250f, 150f);
+		Input.QueueTouch(1, at, TouchPhase.Began);
+		Host.Step();
+		bool arrived = false;
+		for (float t = 0f; t < 12f && !arrived; t += Host.stepSeconds)
+		{
+			Vector2 to = new Vector2(x - GameManager.playerTransform.position.x, z - GameManager.playerTransform.position.z);
+			arrived = to.magnitude <= within;
+			if (arrived) break;
+			Input.QueueTouch(1, new Vector2(at.x + to.x / to.magnitude * 45f, at.y + to.y / to.magnitude * 45f), TouchPhase.Moved);
+			Host.Step();
+		}
+		Input.QueueTouch(1, at, TouchPhase.Ended);
+		Host.Step();
+		return arrived;
+	}
+
+	// The player put at that spot, facing that way (as the joystick would take him there), and a
+	// moment passes.
+	protected static void MoveTo(float x, float z, float yaw = 0f)
+	{
+		GameManager.playerTransform.position = new Vector3(x, 1f, z);
+		GameManager.playerTransform.rotation = Quaternion.Euler(0f, yaw, 0f);
+		Host.Run(0.3f);
 	}
 
 	// The player is playing that level: a game level (a scene of a bundle, whose index reads -1)

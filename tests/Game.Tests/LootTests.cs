@@ -20,31 +20,10 @@ public class LootTests : GameTest
 
 	static string Popup { get { UIButton p = Find<UIButton>("Popup Window"); return p.OnScreen ? p.Text : null; } }
 
-	// The player walks with the floating joystick (a finger down on the left of the screen, then
-	// held toward the point) until within reach of it, and lets go.
-	static bool WalkTo(Vector3 target, float reach)
-	{
-		Vector2 centre = new Vector2(150f, 150f);
-		Input.QueueTouch(1, centre, TouchPhase.Began);
-		Host.Step();
-		bool arrived = RunUntil(() =>
-		{
-			Vector3 to = target - GameManager.playerTransform.position;
-			to.y = 0f;
-			if (to.magnitude <= reach) return true;
-			to = to.normalized;
-			Input.QueueTouch(1, new Vector2(centre.x + to.x * 50f, centre.y + to.z * 50f), TouchPhase.Moved);
-			return false;
-		}, 10f);
-		Input.QueueTouch(1, centre, TouchPhase.Ended);
-		Host.Step();
-		return arrived;
-	}
-
 	// Walks into a bag (or an opened chest's loot) and waits for the loot panel.
 	static void WalkIntoLoot(Vector3 at)
 	{
-		Assert.True(WalkTo(at, 1f));
+		Assert.True(WalkTo(at.x, at.z, 1f));
 		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));
 	}
 
@@ -79,12 +58,12 @@ public class LootTests : GameTest
 		Assert.True(c.hasItem(ItemManager.ItemName.EssencePower));
 		Assert.NotNull(c.getWeaponByName(ItemManager.ItemName.BattleSword));
 
-		Assert.True(WalkTo(chest2, 2f));
+		Assert.True(WalkTo(chest2.x, chest2.z, 2f));
 		Tap("Talk Button");
 		Assert.Equal("Text 92", Message);
 		Assert.False(Find<ChestInfo>("Chest 2").chestOpened);
 
-		Assert.True(WalkTo(chest1, 2f));
+		Assert.True(WalkTo(chest1.x, chest1.z, 2f));
 		Tap("Talk Button");
 		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));
 		Tap("Loot All");
@@ -92,7 +71,7 @@ public class LootTests : GameTest
 		Assert.True(c.hasItem(ItemManager.ItemName.GoldenKey));
 		Assert.True(Find<ChestInfo>("Chest 1").chestLooted);
 
-		Assert.True(WalkTo(chest2, 2f));
+		Assert.True(WalkTo(chest2.x, chest2.z, 2f));
 		Tap("Talk Button");
 		Assert.False(c.hasItem(ItemManager.ItemName.GoldenKey));
 		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));

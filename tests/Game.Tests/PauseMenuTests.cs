@@ -266,14 +266,4 @@ public class PauseMenuTests : GameTest
 		for (float t = 0f; t < seconds; t += Host.stepSeconds) Touch(0, held.x, held.y, TouchPhase.Stationary);
 		Touch(0, held.x, held.y, TouchPhase.Ended);
 	}
-
-	// The game started again on this device: a new process (fresh statics, nothing loaded) with the
-	// same data folder.
-	void Restart()
-	{
-		Host.Reset();
-		FreshStatics();
-		PreviewLabs.PlayerPrefs.Reload();
-		RogueMain.Reset();
-	}
 }

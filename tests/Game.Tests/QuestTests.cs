@@ -14,7 +14,7 @@ public class QuestTests : GameTest
 	{
 		NewGameInLevel4();
 		NPCConversation kergan = Find<NPCConversation>("Kergan");
-		WalkTo(-22.2f, 20f);
+		MoveTo(-22.2f, 20f);
 		Assert.Equal("Text 50", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
 		Host.Run(0.3f);
@@ -39,8 +39,8 @@ public class QuestTests : GameTest
 		Assert.False(Character.GetInstance().iveQuestName(Quest.QuestName.KerganRing));
 		Assert.Equal(0, kergan.currentConversation);
 
-		WalkTo(-10f, 20f);
-		WalkTo(-22.2f, 20f);
+		MoveTo(-10f, 20f);
+		MoveTo(-22.2f, 20f);
 		TalkThrough();
 		Tap("Accept Quest Talking Button");
 		Assert.False(content.OnScreen);
@@ -51,8 +51,8 @@ public class QuestTests : GameTest
 		Assert.Contains(Character.GetInstance().npcInfo, n => n.name == "Kergan" && n.currentConversation == 1 && !n.canTalk);
 
 		// Nothing more to say until the ring is found; the help pages came with the first talk only.
-		WalkTo(-10f, 20f);
-		WalkTo(-22.2f, 20f);
+		MoveTo(-10f, 20f);
+		MoveTo(-22.2f, 20f);
 		Assert.False(Find<UIButton>("Talk Button").OnScreen);
 		Assert.False(Find<UIButton>("Close Help").OnScreen);
 		Assert.Empty(Host.errors);
@@ -64,13 +64,13 @@ public class QuestTests : GameTest
 		NewGameInLevel4();
 		Accept(-22.2f, 20f);
 		SpriteText counter = Find<SpriteText>("Quest Items Collected");
-		WalkTo(-30f, 28.5f);
+		MoveTo(-30f, 28.5f);
 		Assert.Equal("1 / 3", counter.Text);
 		Assert.True(GameObject.Find("Ring QuestObject 1") == null);
-		WalkTo(-30f, 11.5f);
+		MoveTo(-30f, 11.5f);
 		Assert.Equal("2 / 3", counter.Text);
 
-		WalkTo(-41.8f, 20f);
+		MoveTo(-41.8f, 20f);
 		Assert.Equal("Text 72", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
 		Tap("Talking Content Area");
@@ -96,11 +96,11 @@ public class QuestTests : GameTest
 		NPCScript assistant = Find<NPCScript>("The Assistant");
 		Accept(-22.2f, 45f);
 		Assert.False(assistant.canTalk);
-		WalkTo(-35f, 46f);
+		MoveTo(-35f, 46f);
 		Assert.True(c.currentQuest.getInsideQuestArea());
 		int slot = c.findQuestId(c.currentQuest);
 		float experience = c.experience;
-		WalkTo(-35f, 54.5f);
+		MoveTo(-35f, 54.5f);
 		Assert.Equal(experience + 60f, c.experience);
 		Assert.Equal(Quest.QuestName.TheAssistantCorpse, c.currentQuests[slot].questName);
 		Assert.Same(c.currentQuests[slot], c.currentQuest);
@@ -110,7 +110,7 @@ public class QuestTests : GameTest
 		Assert.True(assistant.canTalk);
 		Assert.Equal(1, assistant.getNPCConversation().currentConversation);
 
-		WalkTo(-45f, 54.5f);
+		MoveTo(-45f, 54.5f);
 		Assert.Equal(80, c.getGold());
 		Assert.Null(c.currentQuests[slot]);
 		Assert.Equal("Garrett", Find<SpriteText>("Talking Name").Text);
@@ -162,7 +162,7 @@ public class QuestTests : GameTest
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
 		Animation door = Find<Animation>("Graveyard Door South");
-		WalkTo(-80f, 25.8f);
+		MoveTo(-80f, 25.8f);
 		Assert.True(door.IsPlaying("close_south_A"));
 		Assert.True(Find<BoxCollider>("Graveyard Wall").enabled);
 		Host.Run(1f);
@@ -173,13 +173,13 @@ public class QuestTests : GameTest
 		LinesThrough();
 
 		float experience = c.experience;
-		WalkTo(-85f, 35.5f);
-		WalkTo(-75f, 35.5f);
+		MoveTo(-85f, 35.5f);
+		MoveTo(-75f, 35.5f);
 		Assert.Equal(experience + 100f, c.experience);
 		Assert.True(c.hasCompletedQuest(Quest.QuestName.Graveyard));
 		Assert.True(door.IsPlaying("open_south_A"));
 		Assert.True(Find<BoxCollider>("Graveyard Wall").enabled);
-		WalkTo(-80f, 42.3f);
+		MoveTo(-80f, 42.3f);
 		Assert.False(Find<BoxCollider>("Graveyard Wall").enabled);
 		Assert.Empty(Host.errors);
 	}
@@ -190,26 +190,26 @@ public class QuestTests : GameTest
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
 		float experience = c.experience;
-		WalkTo(-57.8f, 20f);
+		MoveTo(-57.8f, 20f);
 		Assert.Equal("Text 67", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
 		Assert.True(Find<UIProgressBar>("Pray Progress Bar").OnScreen);
 		Host.Run(2f);
 		Assert.False(Find<UIProgressBar>("Pray Progress Bar").OnScreen);
 		Assert.Equal(experience + 25f, c.experience);
-		WalkTo(-45f, 20f);
-		WalkTo(-57.8f, 20f);
+		MoveTo(-45f, 20f);
+		MoveTo(-57.8f, 20f);
 		Assert.False(Find<UIButton>("Talk Button").OnScreen);
 
 		c.health = c.maxHealth - 30f;	// hurt on the way
-		WalkTo(-57.8f, 35f);
+		MoveTo(-57.8f, 35f);
 		Assert.Equal("Text 80", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
 		Host.Run(2f);
 		Assert.Equal(c.maxHealth - 10f, c.health);
 		Assert.Contains(1, c.eatDeactivated);
 
-		WalkTo(-57.8f, 50f);
+		MoveTo(-57.8f, 50f);
 		Assert.Equal("Text 90", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
 		Tap("Talking Content Area");
@@ -226,7 +226,7 @@ public class QuestTests : GameTest
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
 		Accept(-22.2f, 70f);
-		WalkTo(-37.2f, 70f);
+		MoveTo(-37.2f, 70f);
 		Tap("Talk Button");
 		Assert.Equal("Talk 32", Find<SpriteText>("Talking Content").Text);
 		Assert.True(Find<UIButton>("Next Talking Button").IsHidden());
@@ -235,8 +235,8 @@ public class QuestTests : GameTest
 		Assert.True(c.iveQuestName(Quest.QuestName.TormusGold));
 
 		c.addGold(150);	// found on the way
-		WalkTo(-30f, 70f);
-		WalkTo(-37.2f, 70f);
+		MoveTo(-30f, 70f);
+		MoveTo(-37.2f, 70f);
 		Tap("Talk Button");
 		float experience = c.experience;
 		Tap("Accept Quest Talking Button");
@@ -245,8 +245,8 @@ public class QuestTests : GameTest
 		Assert.True(c.hasCompletedQuest(Quest.QuestName.TormusGold));
 		Assert.Equal(1, Find<NPCConversation>("Tormus Creditor").currentConversation);
 
-		WalkTo(-30f, 70f);
-		WalkTo(-37.2f, 70f);
+		MoveTo(-30f, 70f);
+		MoveTo(-37.2f, 70f);
 		Tap("Talk Button");
 		Assert.Equal("Talk 33", Find<SpriteText>("Talking Content").Text);
 		Tap("Decline Quest Talking Button");
@@ -259,21 +259,21 @@ public class QuestTests : GameTest
 	{
 		NewGameInLevel4();
 		NPCScript georges = Find<NPCScript>("Old Georges");
-		WalkTo(-22.2f, 95f);
+		MoveTo(-22.2f, 95f);
 		TalkThrough();
 		Assert.False(georges.canTalk);
 		Assert.True(georges.animation.IsPlaying("run"));
 		Assert.Contains(Character.GetInstance().npcInfo, n => n.name == "Old Georges" && n.currentConversation == 1);
 		Assert.True(RunUntil(() => georges.canTalk, 6f));
 		Assert.True((georges.transform.position - new Vector3(-20f, 1f, 110f)).magnitude < 1f);
-		WalkTo(-22.2f, 110f);
+		MoveTo(-22.2f, 110f);
 		Tap("Talk Button");
 		Tap("Talking Content Area");
 		Assert.Equal("Talk 42", Find<SpriteText>("Talking Content").Text);
 		LinesThrough();
 
-		WalkTo(-12.2f, 125f);
-		WalkTo(-22.2f, 125f);
+		MoveTo(-12.2f, 125f);
+		MoveTo(-22.2f, 125f);
 		TalkThrough();
 		Assert.False(Find<NPCScript>("Bandit Chief").canTalk);
 		Host.Run(0.5f);
@@ -344,16 +344,16 @@ public class QuestTests : GameTest
 	{
 		NewGameInLevel4();
 		Accept(-22.2f, 20f);
-		WalkTo(-30f, 28.5f);
-		WalkTo(-22.2f, 95f);
+		MoveTo(-30f, 28.5f);
+		MoveTo(-22.2f, 95f);
 		TalkThrough();
 		Assert.True(RunUntil(() => Find<NPCScript>("Old Georges").canTalk, 6f));
-		WalkTo(-80f, 25.8f);
+		MoveTo(-80f, 25.8f);
 		Host.Run(1f);
 		LinesThrough();
-		WalkTo(-85f, 35.5f);
-		WalkTo(-75f, 35.5f);
-		WalkTo(-80f, 42.3f);
+		MoveTo(-85f, 35.5f);
+		MoveTo(-75f, 35.5f);
+		MoveTo(-80f, 42.3f);
 
 		SaveExitAndContinue();
 		Character c = Character.GetInstance();
@@ -371,14 +371,6 @@ public class QuestTests : GameTest
 	}
 
 	// ---- steps ----
-
-	// The player walks to that spot (moved there, as the joystick would take him) and stays a
-	// moment.
-	static void WalkTo(float x, float z)
-	{
-		GameManager.playerTransform.position = new Vector3(x, 1f, z);
-		Host.Run(0.3f);
-	}
 
 	// Talks to whoever's talk button is up (see LinesThrough).
 	static void TalkThrough()
@@ -403,14 +395,8 @@ public class QuestTests : GameTest
 		Tap("Menu Button");
 		Tap("Settings Button 5");
 		Assert.True(RunUntil(() => Host.quitRequested, 5f));
-		Host.Reset();
-		FreshStatics();
-		PreviewLabs.PlayerPrefs.Reload();
-		RogueMain.Reset();
-		StartAtMenu();
-		Tap("Start Button");
-		Host.Run(0.5f);
-		Tap("Start Button");
+		Restart();
+		Continue();
 		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
 		Host.Run(1f);
 	}
@@ -420,8 +406,8 @@ public class QuestTests : GameTest
 	// Walks up to a character and accepts the quest he offers.
 	static void Accept(float x, float z)
 	{
-		WalkTo(x + 10f, z);
-		WalkTo(x, z);
+		MoveTo(x + 10f, z);
+		MoveTo(x, z);
 		TalkThrough();
 		Tap("Accept Quest Talking Button");
 	}

@@ -17,32 +17,6 @@ public class SaveTests : GameTest
 		base.Dispose();
 	}
 
-	// The game closed and started again on the same phone: a new process with the same data.
-	void Restart()
-	{
-		Host.Reset();
-		FreshStatics();
-		PreviewLabs.PlayerPrefs.Reload();
-		RogueMain.Reset();
-	}
-
-	// From the main menu with a save: the continue choice, then Continue.
-	static void Continue()
-	{
-		StartAtMenu();
-		Tap("Start Button");
-		Host.Run(0.5f);
-		Assert.Equal("Menu 6", Find<UIButton>("Start Button").Text);
-		Tap("Start Button");
-	}
-
-	static void WalkTo(float x, float z, float yaw = 0f)
-	{
-		GameManager.playerTransform.position = new Vector3(x, 1f, z);
-		GameManager.playerTransform.rotation = Quaternion.Euler(0f, yaw, 0f);
-		Host.Run(0.3f);
-	}
-
 	static protosave.SaveData SavedGame()
 	{
 		Assert.True(SaveGame.GetInstance().LoadData(), GameManager.lastSaveError);
@@ -72,7 +46,7 @@ public class SaveTests : GameTest
 	{
 		RogueMain.MarkOwned("a1");
 		NewGameInLevel4();
-		WalkTo(90f, -20f);
+		MoveTo(90f, -20f);
 		Tap("Menu Button");
 		Assert.Equal("Text 135", Find<UIButton>("Settings Button 4").Text);
 		Tap("Settings Button 4");
@@ -93,7 +67,7 @@ public class SaveTests : GameTest
 	{
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
-		WalkTo(40f, 0f);
+		MoveTo(40f, 0f);
 		c.addGold(1000);
 		Tap("Menu Button");
 		Tap("Settings Button 3");
@@ -105,7 +79,7 @@ public class SaveTests : GameTest
 		Tap("Popup OK");
 		Tap("Close Player Settings");
 		GameManager.playerScript.addExperience(1600f);
-		WalkTo(100f, -25f, 30f);
+		MoveTo(100f, -25f, 30f);
 		Assert.Equal(ItemManager.ItemName.Broadsword, c.mainWeapon.itemName);
 		Assert.Equal(ItemManager.ItemName.HealModerate, c.inventoryList[1].itemName);
 		Assert.Equal(2, c.level);
@@ -133,7 +107,7 @@ public class SaveTests : GameTest
 	public void PausingTheGameOnThePhoneSavesSilentlyInALevelOnly()
 	{
 		NewGameInLevel4();
-		WalkTo(95f, -30f);
+		MoveTo(95f, -30f);
 		Host.PauseApplication(true);
 		Host.PauseApplication(false);
 		Assert.Equal(new Vector3(95f, 1f, -30f), (Vector3)SavedGame().world.playerTransformPos);
@@ -157,13 +131,13 @@ public class SaveTests : GameTest
 		Character c = Character.GetInstance();
 		// The cave quest, as a character hands it out.
 		Assert.True(c.addQuest(Find<QuestManager>("Quest " + (int)Quest.QuestName.GoToTheCave).currentQuest));
-		WalkTo(70f, -70f, 180f);
+		MoveTo(70f, -70f, 180f);
 		Assert.Equal("Text 68 2", Find<SpriteText>("Error Text No Border").Text);
 		Assert.True(Playing(4));
 
-		WalkTo(70f, -50f);
+		MoveTo(70f, -50f);
 		GameManager.playerScript.addExperience(1500f);
-		WalkTo(70f, -70f, 180f);
+		MoveTo(70f, -70f, 180f);
 		Assert.True(RunUntil(() => Application.loadedLevel == 2, 3f), string.Join("\n", Host.errors));
 		Assert.True(RunUntil(() => Playing(5), 20f), string.Join("\n", Host.errors));
 		Host.Run(0.5f);
@@ -174,7 +148,7 @@ public class SaveTests : GameTest
 		Assert.Equal(5, save.currentLevel);
 		Assert.Equal(new Vector3(70f, 1f, -64f), (Vector3)save.world.playerTransformPos);
 
-		WalkTo(0f, -15f, 180f);
+		MoveTo(0f, -15f, 180f);
 		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
 		Host.Run(0.5f);
 		Assert.Equal(new Vector3(70f, 1f, -64f), GameManager.playerTransform.position);
@@ -218,9 +192,9 @@ public class SaveTests : GameTest
 	public void SavingOneFieldKeepsEveryOtherFieldAndNeverOverwritesAnUnreadableSave()
 	{
 		NewGameInLevel4();
-		WalkTo(95f, -30f);
+		MoveTo(95f, -30f);
 		Host.PauseApplication(true);
-		WalkTo(100f, -40f);
+		MoveTo(100f, -40f);
 		GameManager.playerScript.addExperience(1600f);
 		UnityPlayer.UnitySendMessage("PauseMenu", "handle", "101");
 		Host.Step();
