@@ -16,7 +16,7 @@ public static partial class Scenes
 		Light sun = Add<Light>("Sun");
 		sun.intensity = 0.5f;
 		Projector shadow = Add<Projector>("Player Shadow Projector");
-		TurnOffLights cave = Trigger<TurnOffLights>("Cave Mouth", new Vector3(200f, 1f, 212f), 4f);
+		TurnOffLights cave = Sphere<TurnOffLights>("Cave Mouth", null, new Vector3(200f, 1f, 212f), 4f);
 		cave.sceneLight = new[] { sun };
 		cave.playerShadow = shadow;
 
@@ -59,10 +59,10 @@ public static partial class Scenes
 		add.setPlayerLevel = 7;
 		Transform target = Obj("Teleport Target").transform;
 		target.position = new Vector3(200f, 1f, 200f);
-		Trigger<DebugTranslateToPlace>("Debug Teleporter", new Vector3(12f, 1f, 8f), 1.5f).otherPoint = target;
+		Sphere<DebugTranslateToPlace>("Debug Teleporter", null, new Vector3(12f, 1f, 8f), 1.5f).otherPoint = target;
 
 		// The ruins, streamed in from their bundle when the player comes near.
-		DynamicLoad ruins = Trigger<DynamicLoad>("Ruins Loader", target.position, 8f);
+		DynamicLoad ruins = Sphere<DynamicLoad>("Ruins Loader", null, target.position, 8f);
 		ruins.zone = "sd.so";
 		ruins.areaName = "Watchtower Ruins";
 		ruins.position = new Vector3(210f, 0f, 200f);
@@ -87,7 +87,7 @@ public static partial class Scenes
 		town.changeSlopeLimit = 60f;
 		town.showTranslationWhenEnter = 99;
 
-		PlayRandomSFX marvel = Trigger<PlayRandomSFX>("Wonderous View", new Vector3(15f, 1f, 27f), 2f);
+		PlayRandomSFX marvel = Sphere<PlayRandomSFX>("Wonderous View", null, new Vector3(15f, 1f, 27f), 2f);
 		marvel.SFXFunction = "playVoiceSFXDiscoveringWonderousArea";
 		marvel.reactivateAfter = 60f;
 
@@ -123,16 +123,6 @@ public static partial class Scenes
 		mill.transform.localPosition = position;
 		mill.AddComponent<MeshRenderer>();
 		mill.AddComponent<RunMill>().rotor = Obj("Rotor", mill.transform).transform;
-	}
-
-	// A trigger sphere of that radius with the component T.
-	static T Trigger<T>(string name, Vector3 position, float radius) where T : Component
-	{
-		SphereCollider sphere = Add<SphereCollider>(name);
-		sphere.transform.position = position;
-		sphere.isTrigger = true;
-		sphere.radius = radius;
-		return sphere.gameObject.AddComponent<T>();
 	}
 
 	// An Animation with these clips, a second long each.
