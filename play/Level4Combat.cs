@@ -2,7 +2,7 @@
 // (z < 0), off the road east to checkpoint 1: a safe zone round the spawn point, the guard camp,
 // two goblins asleep, the goblin ambush (EnemySpawner), the guard post (SingleSpawner), the golden
 // knight, the watch tower, the crusader's shrine, the dragon's pass, the dragon's lair and the
-// undead knight by checkpoint 1. Enemies have their origin at their feet. CombatPrefabs fills the
+// undead knight by checkpoint 1, the goblin archer on its rise. Enemies have their origin at their feet. CombatPrefabs fills the
 // pools ("Enemies", "Effects", "Weapons") with what fighting spawns (PlayerRig calls it where it
 // builds them); PhysicsLayers is the project's layer collision matrix (Scenes.Register sets it).
 using System.Collections.Generic;
@@ -41,6 +41,18 @@ public static partial class Scenes
 		ambush.delay = 1f;
 		ambush.maxEnemiesAlive = 2;
 		ambush.spawnFirstTime = true;
+
+		// The ambush's kill quest (two goblins): its activator links the ambush to it while the
+		// quest runs (LinkQuestToDynamicEnemies), so the goblins it spawns count.
+		QuestManager hunt = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.KillSpiders, Quest.QuestGroup.Spiders, new Vector3(20f, 0f, -20f), 2, ItemManager.ItemName.Experience, 70);
+		GameObject linker = Obj("Ambush Quest Link");
+		linker.SetActive(false);
+		LinkQuestToDynamicEnemies link = linker.AddComponent<LinkQuestToDynamicEnemies>();
+		link.questToLink = hunt;
+		link.enemySpawner = ambush;
+		link.multipleEnemySpawners = new EnemySpawner[0];
+		link.singleSpawner = new SingleSpawner[0];
+		hunt.activators = new[] { linker };
 
 		// The guard post: one guard from the pool, back after a while once killed.
 		SingleSpawner post = Sphere<SingleSpawner>("Guard Post", null, new Vector3(-22f, 1f, -2f), 4f);
@@ -108,6 +120,66 @@ public static partial class Scenes
 		EnemyAI undead = Enemy<GuardAI>("Undead Knight", EnemyAI.EnemyType.UndeadKnight, enemies, new Vector3(40f, 0f, -16f), 200f, 120f);
 		undead.enemyLevel = 8;
 		Gate("Undead Gate", new Vector3(40f, 1f, -8f), undead);
+
+		// The goblin archer on the rise south-east, woken from the path below: it shoots from 10
+		// away, arrows from its hand ("Arrow Position", clear of its own trigger).
+		EnemyAI archer = Enemy<GuardAI>("Goblin Archer", EnemyAI.EnemyType.Goblin, enemies, new Vector3(30f, 0f, -44f), 20f, 5f);
+		archer.enemyClass = EnemyAI.EnemyClass.archer;
+		archer.stopDistance = 100f;
+		Obj("Arrow Position", archer.transform).transform.localPosition = new Vector3(0f, 1.5f, 1.2f);
+		Gate("Archer Path", new Vector3(30f, 1f, -36f), archer);
+
+		// A training dummy by the camp: what touches it (a blade on layer 13 only mid-swing) knocks
+		// wood.
+		BoxCollider dummy = Add<BoxCollider>("Training Dummy");
+		dummy.transform.position = new Vector3(6f, 1f, -12f);
+		dummy.isTrigger = true;
+		dummy.size = new Vector3(0.6f, 2f, 0.6f);
+		dummy.gameObject.AddComponent<DummyTrigger>().woodHitSFX = Sounds("Wood Hit", 2);
+
+		JulienDuel();
+	}
+
+	// The duel with Julien, east of the archer (his quest comes from the story elsewhere; he has no
+	// talk sphere here): taking it (Doppelgangers) switches on its activator "Julien Duel"
+	// (JulienDopple), which puts the doppelganger's spawner where Julien stands, hides him and
+	// spawns his double to fight; the spawner coming on (PrepareDoppleg) sends his second away.
+	// The double's death completes the quest.
+	static void JulienDuel()
+	{
+		QuestManager duel = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.Doppelgangers, Quest.QuestGroup.MainQuest, new Vector3(50f, 0f, -30f), 1, ItemManager.ItemName.Experience, 150);
+		// Made switched off and woken at the end, as the scene wakes its characters.
+		GameObject place = Obj("Julien's Duel");
+		place.SetActive(false);
+		Transform at = place.transform;
+		NPCScript julien = Npc("Julien", at, new Vector3(50f, 1f, -30f), 10, false);
+		duel.currentQuest.linkedNPC = julien;
+		julien.GetComponent<NPCConversation>().conversation = new[] { Talk("NP", 70, Offer(duel)) };
+		NPCScript second = Npc("Julien's Second", at, new Vector3(53f, 1f, -30f), 11, false);
+		second.canTalk = false;
+
+		GameObject spawner = Obj("Julien Doppelganger", at);
+		spawner.SetActive(false);
+		SingleSpawner double_ = spawner.AddComponent<SingleSpawner>();
+		double_.spawnOnEnter = false;
+		SphereCollider sphere = spawner.AddComponent<SphereCollider>();
+		sphere.isTrigger = true;
+		sphere.radius = 2f;
+		double_.spawnThis = doppelgangerPrefab;
+		double_.isEnemy = true;
+		double_.dontAttack = false;
+		double_.respawnEnemies = new EnemyAI.EnemyType[0];
+		double_.linkQuest = duel;
+		PrepareDoppleg away = spawner.AddComponent<PrepareDoppleg>();
+		away.npcToDeactivate = new[] { second.gameObject };
+
+		GameObject start = Obj("Julien Duel", at);
+		start.SetActive(false);
+		JulienDopple swap = start.AddComponent<JulienDopple>();
+		swap.npcNewJulien = julien.gameObject;
+		swap.doppleganger = spawner;
+		duel.activators = new[] { start };
+		place.SetActive(true);
 	}
 
 	// A StartBattle area that wakes the enemy when the player steps in; the fight goes on when he
@@ -128,13 +200,15 @@ public static partial class Scenes
 
 	// ---- the pools' content ----
 
-	static Transform guardPrefab;
+	static Transform guardPrefab, doppelgangerPrefab;
 
 	static void CombatPrefabs(EffectsManager fx, SpawnPool enemies, SpawnPool effects, SpawnPool weapons)
 	{
 		fx.uniquePrefab[1] = DragonPrefab();
 		guardPrefab = Enemy<GuardAI>("Guard", EnemyAI.EnemyType.Guard, null, Vector3.zero, 30f, 4f).transform;
 		enemies.AddPrefab(guardPrefab);
+		doppelgangerPrefab = Enemy<GuardAI>("Julien Double", EnemyAI.EnemyType.Guard, null, Vector3.zero, 20f, 4f).transform;
+		enemies.AddPrefab(doppelgangerPrefab);
 		enemies.AddPrefab(Enemy<GuardAI>("GoblinWarrior1", EnemyAI.EnemyType.Goblin, null, Vector3.zero, 20f, 3f).transform);
 		foreach (string e in new[] { "hitEffect1Base", "hitEffect2Base", "hitEffect3Base", "hitEffect4Base", "BloodEffect", "LargeBloodEffect",
 			"GreenBloodSplatEffect", "GroundExplosion", "FireballExplosion", "deathExplosionBase", "holyExplosionBase" })
@@ -143,6 +217,24 @@ public static partial class Scenes
 		foreach (string e in new[] { "FireExplosion", "undead_breath_long" })
 			effects.AddPrefab(Effect(e));
 		weapons.AddPrefab(FireballPrefab());
+		weapons.AddPrefab(GoblinArrowPrefab());
+	}
+
+	// The archer's arrow: a rigid body shot at the player, its head the trigger that hurts him
+	// (GoblinArrowTrigger).
+	static Transform GoblinArrowPrefab()
+	{
+		GameObject g = Host.MakePrefab(new GameObject("GoblinArrow"));
+		g.AddComponent<MeshRenderer>();
+		g.AddComponent<SphereCollider>().radius = 0.1f;
+		GoblinArrowCollision arrow = g.AddComponent<GoblinArrowCollision>();
+		Rigidbody body = g.GetComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		GoblinArrowTrigger head = Sphere<GoblinArrowTrigger>("Arrow Head", g.transform, Vector3.zero, 0.3f);
+		head.transform.localPosition = new Vector3(0f, 0f, 0.3f);
+		head.goblinArrowScript = arrow;
+		return g.transform;
 	}
 
 	// What a dead enemy drops (EnemyAI.generateLoot): a touchable bag holding the items.

@@ -1,6 +1,6 @@
 // Level 4: characters, conversations and quest objects, north-west of the spawn point (x < 0, z > 0).
-// - Kergan offers his ring (two rings to pick up and a letter to read), then the undead hunt
-//   (kills counted by the quest), then thanks the player.
+// - Kergan offers his ring (two rings to pick up and a letter to read; Eryn shows up meanwhile),
+//   then the undead hunt (kills counted by the quest), then thanks the player.
 // - The Assistant sends the player to a house; that quest leads to the next (the corpse), which
 //   wakes her again while it runs and ends with the player's thoughts.
 // - Tormus asks the player to pay his creditor, who asks for the gold (a prompt).
@@ -40,7 +40,7 @@ public static partial class Scenes
 		ring.activators = new[] {
 			Thing("Ring QuestObject 1", at, new Vector3(-30f, 1f, 28f), ring).gameObject,
 			Thing("Ring QuestObject 2", at, new Vector3(-30f, 1f, 12f), ring).gameObject,
-			letter.gameObject };
+			letter.gameObject, Eryn(at) };
 
 		// ---- The Assistant: the house, then the corpse ----
 
@@ -173,6 +173,24 @@ public static partial class Scenes
 		foreach (GameObject grave in quest.activators) grave.SetActive(true);
 		quest.otherActivatorsAlwaysEnabled = new[] { opened.gameObject };
 		quest.currentQuest.triggerAnimationWhenCompleted = south;
+	}
+
+	// Eryn waits in the level switched off (PlayerMain.updateEryn hides her on level 4, but a new
+	// game's Start runs in the loading scene); the quest's activator MoveAndActivateEryn shows her
+	// at her teleport point (off until then) once the quest is taken.
+	static GameObject Eryn(Transform at)
+	{
+		NPCScript eryn = Npc("Eryn", at, new Vector3(-50f, 1f, -20f), 7);
+		eryn.gameObject.AddComponent<NavMeshAgent>();
+		eryn.GetComponent<NPCConversation>().conversation = new[] { Talk("NP", 16) };
+		eryn.gameObject.SetActive(false);
+		MoveAndActivateEryn move = Add<MoveAndActivateEryn>("Eryn Appears", at);
+		move.npcEryn = eryn.gameObject;
+		move.teleportPoint = Obj("Eryn Teleport Point", at).transform;
+		move.teleportPoint.position = new Vector3(-50f, 1f, 28f);
+		move.teleportPoint.gameObject.SetActive(false);
+		move.gameObject.SetActive(false);
+		return move.gameObject;
 	}
 
 	// A side quest under "Quests" (QuestObject in Level4.cs) with its objectives and reward.

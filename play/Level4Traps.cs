@@ -174,6 +174,41 @@ public static partial class Scenes
 		weapons.AddPrefab(CrossbowPrefab());
 		weapons.AddPrefab(TotemPrefab());
 		weapons.AddPrefab(PlacedTrapPrefab());
+		effects.AddPrefab(Effect("arcaneExplosionBase"));
+		weapons.AddPrefab(FanOfDaggersPrefab());
+		weapons.AddPrefab(SpellMissile("mDarknessWorm", ItemManager.ItemName.DarkServant));
+		weapons.AddPrefab(SpellMissile("whirlDiskBase", ItemManager.ItemName.WhirlDisk));
+	}
+
+	// The fan of daggers: five points 0.3 apart and 15 degrees apart, thrown down at 30 degrees from
+	// over the player's head, each throwing the offhand weapon's knife along its forward axis
+	// (ThrowDaggers).
+	static Transform FanOfDaggersPrefab()
+	{
+		GameObject g = Host.MakePrefab(new GameObject("FanOfDaggers"));
+		ThrowDaggers fan = g.AddComponent<ThrowDaggers>();
+		fan.knife = new Transform[5];
+		for (int i = 0; i < 5; i++)
+		{
+			fan.knife[i] = Obj("Knife Point " + (i + 1), g.transform).transform;
+			fan.knife[i].localPosition = new Vector3((i - 2) * 0.3f, 0f, 0f);
+			fan.knife[i].localRotation = Quaternion.Euler(30f, (i - 2) * 15f, 0f);
+		}
+		return g.transform;
+	}
+
+	// A spell that flies like a thrown knife (the dark servant's worm, the whirl disk): a rigid body
+	// pushed along its forward axis that hits the first enemy it meets (KnifeCollision).
+	static Transform SpellMissile(string name, ItemManager.ItemName spell)
+	{
+		GameObject g = Host.MakePrefab(new GameObject(name));
+		g.AddComponent<SphereCollider>().radius = 0.3f;
+		g.AddComponent<Rigidbody>().useGravity = false;
+		g.AddComponent<ConstantForce>().relativeForce = new Vector3(0f, 0f, 30f);
+		KnifeCollision missile = g.AddComponent<KnifeCollision>();
+		missile.itemName = spell;
+		missile.autoRotate = false;
+		return g.transform;
 	}
 
 	// A spell hitting every enemy within that radius as it lands (SpellTrigger).

@@ -1,6 +1,7 @@
-// Level 4: the portal to the cave (travel between areas), for characters of level 2 and up. The
-// cave quest's objective is reaching it (LinkQuestToPortal); the player comes back to the overworld
-// at the portal's return point.
+// Level 4: the portal to the cave (travel between areas), for characters of level 2 and up (its
+// LevelRequired tells the player so, as the portal itself does). The cave quest's objective is
+// reaching it (LinkQuestToPortal); the player comes back to the overworld at the portal's return
+// point.
 using UnityEngine;
 
 public static partial class Scenes
@@ -14,6 +15,7 @@ public static partial class Scenes
 		LinkQuestToPortal link = Add<LinkQuestToPortal>("Cave Portal Quest Link");
 		link.questToLink = cave;
 		link.portal = Portal("Cave Portal", new Vector3(70f, 1f, -70f), (int)GameManager.Scenes.Cave, 2, new Vector3(70f, 1f, -64f), 0f);
+		link.portal.gameObject.AddComponent<LevelRequired>().requireLevel = 2;
 	}
 
 	// A portal: a trigger sphere with DebugLoadLevel and, in front of it, the point the player is

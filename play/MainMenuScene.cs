@@ -81,9 +81,6 @@ public static partial class Scenes
 			MenuButton("Shadows Button", disciplines, menu, "chooseShadows").spriteText,
 			MenuButton("Traps Button", disciplines, menu, "chooseTraps").spriteText,
 			MenuButton("Weapons Button", disciplines, menu, "chooseWeapons").spriteText };
-		menu.spriteTextDiscipline[0].Text = "Shadows";
-		menu.spriteTextDiscipline[1].Text = "Traps";
-		menu.spriteTextDiscipline[2].Text = "Weapons";
 		MenuButton("Play Button", disciplines, menu, "loadLevelNewGame").Text = "Play";
 		MenuButton("Discipline Back Button", disciplines, menu, "fromDisciplineToName");
 
@@ -103,7 +100,15 @@ public static partial class Scenes
 		menu.panelFadeContent = MenuButton("Fade Text", fade, null, "");
 		Transform credits = MenuPanel("Panel Credits", menu.panelFade);
 		Add<SpriteText>("Credits Text", credits).Text = "Credits";
-		MenuButton("Credits Close Button", credits, menu, "hideCredits");
+		UIButton creditsClose = MenuButton("Credits Close Button", credits, menu, "hideCredits");
+
+		// The fixed labels, from the general text table (Next, Close; the disciplines as the skill
+		// panel names them).
+		TranslationsManager labels = root.AddComponent<TranslationsManager>();
+		labels.button = new[] { menu.nameNextButton, creditsClose };
+		labels.buttonTranslationId = new[] { 47, 8 };
+		labels.spriteText = menu.spriteTextDiscipline;
+		labels.spriteTextTranslationId = new[] { 5, 6, 2 };
 	}
 
 	// A UIPanel of that name under its UIPanelManager (off screen until brought in).

@@ -40,6 +40,10 @@ public static partial class Scenes
 		pm.weaponsButton = PauseButton(pm, "Weapons Tab", player, null);
 		pm.skillsButton = PauseButton(pm, "Skills Tab", player, null);
 		pm.storeButton = PauseButton(pm, "Store Tab", player, null);
+		// The tabs' fixed labels (Weapons, Store as the menu names them; 3 for Skills).
+		TranslateLabels tabs = menu.AddComponent<TranslateLabels>();
+		tabs.label = new[] { pm.weaponsButton.spriteText, pm.skillsButton.spriteText, pm.storeButton.spriteText };
+		tabs.translation = new[] { 2, 3, 4 };
 		PauseButton(pm, "Close Player Settings", player, "closePlayerSettings");
 		pm.playerName = Add<SpriteText>("Player Name", player);
 		pm.panelsManager = PausePanels("Player Settings Panels", player, "Panel Weapons", "Panel Skills", "Panel Store");
@@ -181,6 +185,7 @@ public static partial class Scenes
 		pm.questCounter = Add<SpriteText>("Journal Counter", quests);
 		pm.questRewardFrame = PauseButton(pm, "Journal Reward Frame", quests, null);
 		pm.questRewardIcon = PauseSlot("Journal Reward Icon", quests);
+		pm.questRewardIcon.gameObject.AddComponent<AddEmptySlot>();
 		pm.questRewardTitle = Add<SpriteText>("Journal Reward Title", quests);
 		pm.questRewardValue = Add<SpriteText>("Journal Reward Value", quests);
 		pm.questSelectButton = PauseButton(pm, "Journal Activate Quest", quests, "activateQuest");

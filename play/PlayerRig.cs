@@ -452,6 +452,12 @@ public static partial class Scenes
 		// The hidden spell field holds the blank Spell that Unity's serializer gives it.
 		knife.spellInfo = NewSpell(ItemManager.ItemName.none, Spell.Discipline.Shadows, 0f, 0f);
 		g.AddComponent<TrailFade>().TrailMaterial = Mat("Knife Trail");
+		// Its edge, what meets an enemy's trigger (layer 12) on the way (KnifeCollider).
+		KnifeCollider edge = Add<KnifeCollider>("Knife Edge", g.transform);
+		edge.rootTransform = g.transform;
+		BoxCollider reach = edge.gameObject.AddComponent<BoxCollider>();
+		reach.isTrigger = true;
+		reach.size = new Vector3(0.1f, 0.1f, 0.5f);
 		return g.transform;
 	}
 }

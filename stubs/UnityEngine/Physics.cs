@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collider, SphereCollider, BoxCollider, CapsuleCollider,
-// CharacterController, Rigidbody, Physics, RaycastHit, Collision and ContactPoint (Unity 4 engine):
+// CharacterController, Rigidbody, ConstantForce, Physics, RaycastHit, Collision and ContactPoint (Unity 4 engine):
 // colliders with world shapes taken from their transform, queries against them, and a small
 // fixed-step simulation (velocity and gravity, trigger and collision messages between layers that
 // the project's layer collision matrix lets touch).
@@ -348,6 +348,8 @@ namespace UnityEngine
 		internal void Step(float dt)
 		{
 			if (_isKinematic) { force = Vector3.zero; return; }
+			ConstantForce push = GetComponent<ConstantForce>();
+			if (push != null && push.enabled) force += push.force + transform.TransformDirection(push.relativeForce);
 			_velocity += force * (dt / mass);
 			force = Vector3.zero;
 			if (_useGravity)
@@ -357,6 +359,15 @@ namespace UnityEngine
 			if (w > 1e-6f)
 				transform.rotation = Quaternion.AngleAxis(w * dt * Mathf.Rad2Deg, _angularVelocity) * transform.rotation;
 		}
+	}
+
+	// Stand-in-only entry (Unity's ConstantForce, which prefabs hold; the game never names it): a
+	// force added to its object's rigid body every fixed step, `force` in world space and
+	// `relativeForce` along the body's own axes.
+	public class ConstantForce : Behaviour
+	{
+		public Vector3 force;
+		public Vector3 relativeForce;
 	}
 
 	public struct RaycastHit

@@ -175,6 +175,59 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
+	// The ambush's kill quest, once taken, links the ambush (LinkQuestToDynamicEnemies): the goblin
+	// it spawns counts toward the quest's two kills.
+	[Fact]
+	public void AnAmbushGoblinCountsForTheKillQuestLinkedToTheAmbush()
+	{
+		NewGame();
+		Quest hunt = Find<QuestManager>("Quest " + (int)Quest.QuestName.KillSpiders).currentQuest;
+		Assert.True(Hero.addQuest(hunt));
+		hunt.activateObjects(true);
+		WalkTo(20f, -17f);
+		Assert.True(RunUntil(() => Hero.health < Hero.maxHealth, 12f));
+		Tap("Target button");
+		Assert.True(AttackUntil(() => Hero.totalEnemiesKilled == 1));
+		Assert.Equal(1, hunt.questObjectiveAccomplished);
+		Assert.Equal("1 / 2", Find<SpriteText>("Quest Items Collected").Text);
+		Assert.Empty(Host.errors);
+	}
+
+	// Julien's quest taken, the duel starts (JulienDopple): his double stands where he stood and
+	// fights, his second steps away (PrepareDoppleg); the double's death completes the quest.
+	[Fact]
+	public void TakingJuliensQuestPutsHisDoubleInHisPlaceToDuel()
+	{
+		NewGame();
+		WalkTo(46f, -30f);
+		Quest duel = Find<QuestManager>("Quest " + (int)Quest.QuestName.Doppelgangers).currentQuest;
+		Assert.True(Hero.addQuest(duel));
+		duel.activateObjects(true);
+		Host.Step();
+		Assert.Null(GameObject.Find("Julien"));
+		Assert.Null(GameObject.Find("Julien's Second"));
+		EnemyAI double_ = Named<EnemyAI>("Julien Double");
+		Assert.True(PoolManager.Pools["Enemies"].IsSpawned(double_.transform));
+		Assert.Equal(new Vector3(50f, 0f, -30f), double_.transform.position);
+		Assert.True(RunUntil(() => Hero.health < Hero.maxHealth, 8f));
+		Tap("Target button");
+		Assert.True(AttackUntil(() => double_.state == EnemyAI.EnemyState.dead));
+		Assert.True(Hero.hasCompletedQuest(Quest.QuestName.Doppelgangers));
+		Assert.Empty(Host.errors);
+	}
+
+	// The archer, woken from the path, stays on its rise and shoots: its arrow hurts the player.
+	[Fact]
+	public void TheGoblinArchersArrowHurtsThePlayer()
+	{
+		NewGame();
+		WalkTo(30f, -36f);
+		Assert.True(RunUntil(() => Host.All<GoblinArrowCollision>().Any(a => a.name == "GoblinArrow"), 6f));
+		Assert.True(RunUntil(() => Hero.health < Hero.maxHealth, 4f));
+		Assert.Equal(new Vector3(30f, 0f, -44f), Named<EnemyAI>("Goblin Archer").transform.position);
+		Assert.Empty(Host.errors);
+	}
+
 	// An ordinary enemy chasing the player into the village dies there, giving nothing.
 	[Fact]
 	public void TheSafeZoneKillsTheGuardThatChasesThePlayerHome()

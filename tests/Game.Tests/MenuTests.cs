@@ -15,6 +15,7 @@ public class MenuTests : GameTest
 		Find<UITextField>("Name Field").Type(" Garrett ");
 		Tap("Next Button");
 		Host.Run(3f);
+		Assert.Equal("Text 5", Find<SpriteText>("Shadows Button Label").Text);
 		Tap("Play Button");
 
 		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));

@@ -47,6 +47,7 @@ public class PauseMenuTests : GameTest
 
 		Tap("Character Button");
 		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("Text 4", Find<SpriteText>("Store Tab Label").Text);
 		Assert.Equal("Text 18: 8", Find<UIButton>("Player Stat 1").Text);
 		Assert.Equal("Text 20: " + Character.GetInstance().strength, Find<UIButton>("Player Stat 3").Text);
 		Tap("Close Player Settings");

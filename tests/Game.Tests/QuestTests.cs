@@ -14,6 +14,7 @@ public class QuestTests : GameTest
 	{
 		NewGameInLevel4();
 		NPCConversation kergan = Find<NPCConversation>("Kergan");
+		Assert.True(GameObject.Find("Eryn") == null);
 		MoveTo(-22.2f, 20f);
 		Assert.Equal("Text 50", Find<UIButton>("Talk Button").Text);
 		Tap("Talk Button");
@@ -47,6 +48,10 @@ public class QuestTests : GameTest
 		Assert.Equal(Quest.QuestName.KerganRing, Character.GetInstance().currentQuest.questName);
 		Assert.Equal("Text 52 Quest 2", Find<SpriteText>("Error Text No Border").Text);
 		Assert.True(GameObject.Find("Ring QuestObject 1") != null);
+		// Eryn shows up at her teleport point, her agent off.
+		GameObject eryn = GameObject.Find("Eryn");
+		Assert.Equal(new Vector3(-50f, 1f, 28f), eryn.transform.position);
+		Assert.False(eryn.GetComponent<NavMeshAgent>().enabled);
 		Assert.Equal(1, kergan.currentConversation);
 		Assert.Contains(Character.GetInstance().npcInfo, n => n.name == "Kergan" && n.currentConversation == 1 && !n.canTalk);
 
@@ -127,6 +132,8 @@ public class QuestTests : GameTest
 	{
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
+		// The reward icon starts as an empty slot.
+		Assert.Same(GameManager.playerScript.emptySlotMat, Find<UIButton>("Journal Reward Icon").renderer.material);
 		Accept(-22.2f, 20f);
 		Accept(-22.2f, 45f);
 		Tap("Journal Button");

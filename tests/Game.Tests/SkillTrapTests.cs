@@ -272,6 +272,25 @@ public class SkillTrapTests : GameTest
 		Assert.True(Player.crossbowPlaced);
 		Assert.Equal(10, Hero.offhandWeapon.quantity);
 		Assert.True(RunUntil(() => Goblin.health == health - 15f, 4f));
+
+		// The fan throws five knives (12 each) north from over the player's head, whatever his
+		// heading; the dark servant's worm (10) and the whirl disk (15) fly at the target.
+		Hero.addItemOnSlotByName(ItemManager.ItemName.FanOfDaggers, ItemManager.ItemType.Spell, 6, 1);
+		Hero.addItemOnSlotByName(ItemManager.ItemName.DarkServant, ItemManager.ItemType.Spell, 2, 1);
+		Hero.addItemOnSlotByName(ItemManager.ItemName.WhirlDisk, ItemManager.ItemType.Spell, 4, 1);
+		foreach (var (slot, damage) in new[] { ("Slot 6", 12f), ("Slot 2", 10f), ("Slot 4", 15f) })
+		{
+			health = Goblin.health;
+			Vector3 at = Goblin.transform.position;
+			MoveTo(at.x, at.z - 3f);
+			// A cast is refused while the goblin's blow lands.
+			Assert.True(RunUntil(() => !Player.imGettingDamage() && !Player.imCasting(), 2f));
+			Tap(slot);
+			Assert.True(RunUntil(() => Goblin.health < health, 3f), slot);
+			Host.Run(0.5f);
+			Assert.Equal(0f, (health - Goblin.health) % damage);
+		}
+		Assert.Equal(5, Hero.offhandWeapon.quantity);
 		Assert.Empty(Host.errors);
 	}
 
