@@ -76,11 +76,7 @@ public static partial class Scenes
 	static void Town()
 	{
 		Transform music = GameObject.Find("MusicManager").transform;
-		SphereCollider area = Add<SphereCollider>("Trigger Town", music);
-		area.transform.position = new Vector3(25f, 1f, 45f);
-		area.isTrigger = true;
-		area.radius = 10f;
-		TriggerMusic town = area.gameObject.AddComponent<TriggerMusic>();
+		TriggerMusic town = Sphere<TriggerMusic>("Trigger Town", music, new Vector3(25f, 1f, 45f), 10f);
 		town.typeMusic = MusicManager.TypeMusic.Town;
 		town.id = 1;
 		town.changeStepOffset = 0.8f;

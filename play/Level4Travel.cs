@@ -22,15 +22,10 @@ public static partial class Scenes
 	// saved at (where the player stands on coming back to this level).
 	static DebugLoadLevel Portal(string name, Vector3 position, int level, int levelRequired, Vector3 returnPoint, float returnYaw)
 	{
-		GameObject portal = Obj(name);
-		portal.transform.position = position;
-		SphereCollider sphere = portal.AddComponent<SphereCollider>();
-		sphere.isTrigger = true;
-		sphere.radius = 2f;
-		DebugLoadLevel load = portal.AddComponent<DebugLoadLevel>();
+		DebugLoadLevel load = Sphere<DebugLoadLevel>(name, null, position, 2f);
 		load.levelToLoad = level;
 		load.levelRequired = levelRequired;
-		load.saveThisPlayerPosition = Obj(name + " Return Point", portal.transform).transform;
+		load.saveThisPlayerPosition = Obj(name + " Return Point", load.transform).transform;
 		load.saveThisPlayerPosition.position = returnPoint;
 		load.saveThisPlayerPosition.rotation = Quaternion.Euler(0f, returnYaw, 0f);
 		return load;
