@@ -2069,7 +2069,7 @@ public class PauseMenu : MonoBehaviour {
         yield return new WaitForSeconds(_sec);
         GameManager.savingGame = true;
         //Check if the player moved
-        if(GameManager.playerTransform.position != _playerPosition && GameManager.playerTransform.rotation != _playerRotation) {
+        if(GameManager.playerTransform.position != _playerPosition || GameManager.playerTransform.rotation != _playerRotation) {
             GameManager.playerTransform.position = _playerPosition;
             GameManager.playerTransform.rotation = _playerRotation;
         }
