@@ -24,9 +24,16 @@ public static partial class Scenes
 		// on past it).
 		Gate("Camp Gate", new Vector3(0f, 1f, -8f), Enemy<GuardAI>("Camp Guard", EnemyAI.EnemyType.Guard, enemies, new Vector3(0f, 0f, -16f), 30f, 4f));
 
-		// Two goblins asleep in a row (nothing wakes them but a hit).
+		// Two goblins asleep in a row (nothing wakes them but a hit), each dropping only a weapon of
+		// its loot's table: the first the battle sword (epic), the second shurikens (common).
+		ItemManager.LootType[] carried = { ItemManager.LootType.Epic, ItemManager.LootType.Common };
 		for (int i = 0; i < 2; i++)
-			Enemy<GuardAI>("Sleeping Goblin " + (i + 1), EnemyAI.EnemyType.Goblin, enemies, new Vector3(-12f, 0f, -10f - 0.9f * i), 5f, 2f);
+		{
+			EnemyAI goblin = Enemy<GuardAI>("Sleeping Goblin " + (i + 1), EnemyAI.EnemyType.Goblin, enemies, new Vector3(-12f, 0f, -10f - 0.9f * i), 5f, 2f);
+			goblin.lootType = carried[i];
+			goblin.weaponsDropRate = 100;
+			goblin.maxItemsToDrop = goblin.maxRndGold = 0;
+		}
 
 		// The goblin ambush: goblins from the pool, two at most, while the player is inside.
 		EnemySpawner ambush = Add<EnemySpawner>("Goblin Ambush");
@@ -247,7 +254,7 @@ public static partial class Scenes
 		loot.autoDefinedItems = new List<Item>();
 		SphereCollider sphere = g.GetComponent<SphereCollider>();
 		sphere.isTrigger = true;
-		sphere.radius = 1f;
+		sphere.radius = 0.5f;
 		return g.transform;
 	}
 

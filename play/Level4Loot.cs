@@ -1,39 +1,23 @@
-// Level 4: two bags of loot lying on the ground (the second holds the cures and a crystal that
-// can't be used), and two chests: "Chest 1" that anyone can open (it holds a golden key) and
-// "Chest 2" that needs that key. Each chest has its loot (a TouchLoot linked to it, off until the
-// chest opens) and the Open action around it (GenericAction).
+// Level 4's chests, each with its loot (a TouchLoot linked to it, off until the chest opens) and the
+// Open action around it (GenericAction): "Chest 1" that anyone can open (it holds a golden key),
+// "Chest 2" that needs that key, and two more that anyone opens: "Chest 3" with gold, a potion,
+// essences and leather, "Chest 4" with the cures and a crystal that can't be used. A save keeps
+// what is left in a chest (SceneWorld.chest); weapons are found on enemies (their drops).
 using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Scenes
 {
-	// West of the spawn point, off the ways to the other places. The bags lie in the scene with
-	// their content set (itemLoot and itemsDefined, as a bag that TouchLoot.defineLoot filled),
-	// outside "LootPool", so a save doesn't list them as dropped loot.
+	// West of the spawn point, off the ways to the other places.
 	static void Level4Loot()
 	{
-		TouchLoot bag = LootBag("Loot Bag 1", null, new Vector3(-6f, 0.5f, 1f), 1f);
-		bag.itemLoot = new List<ItemManager> {
-			LootGold(120),
-			LootItem(ItemManager.ItemName.HealModerate, Item.MagicAttribute.heal, 50f, Item.ShapeType.potion, 2),
-			LootItem(ItemManager.ItemName.EssencePower, Item.MagicAttribute.essencePower, 0f, Item.ShapeType.essence, 25),
-			LootItem(ItemManager.ItemName.Leather, Item.MagicAttribute.leatherDefense, 0f, Item.ShapeType.leather, 60),
-			NewWeapon(ItemManager.ItemName.BattleSword, Weapon.WeaponType.mainWeapon, 12f, 1),
-			NewWeapon(ItemManager.ItemName.ThrowShuriken, Weapon.WeaponType.offhandWeapon, 6f, 10) };
-		bag.itemsDefined = true;
-		TouchLoot cures = LootBag("Loot Bag 2", null, new Vector3(-9f, 0.5f, 5f), 1f);
-		cures.itemLoot = new List<ItemManager> {
-			LootItem(ItemManager.ItemName.Antidote, Item.MagicAttribute.curePoison, 0f, Item.ShapeType.potion, 1),
-			LootItem(ItemManager.ItemName.Medecine, Item.MagicAttribute.cureCurse, 0f, Item.ShapeType.potion, 1),
-			LootItem(ItemManager.ItemName.IceBreaking, Item.MagicAttribute.iceBreaking, 0f, Item.ShapeType.potion, 1),
-			LootItem(ItemManager.ItemName.Crystal, Item.MagicAttribute.notUsable, 0f, Item.ShapeType.none, 1) };
-		cures.itemsDefined = true;
-
 		Transform chests = Obj("Chests").transform;
-		Chest(chests, 1, new Vector3(-14f, 0.5f, 7f), false,
-			LootGold(50), LootItem(ItemManager.ItemName.GoldenKey, Item.MagicAttribute.notUsable, 0f, Item.ShapeType.none, 1));
-		Chest(chests, 2, new Vector3(-16f, 0.5f, 0f), true,
-			LootItem(ItemManager.ItemName.Elixir, Item.MagicAttribute.curePoisonAndCurse, 0f, Item.ShapeType.potion, 1), LootGold(300));
+		Chest(chests, 1, new Vector3(-14f, 0.5f, 7f), false, LootGold(50), Loot(ItemManager.ItemName.GoldenKey, 1));
+		Chest(chests, 2, new Vector3(-16f, 0.5f, 0f), true, Loot(ItemManager.ItemName.Elixir, 1), LootGold(300));
+		Chest(chests, 3, new Vector3(-6f, 0.5f, 1f), false, LootGold(120), Loot(ItemManager.ItemName.HealModerate, 2),
+			Loot(ItemManager.ItemName.EssencePower, 25), Loot(ItemManager.ItemName.Leather, 60));
+		Chest(chests, 4, new Vector3(-8f, 0.5f, 12f), false, Loot(ItemManager.ItemName.Antidote, 1), Loot(ItemManager.ItemName.Medecine, 1),
+			Loot(ItemManager.ItemName.IceBreaking, 1), Loot(ItemManager.ItemName.Crystal, 1));
 	}
 
 	// A bag of loot: the sphere the player walks into and the mesh that shows its quality.
@@ -88,14 +72,8 @@ public static partial class Scenes
 
 	static Item LootGold(int gold)
 	{
-		return NewItem(ItemManager.ItemName.Gold, Item.MagicAttribute.addGold, gold, Item.ShapeType.gold);
-	}
-
-	static Item LootItem(ItemManager.ItemName name, Item.MagicAttribute attribute, float value, Item.ShapeType shape, int quantity)
-	{
-		Item it = NewItem(name, attribute, value, shape);
-		it.quantity = quantity;
-		it.isConsumable = attribute != Item.MagicAttribute.notUsable;
+		Item it = Loot(ItemManager.ItemName.Gold, 1);
+		it.magicAttributeValue = gold;
 		return it;
 	}
 }

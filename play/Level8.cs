@@ -1,20 +1,13 @@
-// Level 8, "lastlevel" (bundle sl.so): the final level. What PlayerMain.OnLevelWasLoaded finds (the
-// ground, the spawn point, a checkpoint, the loot and enemy parents, the music, the quests), and the
-// hall where the final trigger brings the boss: its master speaks, then the fight starts
-// (NPCActions); the boss's death brings the final panel.
+// Level 8, "lastlevel" (bundle sl.so): the final level (LevelBasics), and the hall where the final
+// trigger brings the boss: its master speaks, then the fight starts (NPCActions); the boss's death
+// brings the final panel.
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static void Level8()
 	{
-		GroundObject();
-		Obj("Spawn Point").transform.position = new Vector3(0f, 1f, 0f);
-		CheckpointObject(Obj("Checkpoints").transform, 1, new Vector3(0f, 1f, 8f));
-		Obj("LootPool");
-		Obj("EnemyPool");
-		MusicManagerObject();
-		QuestManager kill = QuestObject(Obj("Quests").transform, Quest.QuestName.KillFinalBoss, new Vector3(0f, 0f, 30f));
+		QuestManager kill = QuestObject(LevelBasics(new Vector3(0f, 1f, 8f)), Quest.QuestName.KillFinalBoss, new Vector3(0f, 0f, 30f));
 		kill.currentQuest.questSceneLevel = 8;
 		kill.currentQuest.questGroup = Quest.QuestGroup.MainQuest;
 

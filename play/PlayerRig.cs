@@ -310,28 +310,75 @@ public static partial class Scenes
 
 	// ---- the item catalogue (Managers) ----
 
-	// Every spell of the skill tree (SkillTreeSpells), what a new game hands out (MinorHeal, Sword
-	// and ThrowKnife), the gold that loot drops as items[0] and the experience quests reward. An
-	// item's icon and translation ids are its ItemName value.
+	// Every spell of the skill tree (SkillTreeSpells), and every item and weapon that the scenes hand
+	// out (a new game's kit, the chests, the enemies' drops, the quests' rewards), each in the table
+	// of its quality, where PlayerMain.getSavedItem finds it again when a save is loaded. Gold and
+	// experience (what loot drops as items[0], what quests reward) and the golden key and the crystal
+	// (which no enemy drops) are other items; the store's are its own (PauseMenuRig). Loot holds
+	// copies (Loot). An item's icon and translation ids are its ItemName value.
+	static readonly Dictionary<ItemManager.ItemName, ItemManager> catalogue = new Dictionary<ItemManager.ItemName, ItemManager>();
+
 	static void ItemCatalogue(Managers m)
 	{
+		const ItemManager.LootType poor = ItemManager.LootType.Poor, common = ItemManager.LootType.Common, epic = ItemManager.LootType.Epic;
 		m.spells = SkillTreeSpells();
-		Item heal = NewItem(ItemManager.ItemName.MinorHeal, Item.MagicAttribute.heal, 25f, Item.ShapeType.potion);
-		heal.isConsumable = true;
+		Item heal = Catalogued(ItemManager.ItemName.MinorHeal, Item.MagicAttribute.heal, 25f, Item.ShapeType.potion, poor);
 		heal.coolDown = 5f;
 		m.items = new[] {
-			NewItem(ItemManager.ItemName.Gold, Item.MagicAttribute.addGold, 0f, Item.ShapeType.gold),
-			NewItem(ItemManager.ItemName.Experience, Item.MagicAttribute.none, 0f, Item.ShapeType.none),
-			heal };
-		m.poorItems = new[] { heal };
-		m.commonItems = new Item[0];
-		m.epicItems = new Item[0];
+			Other(Catalogued(ItemManager.ItemName.Gold, Item.MagicAttribute.addGold, 0f, Item.ShapeType.gold, poor)),
+			Other(Catalogued(ItemManager.ItemName.Experience, Item.MagicAttribute.none, 0f, Item.ShapeType.none, poor)),
+			heal,
+			Other(Catalogued(ItemManager.ItemName.GoldenKey, Item.MagicAttribute.notUsable, 0f, Item.ShapeType.none, poor)),
+			Other(Catalogued(ItemManager.ItemName.Crystal, Item.MagicAttribute.notUsable, 0f, Item.ShapeType.none, poor)) };
+		m.poorItems = new[] { heal,
+			Catalogued(ItemManager.ItemName.Antidote, Item.MagicAttribute.curePoison, 0f, Item.ShapeType.potion, poor),
+			Catalogued(ItemManager.ItemName.Medecine, Item.MagicAttribute.cureCurse, 0f, Item.ShapeType.potion, poor),
+			Catalogued(ItemManager.ItemName.Leather, Item.MagicAttribute.leatherDefense, 0f, Item.ShapeType.leather, poor) };
+		m.commonItems = new[] {
+			Catalogued(ItemManager.ItemName.HealModerate, Item.MagicAttribute.heal, 50f, Item.ShapeType.potion, common),
+			Catalogued(ItemManager.ItemName.IceBreaking, Item.MagicAttribute.iceBreaking, 0f, Item.ShapeType.potion, common),
+			Catalogued(ItemManager.ItemName.EssencePower, Item.MagicAttribute.essencePower, 0f, Item.ShapeType.essence, common) };
+		m.epicItems = new[] { Catalogued(ItemManager.ItemName.Elixir, Item.MagicAttribute.curePoisonAndCurse, 0f, Item.ShapeType.potion, epic) };
 		m.poorWeapons = new[] {
-			NewWeapon(ItemManager.ItemName.Sword, Weapon.WeaponType.mainWeapon, 8f, 1),
-			NewWeapon(ItemManager.ItemName.ThrowKnife, Weapon.WeaponType.offhandWeapon, 4f, 20) };
-		m.commonWeapons = new Weapon[0];
-		m.epicWeapons = new Weapon[0];
+			CataloguedWeapon(ItemManager.ItemName.Sword, Weapon.WeaponType.mainWeapon, 8f, 1, poor),
+			CataloguedWeapon(ItemManager.ItemName.ThrowKnife, Weapon.WeaponType.offhandWeapon, 4f, 20, poor) };
+		m.commonWeapons = new[] { CataloguedWeapon(ItemManager.ItemName.ThrowShuriken, Weapon.WeaponType.offhandWeapon, 6f, 10, common) };
+		m.epicWeapons = new[] { CataloguedWeapon(ItemManager.ItemName.BattleSword, Weapon.WeaponType.mainWeapon, 12f, 1, epic) };
 		m.questInfo = new[] { new QuestInfo { questName = Quest.QuestName.InitialQuest, questSceneLevel = 4 } };
+	}
+
+	static Item Catalogued(ItemManager.ItemName name, Item.MagicAttribute attribute, float value, Item.ShapeType shape, ItemManager.LootType quality)
+	{
+		Item it = NewItem(name, attribute, value, shape);
+		it.isConsumable = attribute != Item.MagicAttribute.notUsable;
+		it.lootType = quality;
+		catalogue[name] = it;
+		return it;
+	}
+
+	static Weapon CataloguedWeapon(ItemManager.ItemName name, Weapon.WeaponType type, float damage, int quantity, ItemManager.LootType quality)
+	{
+		Weapon w = NewWeapon(name, type, damage, quantity);
+		w.lootType = quality;
+		// An enemy that drops from this table always drops it (EnemyAI.generateLoot).
+		w.chanceToAppearOnLoot = 100;
+		catalogue[name] = w;
+		return w;
+	}
+
+	static Item Other(Item it)
+	{
+		it.itemProcedence = ItemManager.Procedence.Other;
+		it.isConsumable = false;
+		return it;
+	}
+
+	// A copy of the catalogue's item, as a chest or a scene's loot holds it.
+	static Item Loot(ItemManager.ItemName name, int quantity)
+	{
+		Item it = new Item((Item)catalogue[name]);
+		it.quantity = quantity;
+		return it;
 	}
 
 	static void Describe(ItemManager it, ItemManager.ItemName name, ItemManager.ItemType type)

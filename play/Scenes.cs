@@ -16,6 +16,10 @@ public static partial class Scenes
 		Host.RegisterBundleScene("sw.so", "newScene2");
 		Host.RegisterScene(5, "cave_scene", Level5);
 		Host.RegisterBundleScene("sc.so", "cave_scene");
+		Host.RegisterScene(6, "Scene1", Level6);
+		Host.RegisterBundleScene("sd.so", "Scene1");
+		Host.RegisterScene(7, "temple_silence", Level7);
+		Host.RegisterBundleScene("st.so", "temple_silence");
 		Host.RegisterScene(8, "lastlevel", Level8);
 		Host.RegisterBundleScene("sl.so", "lastlevel");
 		Host.RegisterBundle("pl.so", "Player", PlayerPrefab());

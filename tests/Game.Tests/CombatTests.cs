@@ -13,16 +13,6 @@ public class CombatTests : GameTest
 	static bool Plays(string clip) { return Player.animation.IsPlaying(clip); }
 	static int LootBags() { return Host.All<TouchLoot>().Count(l => l.name == "Loot_Cooper"); }
 
-	// The attack button, pressed again each time the last swing is over, until done.
-	static bool AttackUntil(System.Func<bool> done, float seconds = 20f)
-	{
-		return RunUntil(() =>
-		{
-			if (!done() && !Player.imAttackingAnim()) Tap("Attack button");
-			return done();
-		}, seconds);
-	}
-
 	// A new game, its dice seeded so every run fights the same fight.
 	static void NewGame()
 	{
@@ -457,15 +447,6 @@ public class CombatTests : GameTest
 		Assert.True((me.position - Named<Transform>("Spawn Point").position).magnitude < 0.1f);
 		Assert.False(Hero.poisoned);
 		Assert.Empty(Host.errors);
-	}
-
-	// The temple's portal (DebugLoadLevel) saves and brings the player to the final level.
-	static void ToTheFinalLevel()
-	{
-		GameManager.loadSaveGame = true;
-		Find<PauseMenu>("PauseMenu").SaveAndLoadLevel(GameManager.playerTransform.position, GameManager.playerTransform.rotation, 8);
-		Assert.True(RunUntil(() => GameObject.Find("Final Trigger") != null && GameManager.playerScript.enabled, 20f), string.Join("\n", Host.errors));
-		Host.Run(0.5f);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using com.melvofen.rogue;
@@ -143,11 +144,117 @@ public abstract class GameTest : IDisposable
 		Host.Run(0.3f);
 	}
 
+	// Talks to whoever's talk button is up (see LinesThrough).
+	protected static void TalkThrough()
+	{
+		Tap("Talk Button");
+		LinesThrough();
+	}
+
+	// Every line of the talk on screen shown at once and passed, up to the quest offer or the end.
+	protected static void LinesThrough()
+	{
+		for (int i = 0; i < 10 && Find<SpriteText>("Talking Content").OnScreen && Find<UIButton>("Accept Quest Talking Button").IsHidden(); i++)
+		{
+			Tap("Talking Content Area");
+			Tap("Next Talking Button");
+		}
+	}
+
+	// Walks up to a character and accepts the quest he offers.
+	protected static void Accept(float x, float z)
+	{
+		MoveTo(x + 10f, z);
+		MoveTo(x, z);
+		TalkThrough();
+		Tap("Accept Quest Talking Button");
+	}
+
+	// Experience enough for each level up to that one, a level at a time.
+	protected static void RaiseTo(int level)
+	{
+		Character c = Character.GetInstance();
+		while (c.level < level) GameManager.playerScript.addExperience(c.getExperienceNextLevel() - c.experience);
+	}
+
+	// Into that portal, and on through the loading scene until that level is played.
+	protected static void ThroughPortal(string portal, int level)
+	{
+		Vector3 at = GameObject.Find(portal).transform.position;
+		MoveTo(at.x, at.z);
+		Assert.True(RunUntil(() => Playing(level), 20f), string.Join("\n", Host.errors));
+		Host.Run(0.5f);
+	}
+
+	// From level 4 through the portals to the final level, the character raised to what each asks.
+	protected static void ToTheFinalLevel()
+	{
+		RaiseTo(5);
+		ThroughPortal("Cave Portal", 5);
+		ThroughPortal("Dungeon Portal", 6);
+		ThroughPortal("Temple Portal", 7);
+		ThroughPortal("Final Portal", 8);
+	}
+
+	// The loot panel comes up.
+	protected static void LootPanelOpens()
+	{
+		Assert.True(RunUntil(() => GameManager.playerScript.pauseMenuScript.lootPanelOpened, 1f));
+	}
+
+	// Waits for the loot panel and takes all it shows.
+	protected static void LootAll()
+	{
+		LootPanelOpens();
+		Tap("Loot All");
+	}
+
+	// That chest of level 4 (play/Level4Loot.cs) opened with the talk button: its loot shows.
+	protected static void OpenChest(int id)
+	{
+		Vector3 at = GameObject.Find("Chest " + id).transform.position;
+		Assert.True(WalkTo(at.x, at.z, 2f));
+		Tap("Talk Button");
+		LootPanelOpens();
+	}
+
+	// The two goblins asleep south-west of the spawn point cut down, and the player a step into
+	// where the first fell: its bag (the battle sword) opens.
+	protected static void KillTheSleepingGoblins()
+	{
+		WalkTo(-12f, -4f, 0.1f);
+		WalkTo(-12f, -9f, 0.1f);
+		Assert.True(AttackUntil(() => Host.All<EnemyAI>().Where(e => e.name.StartsWith("Sleeping Goblin")).All(e => e.state == EnemyAI.EnemyState.dead)));
+		Host.Run(1f);
+		WalkTo(-12f, -9.8f, 0.1f);
+		LootPanelOpens();
+	}
+
+	// Both the goblins' bags taken: the first's, then the second's (shurikens) from the south.
+	protected static void LootTheSleepingGoblins()
+	{
+		KillTheSleepingGoblins();
+		Tap("Loot All");
+		WalkTo(-14f, -10f);
+		WalkTo(-12f, -11.6f, 0.1f);
+		LootAll();
+	}
+
 	// The player is playing that level: a game level (a scene of a bundle, whose index reads -1)
 	// that the game loaded as levelToLoad.
 	protected static bool Playing(int level)
 	{
 		return Application.loadedLevel == -1 && GameManager.levelToLoad == level && GameManager.playerScript != null && GameManager.playerScript.enabled;
+	}
+
+	// The attack button, pressed again each time the last swing is over, until done.
+	protected static bool AttackUntil(Func<bool> done, float seconds = 20f)
+	{
+		return RunUntil(() =>
+		{
+			if (!done() && !GameManager.playerScript.imAttackingAnim()) Tap("Attack button");
+			return done();
+		}, seconds);
 	}
 
 	// Frames until the condition holds; false if it doesn't within that many seconds.

@@ -7,12 +7,6 @@ using Xunit;
 // limits, the drops that are refused, and what each purchase code grants.
 public class LootTests : GameTest
 {
-	// Level 4's loot (play/Level4Loot.cs): the bag with gold, a potion, essences, leather and two
-	// weapons, the bag with the cures, the chest anyone opens (gold and the golden key) and the
-	// chest that needs the key.
-	static readonly Vector3 bag = new Vector3(-6f, 1f, 1f), cures = new Vector3(-9f, 1f, 5f),
-		chest1 = new Vector3(-14f, 1f, 7f), chest2 = new Vector3(-16f, 1f, 0f);
-
 	static PauseMenu Menu { get { return GameManager.playerScript.pauseMenuScript; } }
 
 	// The message shown over the game, and the menu's popup (a translated error text).
@@ -20,18 +14,13 @@ public class LootTests : GameTest
 
 	static string Popup { get { UIButton p = Find<UIButton>("Popup Window"); return p.OnScreen ? p.Text : null; } }
 
-	// Walks into a bag (or an opened chest's loot) and waits for the loot panel.
-	static void WalkIntoLoot(Vector3 at)
-	{
-		Assert.True(WalkTo(at.x, at.z, 1f));
-		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));
-	}
-
-	static void NewGameWithTheBagLooted()
+	// Level 4's loot taken: chest 3's gold, potion, essences and leather, and the goblins' weapons.
+	static void NewGameWithTheLootTaken()
 	{
 		NewGameInLevel4();
-		WalkIntoLoot(bag);
+		OpenChest(3);
 		Tap("Loot All");
+		LootTheSleepingGoblins();
 	}
 
 	static bool Drag(string from, string to) { return Find<UIButton>(from).DragTo(GameObject.Find(to)); }
@@ -39,42 +28,45 @@ public class LootTests : GameTest
 	// What the phone sends once a purchase went through (a test's own call).
 	static void PhoneConfirms(string code) { GameObject.Find("PauseMenu").SendMessage("handle", code); }
 
-	// J12: the bag opens as the player walks in; a double tap takes the gold, Loot All the rest. The
-	// chest that needs the golden key stays shut without it; the other chest holds the key, which
-	// the first then uses up; Drop All leaves its content behind and the chest looted.
+	// J12: a chest opens with the talk button; a double tap takes its gold, Loot All the rest. A
+	// goblin's bag opens as the player walks in. The chest that needs the golden key stays shut
+	// without it; another chest holds the key, which the first then uses up; Drop All leaves its
+	// content behind and the chest looted.
 	[Fact]
-	public void TheBagAndTheChestsAreLootedAsThePlayerWalksInAndOpensThem()
+	public void TheChestsAndADroppedBagAreLootedAsThePlayerOpensAndWalksIn()
 	{
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
 		int gold = c.getGold();
-		WalkIntoLoot(bag);
-		Assert.Equal("Weapon " + (int)ItemManager.ItemName.BattleSword, Find<SpriteText>("Loot Item 5/Loot Title").Text);
+		OpenChest(3);
+		Assert.Equal("Item " + (int)ItemManager.ItemName.Leather, Find<SpriteText>("Loot Item 4/Loot Title").Text);
 		Tap("Loot Item 1");
 		Tap("Loot Item 1");
 		Assert.Equal(gold + 120, c.getGold());
 		Tap("Loot All");
 		Assert.False(Menu.lootPanelOpened);
 		Assert.True(c.hasItem(ItemManager.ItemName.EssencePower));
+		Assert.True(Find<ChestInfo>("Chest 3").chestLooted);
+		KillTheSleepingGoblins();
+		Assert.Equal("Weapon " + (int)ItemManager.ItemName.BattleSword, Find<SpriteText>("Loot Item 1/Loot Title").Text);
+		Tap("Loot All");
 		Assert.NotNull(c.getWeaponByName(ItemManager.ItemName.BattleSword));
 
-		Assert.True(WalkTo(chest2.x, chest2.z, 2f));
+		Assert.True(WalkTo(-16f, 0f, 2f));
 		Tap("Talk Button");
 		Assert.Equal("Text 92", Message);
 		Assert.False(Find<ChestInfo>("Chest 2").chestOpened);
 
-		Assert.True(WalkTo(chest1.x, chest1.z, 2f));
-		Tap("Talk Button");
-		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));
+		OpenChest(1);
 		Tap("Loot All");
 		Assert.Equal(gold + 170, c.getGold());
 		Assert.True(c.hasItem(ItemManager.ItemName.GoldenKey));
 		Assert.True(Find<ChestInfo>("Chest 1").chestLooted);
 
-		Assert.True(WalkTo(chest2.x, chest2.z, 2f));
+		Assert.True(WalkTo(-16f, 0f, 2f));
 		Tap("Talk Button");
 		Assert.False(c.hasItem(ItemManager.ItemName.GoldenKey));
-		Assert.True(RunUntil(() => Menu.lootPanelOpened, 1f));
+		LootPanelOpens();
 		Tap("Drop All");
 		Assert.False(Menu.lootPanelOpened);
 		Assert.True(Find<ChestInfo>("Chest 2").chestLooted);
@@ -86,12 +78,12 @@ public class LootTests : GameTest
 	// J13 with a second bag bought earlier (the phone reports it): the arrows turn the pages, a tap
 	// shows an item's info, the essences and the leather are used up for a stat point each, the
 	// potion is dragged onto the action bar, the bin refuses to delete and offers the no-ads
-	// purchase, and on the weapons tab the new sword and the shurikens are dragged into the hands.
+	// purchase, and on the weapons tab the goblins' sword and shurikens are dragged into the hands.
 	[Fact]
 	public void TheInventoryPagesShowsUsesAndEquipsByTouchAndDrag()
 	{
 		RogueMain.MarkOwned("i2");
-		NewGameWithTheBagLooted();
+		NewGameWithTheLootTaken();
 		Character c = Character.GetInstance();
 		int strength = c.strength, resistance = c.resistance;
 		Tap("Inventory Button");
@@ -100,32 +92,32 @@ public class LootTests : GameTest
 		Tap("Inventory Arrow Left");
 		Assert.Equal("1", Find<UIButton>("Inventory Current Page").Text);
 
-		Tap("Inventory Slot 4");
+		Tap("Inventory Slot 2");
 		Assert.Equal("Item " + (int)ItemManager.ItemName.EssencePower, Find<SpriteText>("Item Info Title").Text);
 		Tap("Use Or Equip");
 		Assert.Equal(strength + 1, c.strength);
 		Assert.False(c.hasItem(ItemManager.ItemName.EssencePower));
 		Tap("Inventory Button");
-		Tap("Inventory Slot 3");
+		Tap("Inventory Slot 1");
 		Tap("Use Or Equip");
 		Assert.Equal(resistance + 1, c.resistance);
 
 		Tap("Inventory Button");
-		Assert.True(Drag("Inventory Slot 5", "Slot 3"));
+		Assert.True(Drag("Inventory Slot 3", "Slot 3"));
 		Assert.Equal(ItemManager.ItemName.HealModerate, c.actionBarSlots[2].currentItemSlot.currentItem.itemName);
-		Assert.Null(c.inventoryList[4]);
-		Assert.True(Drag("Inventory Slot 1", "Recycle Bin"));
+		Assert.Null(c.inventoryList[2]);
+		Assert.True(Drag("Inventory Slot 5", "Recycle Bin"));
 		Host.Run(1.5f);
 		Assert.Equal("Error 45", Find<UIButton>("Expand Inventory Text").Text);
-		Assert.Equal(ItemManager.ItemName.ThrowShuriken, c.inventoryList[0].itemName);
+		Assert.Equal(ItemManager.ItemName.ThrowShuriken, c.inventoryList[4].itemName);
 		Tap("Expand Inventory No");
 		Tap("Close Inventory");
 
 		Tap("Character Button");
-		Assert.True(Drag("Weapon Slot 2", "Main Weapon Slot"));
+		Assert.True(Drag("Weapon Slot 1", "Main Weapon Slot"));
 		Assert.Equal(ItemManager.ItemName.BattleSword, c.mainWeapon.itemName);
-		Assert.Equal(ItemManager.ItemName.Sword, c.weaponsList[1].itemName);
-		Assert.True(Drag("Weapon Slot 1", "Offhand Weapon Slot"));
+		Assert.Equal(ItemManager.ItemName.Sword, c.weaponsList[0].itemName);
+		Assert.True(Drag("Weapon Slot 2", "Offhand Weapon Slot"));
 		Assert.Equal(ItemManager.ItemName.ThrowShuriken, c.offhandWeapon.itemName);
 		Tap("Close Player Settings");
 		Assert.Equal(1f, Time.timeScale);
@@ -139,7 +131,7 @@ public class LootTests : GameTest
 	public void DebuffsTickUntilTheirIconsUseTheCuresOrTheyWearOff()
 	{
 		NewGameInLevel4();
-		WalkIntoLoot(cures);
+		OpenChest(4);
 		Tap("Loot All");
 		Character c = Character.GetInstance();
 		PlayerMain player = GameManager.playerScript;
@@ -185,7 +177,9 @@ public class LootTests : GameTest
 	[Fact]
 	public void TheStoreSellsForGoldAndOnlyAConfirmedPurchaseGrantsAProduct()
 	{
-		NewGameWithTheBagLooted();
+		NewGameInLevel4();
+		OpenChest(3);
+		Tap("Loot All");
 		Character c = Character.GetInstance();
 		Tap("Character Button");
 		Tap("Store Tab");
@@ -306,8 +300,7 @@ public class LootTests : GameTest
 		Assert.False(c.canAddOnActionBarSlot(heal, 1));
 
 		c.offhandWeapon = new Weapon((Weapon)Menu.storeItem[2].getItem()) { quantity = 995 };
-		WalkIntoLoot(bag);
-		Tap("Loot All");
+		LootTheSleepingGoblins();
 		Assert.Equal("Text 31", Message);
 		Assert.True(Menu.lootPanelOpened);
 		Assert.Equal(995, c.offhandWeapon.quantity);
@@ -334,9 +327,9 @@ public class LootTests : GameTest
 	[Fact]
 	public void RefusedDropsLeaveEverythingWhereItWas()
 	{
-		NewGameWithTheBagLooted();
+		NewGameWithTheLootTaken();
 		Character c = Character.GetInstance();
-		WalkIntoLoot(cures);
+		OpenChest(4);
 		Assert.True(Drag("Loot Item 1", "Slot 3"));
 		Assert.Equal(ItemManager.ItemName.none, c.actionBarSlots[2].currentItemSlot.currentItem.itemName);
 		Assert.Equal("Item " + (int)ItemManager.ItemName.Antidote, Find<SpriteText>("Loot Item 1/Loot Title").Text);
@@ -346,35 +339,35 @@ public class LootTests : GameTest
 
 		Tap("Inventory Button");
 		Assert.Equal(ItemManager.ItemName.Crystal, c.inventoryList[5].itemName);
-		Assert.True(Drag("Inventory Slot 1", "Slot 2"));
+		Assert.True(Drag("Inventory Slot 5", "Slot 2"));
 		Assert.True(Drag("Inventory Slot 6", "Slot 3"));
-		Assert.True(Drag("Inventory Slot 5", "Slot 1"));
+		Assert.True(Drag("Inventory Slot 3", "Slot 1"));
 		Assert.Equal(ItemManager.ItemName.MinorHeal, c.actionBarSlots[1].currentItemSlot.currentItem.itemName);
 		Assert.Equal(ItemManager.ItemName.none, c.actionBarSlots[2].currentItemSlot.currentItem.itemName);
 		Assert.Equal(ItemManager.ItemName.Vanish, c.actionBarSlots[0].currentItemSlot.currentItem.itemName);
-		Assert.Equal(ItemManager.ItemName.ThrowShuriken, c.inventoryList[0].itemName);
-		Assert.Equal(ItemManager.ItemName.HealModerate, c.inventoryList[4].itemName);
+		Assert.Equal(ItemManager.ItemName.ThrowShuriken, c.inventoryList[4].itemName);
+		Assert.Equal(ItemManager.ItemName.HealModerate, c.inventoryList[2].itemName);
 
-		Assert.True(Drag("Inventory Slot 3", "Recycle Bin"));
+		Assert.True(Drag("Inventory Slot 1", "Recycle Bin"));
 		Assert.Equal("Error 45", Find<UIButton>("Expand Inventory Text").Text);
 		Tap("Expand Inventory Yes");
 		Host.Step();
 		Assert.Equal("Error 2", Popup);
 		Tap("Popup OK");
 		Host.Run(1.5f);
-		Assert.Equal(ItemManager.ItemName.Leather, c.inventoryList[2].itemName);
+		Assert.Equal(ItemManager.ItemName.Leather, c.inventoryList[0].itemName);
 		PhoneConfirms("100");
 		Tap("Popup OK");
-		Assert.True(Drag("Inventory Slot 3", "Recycle Bin"));
+		Assert.True(Drag("Inventory Slot 1", "Recycle Bin"));
 		Host.Run(0.2f);
-		Assert.Null(c.inventoryList[2]);
+		Assert.Null(c.inventoryList[0]);
 		Assert.False(c.hasItem(ItemManager.ItemName.Leather));
 		Tap("Close Inventory");
 
 		Tap("Character Button");
-		Assert.True(Drag("Weapon Slot 2", "Offhand Weapon Slot"));
+		Assert.True(Drag("Weapon Slot 1", "Offhand Weapon Slot"));
 		Assert.Equal(ItemManager.ItemName.ThrowKnife, c.offhandWeapon.itemName);
-		Assert.Equal(ItemManager.ItemName.BattleSword, c.weaponsList[1].itemName);
+		Assert.Equal(ItemManager.ItemName.BattleSword, c.weaponsList[0].itemName);
 		Assert.Empty(Host.errors);
 	}
 

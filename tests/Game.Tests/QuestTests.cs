@@ -379,23 +379,6 @@ public class QuestTests : GameTest
 
 	// ---- steps ----
 
-	// Talks to whoever's talk button is up (see LinesThrough).
-	static void TalkThrough()
-	{
-		Tap("Talk Button");
-		LinesThrough();
-	}
-
-	// Every line of the talk on screen shown at once and passed, up to the quest offer or the end.
-	static void LinesThrough()
-	{
-		for (int i = 0; i < 10 && Find<SpriteText>("Talking Content").OnScreen && Find<UIButton>("Accept Quest Talking Button").IsHidden(); i++)
-		{
-			Tap("Talking Content Area");
-			Tap("Next Talking Button");
-		}
-	}
-
 	// Save and Exit from the pause menu; the game started again and continued.
 	void SaveExitAndContinue()
 	{
@@ -409,13 +392,4 @@ public class QuestTests : GameTest
 	}
 
 	static QuestManager Manager(Quest.QuestName name) { return Find<QuestManager>("Quest " + (int)name); }
-
-	// Walks up to a character and accepts the quest he offers.
-	static void Accept(float x, float z)
-	{
-		MoveTo(x + 10f, z);
-		MoveTo(x, z);
-		TalkThrough();
-		Tap("Accept Quest Talking Button");
-	}
 }

@@ -38,6 +38,8 @@ public class SaveTests : GameTest
 			"spells " + string.Join(",", c.currentSpells.Select(item)),
 			"quest " + c.currentQuest.questName + " " + string.Join(",", c.currentQuests.Select(q => q == null ? "-" : q.questName + ":" + q.questObjectiveAccomplished)),
 			"checkpoints " + string.Join(",", c.checkpoints.Select(p => p.Key)),
+			"chests " + string.Join(",", c.myChests.Select(h => h.chestId + (h.wasLooted ? " looted" : " " + string.Join(" ", h.chestContent.Select(item))))),
+			"loot " + string.Join(",", GameObject.Find("LootPool").GetComponentsInChildren<TouchLoot>().Select(l => l.getPosition() + ":" + string.Join(" ", l.itemLoot.Select(item)))),
 			"at " + GameManager.playerTransform.position + " " + GameManager.playerTransform.eulerAngles);
 	}
 
@@ -61,27 +63,32 @@ public class SaveTests : GameTest
 	}
 
 	// Save and Exit, the game started again and continued: the same player in the same place of the
-	// same level, with what the level kept (the checkpoint reached).
+	// same level, with what he looted and equipped, and with what the level kept (the checkpoint
+	// reached, the chest emptied, the bag left where it dropped).
 	[Fact]
 	public void SaveAndExitThenContinueAfterARestartGivesBackThePlayerAndTheLevel()
 	{
+		UnityEngine.Random.seed = 3;
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
-		MoveTo(40f, 0f);
-		c.addGold(1000);
-		Tap("Menu Button");
-		Tap("Settings Button 3");
-		Tap("Store Slot 1");
-		Tap("Store Buy");
-		Tap("Popup OK");
-		Tap("Store Slot 4");
-		Tap("Store Buy");
-		Tap("Popup OK");
+		OpenChest(3);
+		Tap("Loot All");
+		// Chest 1's golden key taken, its gold left in it; the goblins' bags: the battle sword taken,
+		// the shurikens left lying.
+		OpenChest(1);
+		Tap("Loot Item 2");
+		Tap("Loot Item 2");
+		KillTheSleepingGoblins();
+		Tap("Loot All");
+		WalkTo(-12f, -4f);
+		Tap("Character Button");
+		Assert.True(Find<UIButton>("Weapon Slot 1").DragTo(GameObject.Find("Main Weapon Slot")));
 		Tap("Close Player Settings");
+		MoveTo(40f, 0f);
 		GameManager.playerScript.addExperience(1600f);
 		MoveTo(100f, -25f, 30f);
-		Assert.Equal(ItemManager.ItemName.Broadsword, c.mainWeapon.itemName);
-		Assert.Equal(ItemManager.ItemName.HealModerate, c.inventoryList[1].itemName);
+		Assert.Equal(ItemManager.ItemName.BattleSword, c.mainWeapon.itemName);
+		Assert.True(c.hasItem(ItemManager.ItemName.HealModerate) && c.hasItem(ItemManager.ItemName.GoldenKey));
 		Assert.Equal(2, c.level);
 
 		Tap("Menu Button");
@@ -121,26 +128,25 @@ public class SaveTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// The portal refuses a character below its level; then it counts the cave quest, saves and
-	// takes the player through the loading scene to the cave's spawn point. The cave's exit
-	// brings the player back to the portal's return point.
+	// The scout offers the cave quest; the portal refuses a character below its level, then counts
+	// the quest, saves the player at its return point (though he came facing its way) and takes him
+	// through the loading scene to the cave's spawn point; the cave's exit brings him back there.
+	// From the cave each portal leads on, as his level allows, to the dungeon, the temple and the
+	// final level.
 	[Fact]
-	public void APortalRefusesALowLevelThenSavesAndTakesThePlayerToTheCaveAndBack()
+	public void TheScoutsQuestAndThePortalsLeadToTheCaveAndBackThenOnToTheFinalLevel()
 	{
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
-		// The cave quest, as a character hands it out.
-		Assert.True(c.addQuest(Find<QuestManager>("Quest " + (int)Quest.QuestName.GoToTheCave).currentQuest));
-		MoveTo(70f, -70f, 180f);
+		Accept(59.8f, -60f);
+		Assert.True(c.iveQuestName(Quest.QuestName.GoToTheCave));
+		MoveTo(70f, -70f);
 		Assert.Equal("Text 68 2", Find<SpriteText>("Error Text No Border").Text);
 		Assert.True(Playing(4));
 
 		MoveTo(70f, -50f);
-		GameManager.playerScript.addExperience(1500f);
-		MoveTo(70f, -70f, 180f);
-		Assert.True(RunUntil(() => Application.loadedLevel == 2, 3f), string.Join("\n", Host.errors));
-		Assert.True(RunUntil(() => Playing(5), 20f), string.Join("\n", Host.errors));
-		Host.Run(0.5f);
+		RaiseTo(2);
+		ThroughPortal("Cave Portal", 5);
 		Assert.Equal(new Vector3(0f, 1f, 0f), GameManager.playerTransform.position);
 		Assert.True(c.hasCompletedQuest(Quest.QuestName.GoToTheCave));
 		Assert.Equal(50, c.getGold());
@@ -148,12 +154,12 @@ public class SaveTests : GameTest
 		Assert.Equal(5, save.currentLevel);
 		Assert.Equal(new Vector3(70f, 1f, -64f), (Vector3)save.world.playerTransformPos);
 
-		MoveTo(0f, -15f, 180f);
-		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
-		Host.Run(0.5f);
+		ThroughPortal("Cave Exit", 4);
 		Assert.Equal(new Vector3(70f, 1f, -64f), GameManager.playerTransform.position);
-		Assert.Equal(0f, GameManager.playerTransform.eulerAngles.y, 3);
 		Assert.Equal(4, SavedGame().currentLevel);
+
+		ToTheFinalLevel();
+		Assert.Equal(8, SavedGame().currentLevel);
 		Assert.Empty(Host.errors);
 	}
 
