@@ -140,19 +140,19 @@ public static partial class Scenes
 		JulienDuel();
 	}
 
-	// The duel with Julien, east of the archer (his quest comes from the story elsewhere; he has no
-	// talk sphere here): taking it (Doppelgangers) switches on its activator "Julien Duel"
-	// (JulienDopple), which puts the doppelganger's spawner where Julien stands, hides him and
-	// spawns his double to fight; the spawner coming on (PrepareDoppleg) sends his second away.
-	// The double's death completes the quest.
+	// The duel with Julien, east of the archer: he offers his quest (Doppelgangers), whose area lies
+	// north of him, clear of his talk sphere (which a trigger overlapping it would set off). Taking
+	// it switches on its activator "Julien Duel" (JulienDopple), which puts the doppelganger's
+	// spawner where Julien stands, hides him and spawns his double to fight; the spawner coming on
+	// (PrepareDoppleg) sends his second away. The double's death completes the quest.
 	static void JulienDuel()
 	{
-		QuestManager duel = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.Doppelgangers, Quest.QuestGroup.MainQuest, new Vector3(50f, 0f, -30f), 1, ItemManager.ItemName.Experience, 150);
+		QuestManager duel = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.Doppelgangers, Quest.QuestGroup.MainQuest, new Vector3(50f, 0f, -22f), 1, ItemManager.ItemName.Experience, 150);
 		// Made switched off and woken at the end, as the scene wakes its characters.
 		GameObject place = Obj("Julien's Duel");
 		place.SetActive(false);
 		Transform at = place.transform;
-		NPCScript julien = Npc("Julien", at, new Vector3(50f, 1f, -30f), 10, false);
+		NPCScript julien = Npc("Julien", at, new Vector3(50f, 1f, -30f), 10);
 		duel.currentQuest.linkedNPC = julien;
 		julien.GetComponent<NPCConversation>().conversation = new[] { Talk("NP", 70, Offer(duel)) };
 		NPCScript second = Npc("Julien's Second", at, new Vector3(53f, 1f, -30f), 11, false);

@@ -193,16 +193,23 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// Julien's quest taken, the duel starts (JulienDopple): his double stands where he stood and
-	// fights, his second steps away (PrepareDoppleg); the double's death completes the quest.
+	// Julien's quest taken by talking to him, the duel starts (JulienDopple): his double stands
+	// where he stood and fights, his second steps away (PrepareDoppleg); the double's death
+	// completes the quest.
 	[Fact]
 	public void TakingJuliensQuestPutsHisDoubleInHisPlaceToDuel()
 	{
 		NewGame();
-		WalkTo(46f, -30f);
-		Quest duel = Find<QuestManager>("Quest " + (int)Quest.QuestName.Doppelgangers).currentQuest;
-		Assert.True(Hero.addQuest(duel));
-		duel.activateObjects(true);
+		WalkTo(40f, -24f);
+		WalkTo(47.8f, -30f, 0.2f);
+		Tap("Talk Button");
+		for (int i = 0; i < 10 && Find<UIButton>("Accept Quest Talking Button").IsHidden(); i++)
+		{
+			Tap("Talking Content Area");
+			Tap("Next Talking Button");
+		}
+		Tap("Accept Quest Talking Button");
+		Assert.True(Hero.iveQuestName(Quest.QuestName.Doppelgangers));
 		Host.Step();
 		Assert.Null(GameObject.Find("Julien"));
 		Assert.Null(GameObject.Find("Julien's Second"));
