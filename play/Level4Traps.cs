@@ -114,7 +114,7 @@ public static partial class Scenes
 			vanish, speed,
 			Skill(ItemManager.ItemName.ShadowStrike, shadows, 2, 0f, 0f, 0f), Improvement(ItemManager.ItemName.VanishImproved, vanish, 2),
 			Improvement(ItemManager.ItemName.SpeedImproved, speed, 3), disruption, Improvement(ItemManager.ItemName.DarkDisruptionImproved, disruption, 3),
-			servant, Improvement(ItemManager.ItemName.DarkServantImproved, servant, 4), Skill(ItemManager.ItemName.BlackHoleSpell, shadows, 4, 30f, 5f, 40f),
+			servant, Improvement(ItemManager.ItemName.DarkServantImproved, servant, 4),
 			damageTrap, totem,
 			poisonTrap, curseTrap,
 			iceTrap, Improvement(ItemManager.ItemName.DamageTrapImproved, damageTrap, 3), Improvement(ItemManager.ItemName.TotemSlowDownImproved, totem, 3),

@@ -280,7 +280,7 @@ public static partial class Scenes
 				new[] { ItemManager.ItemName.Vanish, ItemManager.ItemName.Speed },
 				new[] { ItemManager.ItemName.ShadowStrike, ItemManager.ItemName.VanishImproved },
 				new[] { ItemManager.ItemName.SpeedImproved, ItemManager.ItemName.DarkDisruption, ItemManager.ItemName.DarkDisruptionImproved },
-				new[] { ItemManager.ItemName.DarkServant, ItemManager.ItemName.DarkServantImproved, ItemManager.ItemName.BlackHoleSpell } },
+				new[] { ItemManager.ItemName.DarkServant, ItemManager.ItemName.DarkServantImproved } },
 			new[] {
 				new[] { ItemManager.ItemName.DamageTrap, ItemManager.ItemName.TotemSlowDown },
 				new[] { ItemManager.ItemName.PoisonTrap, ItemManager.ItemName.CurseTrap },
