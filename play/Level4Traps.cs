@@ -2,7 +2,8 @@
 // checkpoint 1 and south of the town:
 // - a goblin asleep at (28, 10), what the spells and placed traps of the skill tree act on (it wakes
 //   when hit);
-// - two traps on the ground that rearm (a spike trap and a poison trap), disarmed by touch;
+// - three traps on the ground that rearm (a spike trap, a poison trap and an ice trap), disarmed by
+//   touch;
 // - the trapper, who asks the player to disarm the goblins' two traps (quest TrapsGoblins): one
 //   disarmed by touch, one with the action button; they show while the quest runs;
 // - the rolling death sphere, let loose when the player steps by its lair at (32, 34): it rolls east
@@ -20,6 +21,7 @@ public static partial class Scenes
 
 		GroundTrap("Spike Trap", glade, new Vector3(20f, 0f, 22f), Trap.TypeTrap.damage, 10f, 40, 1);
 		GroundTrap("Poison Trap", glade, new Vector3(26f, 0f, 22f), Trap.TypeTrap.poison, 8f, 40, 2);
+		GroundTrap("Ice Trap", glade, new Vector3(32f, 0f, 22f), Trap.TypeTrap.ice, 8f, 40, 3);
 
 		// The trapper's quest: the goblins' two traps, on while the quest runs.
 		QuestManager quest = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.TrapsGoblins, Quest.QuestGroup.TrapsGoblins, new Vector3(23f, 0f, 28f), 2, ItemManager.ItemName.Experience, 80);

@@ -163,12 +163,19 @@ public class LootTests : GameTest
 		Tap("Slot 2");
 		Assert.Equal(System.Math.Min(c.maxHealth, health - 6f + 25f), c.health);
 
-		player.startIce(false);
+		// The ice trap in the glade freezes, and again once rearmed (within 120 s, waited at two
+		// frames a second).
+		MoveTo(32f, 22f);
 		Assert.Equal("Text 131", Message);
 		Tap("Freeze");
 		Assert.False(c.ice);
 		Assert.False(c.hasItem(ItemManager.ItemName.IceBreaking));
-		player.startIce(false);
+		MoveTo(32f, 18f);
+		float step = Host.stepSeconds;
+		Host.stepSeconds = 0.5f;
+		try { Assert.True(RunUntil(() => GameObject.Find("Trap Glade/Ice Trap/Trap Mesh") != null, 125f)); }
+		finally { Host.stepSeconds = step; }
+		MoveTo(32f, 22f);
 		Tap("Freeze");
 		Assert.Equal("Error 37", Popup);
 		Tap("Popup OK");
