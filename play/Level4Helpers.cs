@@ -40,15 +40,12 @@ public static partial class Scenes
 		body.gameObject.AddComponent<SkinnedMeshRenderer>();
 		body.gameObject.AddComponent<OptimizeShadow>();
 
-		// Once quest 1 is done, the road past its place is cleared of the fallen tree (an object
-		// the quest switches on for good).
+		// The fallen tree blocks the road past quest 1's place while that quest is open: one of its
+		// activators, switched off once it is done.
 		QuestManager quest1 = GameObject.Find("Quests/Quest 1").GetComponent<QuestManager>();
 		GameObject fallenTree = Add<MeshRenderer>("Fallen Tree").gameObject;
 		fallenTree.transform.position = new Vector3(70f, 0f, 30f);
-		GameObject clearRoad = Obj("Clear Road", quest1.transform);
-		clearRoad.AddComponent<ActivateGameObject>().thisGameObject = fallenTree;
-		clearRoad.SetActive(false);
-		quest1.otherActivatorsAlwaysEnabled = Append(quest1.otherActivatorsAlwaysEnabled, clearRoad);
+		quest1.activators = Append(quest1.activators, fallenTree);
 
 		// Debug helpers: the quest advancer up to the cave quest, ticked on by hand in the editor
 		// (off here); and a teleporter.

@@ -155,6 +155,14 @@ public class PauseMenuTests : GameTest
 		Assert.Equal(new[] { 7, 7, 3, 3 }, new[] { character.level, character.strength, character.dexterity, character.resistance });
 		Assert.True(character.hasCompletedQuest(Quest.QuestName.InitialQuest));
 		Assert.Equal(Quest.QuestName.GoToTheCave, character.currentQuest.questName);
+		// Quest 1 done, its fallen tree is gone from the level loaded again.
+		Tap("Menu Button");
+		Tap("Settings Button 5");
+		Assert.True(RunUntil(() => Host.quitRequested, 5f));
+		Restart();
+		Continue();
+		Assert.True(RunUntil(() => Playing(4), 20f));
+		Host.Run(1f);
 		Assert.Null(GameObject.Find("Fallen Tree"));
 
 		Walk(new Vector2(0.83f, 0.55f), 2.6f);

@@ -374,6 +374,8 @@ public class QuestTests : GameTest
 		Assert.True(GameObject.Find("Ring QuestObject 2") != null);
 		Assert.True(c.hasCompletedQuest(Quest.QuestName.Graveyard));
 		Assert.True(GameObject.Find("Graveyard Doors Opened") != null);
+		// Quest 1 still open, its fallen tree still blocks the road.
+		Assert.True(GameObject.Find("Fallen Tree") != null);
 		Assert.Empty(Host.errors);
 	}
 
