@@ -25,14 +25,14 @@ public partial class PlayerMain : MonoBehaviour
             // threshold of 100 leaves 30.
             remainExperience = ((int)newExperience) - ((int)Character.GetInstance().getExperienceNextLevel());
 
-            // Each pass adds one level and spends its cost while enough is left. The cap check
-            // keeps the loop from running past MAX_PLAYER_LEVEL.
+            // Each pass adds one level and spends the next one's cost while enough is left. The cap
+            // check keeps the loop from running past MAX_PLAYER_LEVEL.
             for (;;)
             {
                 level++;
                 levelsGained++;
 
-                int experienceForNextLevel = Character.GetInstance().getExperienceForLevel(level);
+                int experienceForNextLevel = Character.GetInstance().getExperienceForLevel(level + 1);
 
                 // The comparison is strict, so leftover equal to the next level's cost stops the
                 // loop and stays as experience instead of granting that level.

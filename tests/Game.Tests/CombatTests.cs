@@ -342,7 +342,8 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// The table (level 1 needs 1500, level 39 15750, past the end the last entry), +5 health, +1
+	// The table (level 1 needs 1500, level 2 3000, level 39 15750, past the end the last entry; 3001
+	// at level 1 is level 2 with 1501 left), +5 health, +1
 	// strength and a skill point a level, dexterity and resistance on even levels only, and
 	// nothing past level 40.
 	[Fact]
@@ -352,8 +353,8 @@ public class CombatTests : GameTest
 		Assert.Equal(1500f, Hero.getExperienceNextLevel());
 		Player.addExperience(1499f);
 		Assert.Equal(1, Hero.level);
-		Player.addExperience(1f);
-		Assert.Equal(2, Hero.level);
+		Player.addExperience(1502f);
+		Assert.Equal(new[] { 2f, 1501f }, new[] { (float)Hero.level, Hero.experience });
 		int dexterity = Hero.dexterity;
 		float health = Hero.health;
 		Assert.Equal(3000f, Hero.getExperienceNextLevel());
