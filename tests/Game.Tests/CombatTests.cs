@@ -183,16 +183,23 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// Julien's quest taken, the duel starts (JulienDopple): his double stands where he stood and
-	// fights, his second steps away (PrepareDoppleg); the double's death completes the quest.
+	// Julien's quest taken by talking to him, the duel starts (JulienDopple): his double stands
+	// where he stood and fights, his second steps away (PrepareDoppleg); the double's death
+	// completes the quest.
 	[Fact]
 	public void TakingJuliensQuestPutsHisDoubleInHisPlaceToDuel()
 	{
 		NewGame();
-		WalkTo(46f, -30f);
-		Quest duel = Find<QuestManager>("Quest " + (int)Quest.QuestName.Doppelgangers).currentQuest;
-		Assert.True(Hero.addQuest(duel));
-		duel.activateObjects(true);
+		WalkTo(40f, -24f);
+		WalkTo(47.8f, -30f, 0.2f);
+		Tap("Talk Button");
+		for (int i = 0; i < 10 && Find<UIButton>("Accept Quest Talking Button").IsHidden(); i++)
+		{
+			Tap("Talking Content Area");
+			Tap("Next Talking Button");
+		}
+		Tap("Accept Quest Talking Button");
+		Assert.True(Hero.iveQuestName(Quest.QuestName.Doppelgangers));
 		Host.Step();
 		Assert.Null(GameObject.Find("Julien"));
 		Assert.Null(GameObject.Find("Julien's Second"));
@@ -325,7 +332,8 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// The table (level 1 needs 1500, level 39 15750, past the end the last entry), +5 health, +1
+	// The table (level 1 needs 1500, level 2 3000, level 39 15750, past the end the last entry; 3001
+	// at level 1 is level 2 with 1501 left), +5 health, +1
 	// strength and a skill point a level, dexterity and resistance on even levels only, and
 	// nothing past level 40.
 	[Fact]
@@ -335,8 +343,8 @@ public class CombatTests : GameTest
 		Assert.Equal(1500f, Hero.getExperienceNextLevel());
 		Player.addExperience(1499f);
 		Assert.Equal(1, Hero.level);
-		Player.addExperience(1f);
-		Assert.Equal(2, Hero.level);
+		Player.addExperience(1502f);
+		Assert.Equal(new[] { 2f, 1501f }, new[] { (float)Hero.level, Hero.experience });
 		int dexterity = Hero.dexterity;
 		float health = Hero.health;
 		Assert.Equal(3000f, Hero.getExperienceNextLevel());
