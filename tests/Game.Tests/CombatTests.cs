@@ -192,12 +192,7 @@ public class CombatTests : GameTest
 		NewGame();
 		WalkTo(40f, -24f);
 		WalkTo(47.8f, -30f, 0.2f);
-		Tap("Talk Button");
-		for (int i = 0; i < 10 && Find<UIButton>("Accept Quest Talking Button").IsHidden(); i++)
-		{
-			Tap("Talking Content Area");
-			Tap("Next Talking Button");
-		}
+		TalkThrough();
 		Tap("Accept Quest Talking Button");
 		Assert.True(Hero.iveQuestName(Quest.QuestName.Doppelgangers));
 		Host.Step();
