@@ -1,14 +1,29 @@
-// Level 5, "cave_scene" (bundle sc.so): the cave, with its way out to the overworld and on to the
-// dungeon (for characters of level 3 and up).
+// Levels 5 to 7 in their plainest form, each with its way back and a portal on (Passage): the cave,
+// "cave_scene" (bundle sc.so), back to the overworld and on to the dungeon for characters of level 3
+// and up; the dungeon, "Scene1" (bundle sd.so), on to the temple from level 4; the temple,
+// "temple_silence" (bundle st.so), on to the final level from level 5.
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static void Level5()
 	{
-		QuestObject(LevelBasics(new Vector3(0f, 1f, 30f)), Quest.QuestName.FindCrystalStone, new Vector3(0f, 0f, 60f)).currentQuest.questSceneLevel = 5;
-		Portal("Cave Exit", new Vector3(0f, 1f, -15f), (int)GameManager.Scenes.OverWorld, 0, new Vector3(0f, 1f, -10f), 0f);
-		Portal("Dungeon Portal", new Vector3(15f, 1f, 0f), (int)GameManager.Scenes.Dungeon, 3, new Vector3(10f, 1f, 0f), 270f);
+		Transform quests = Passage("Cave Exit", GameManager.Scenes.OverWorld, "Dungeon Portal", GameManager.Scenes.Dungeon, 3);
+		QuestObject(quests, Quest.QuestName.FindCrystalStone, new Vector3(0f, 0f, 60f)).currentQuest.questSceneLevel = 5;
+	}
+
+	static void Level6() { Passage("Dungeon Exit", GameManager.Scenes.Cave, "Temple Portal", GameManager.Scenes.Temple, 4); }
+
+	static void Level7() { Passage("Temple Exit", GameManager.Scenes.Dungeon, "Final Portal", GameManager.Scenes.FinalBoss, 5); }
+
+	// The level's basics, the way back south of the spawn point and the portal on east of it (each
+	// with its return point in front of it); returns the quests' parent.
+	static Transform Passage(string exit, GameManager.Scenes back, string portal, GameManager.Scenes next, int levelRequired)
+	{
+		Transform quests = LevelBasics(new Vector3(0f, 1f, 30f));
+		Portal(exit, new Vector3(0f, 1f, -15f), (int)back, 0, new Vector3(0f, 1f, -10f), 0f);
+		Portal(portal, new Vector3(15f, 1f, 0f), (int)next, levelRequired, new Vector3(10f, 1f, 0f), 270f);
+		return quests;
 	}
 
 	// What PlayerMain.OnLevelWasLoaded finds on a level: the ground, the spawn point, a checkpoint,

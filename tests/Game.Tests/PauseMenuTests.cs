@@ -242,11 +242,8 @@ public class PauseMenuTests : GameTest
 	{
 		NewGameInLevel4();
 		Assert.Null(Find<Camera>("Minimap Camera").GetComponent<DisableFog>());
-		GameManager.levelToLoad = 5;
-		Application.LoadLevel(2);
-		Assert.True(RunUntil(() => Application.loadedLevel == 2));
-		Assert.True(RunUntil(() => Playing(5), 20f), string.Join("\n", Host.errors));
-		Host.Step();
+		RaiseTo(2);
+		ThroughPortal("Cave Portal", 5);
 		Camera minimap = Find<Camera>("Minimap Camera");
 		Assert.Equal(30f, minimap.transform.position.y);
 		Assert.Equal(150f, minimap.orthographicSize);
