@@ -316,7 +316,7 @@ public static partial class Scenes
 	// experience (what loot drops as items[0], what quests reward) and the golden key and the crystal
 	// (which no enemy drops) are other items; the store's are its own (PauseMenuRig). Loot holds
 	// copies (Loot). An item's icon and translation ids are its ItemName value.
-	static readonly Dictionary<ItemManager.ItemName, ItemManager> catalogue = new Dictionary<ItemManager.ItemName, ItemManager>();
+	static readonly Dictionary<ItemManager.ItemName, Item> catalogue = new Dictionary<ItemManager.ItemName, Item>();
 
 	static void ItemCatalogue(Managers m)
 	{
@@ -362,7 +362,6 @@ public static partial class Scenes
 		w.lootType = quality;
 		// An enemy that drops from this table always drops it (EnemyAI.generateLoot).
 		w.chanceToAppearOnLoot = 100;
-		catalogue[name] = w;
 		return w;
 	}
 
@@ -376,7 +375,7 @@ public static partial class Scenes
 	// A copy of the catalogue's item, as a chest or a scene's loot holds it.
 	static Item Loot(ItemManager.ItemName name, int quantity)
 	{
-		Item it = new Item((Item)catalogue[name]);
+		Item it = new Item(catalogue[name]);
 		it.quantity = quantity;
 		return it;
 	}
