@@ -1,7 +1,7 @@
 // Level 4: enemies, spawners and what fighting needs. Everything here lies south of the spawn point
 // (z < 0), off the road east to checkpoint 1: a safe zone round the spawn point, the guard camp,
-// two goblins asleep, the goblin ambush (EnemySpawner), the guard post (SingleSpawner), the golden
-// knight, the watch tower, the crusader's shrine, the dragon's pass, the dragon's lair and the
+// two goblins asleep, the goblin ambush (EnemySpawner) and the hunter who offers its kill quest,
+// the guard post (SingleSpawner), the golden knight, the watch tower, the crusader's shrine, the dragon's pass, the dragon's lair and the
 // undead knight by checkpoint 1, the goblin archer on its rise. Enemies have their origin at their feet. CombatPrefabs fills the
 // pools ("Enemies", "Effects", "Weapons") with what fighting spawns (PlayerRig calls it where it
 // builds them); PhysicsLayers is the project's layer collision matrix (Scenes.Register sets it).
@@ -49,9 +49,13 @@ public static partial class Scenes
 		ambush.maxEnemiesAlive = 2;
 		ambush.spawnFirstTime = true;
 
-		// The ambush's kill quest (two goblins): its activator links the ambush to it while the
-		// quest runs (LinkQuestToDynamicEnemies), so the goblins it spawns count.
+		// The ambush's kill quest (two goblins), offered by the hunter north of it: its activator
+		// links the ambush to it while the quest runs (LinkQuestToDynamicEnemies), so the goblins it
+		// spawns count.
 		QuestManager hunt = SideQuest(GameObject.Find("Quests").transform, Quest.QuestName.KillSpiders, Quest.QuestGroup.Spiders, new Vector3(20f, 0f, -20f), 2, ItemManager.ItemName.Experience, 70);
+		NPCScript hunter = Npc("Goblin Hunter", null, new Vector3(24f, 1f, -8f), 13);
+		hunt.currentQuest.linkedNPC = hunter;
+		hunter.GetComponent<NPCConversation>().conversation = new[] { Talk("NP", 84, Offer(hunt)), Talk("N", 86) };
 		GameObject linker = Obj("Ambush Quest Link");
 		linker.SetActive(false);
 		LinkQuestToDynamicEnemies link = linker.AddComponent<LinkQuestToDynamicEnemies>();

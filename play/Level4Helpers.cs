@@ -40,8 +40,8 @@ public static partial class Scenes
 		body.gameObject.AddComponent<SkinnedMeshRenderer>();
 		body.gameObject.AddComponent<OptimizeShadow>();
 
-		// The fallen tree blocks the road past quest 1's place while that quest is open: one of its
-		// activators, switched off once it is done.
+		// The fallen tree stands by the road past quest 1's place while that quest is open: one of
+		// its activators, switched off once it is done.
 		QuestManager quest1 = GameObject.Find("Quests/Quest 1").GetComponent<QuestManager>();
 		GameObject fallenTree = Add<MeshRenderer>("Fallen Tree").gameObject;
 		fallenTree.transform.position = new Vector3(70f, 0f, 30f);
@@ -98,6 +98,7 @@ public static partial class Scenes
 
 		AudioSource fountain = Add<AudioSource>("Fountain");
 		fountain.transform.position = new Vector3(28f, 1f, 49f);
+		fountain.gameObject.tag = "sound";
 		fountain.clip = new AudioClip { name = "Fountain" };
 		fountain.enabled = false;
 		SphereCollider heard = Add<SphereCollider>("Fountain Range", fountain.transform);

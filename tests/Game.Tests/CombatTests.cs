@@ -165,15 +165,15 @@ public class CombatTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// The ambush's kill quest, once taken, links the ambush (LinkQuestToDynamicEnemies): the goblin
-	// it spawns counts toward the quest's two kills.
+	// The ambush's kill quest, taken from the hunter, links the ambush (LinkQuestToDynamicEnemies):
+	// the goblin it spawns counts toward the quest's two kills.
 	[Fact]
 	public void AnAmbushGoblinCountsForTheKillQuestLinkedToTheAmbush()
 	{
 		NewGame();
+		Accept(21.8f, -8f);
+		Assert.True(Hero.iveQuestName(Quest.QuestName.KillSpiders));
 		Quest hunt = Find<QuestManager>("Quest " + (int)Quest.QuestName.KillSpiders).currentQuest;
-		Assert.True(Hero.addQuest(hunt));
-		hunt.activateObjects(true);
 		WalkTo(20f, -17f);
 		Assert.True(RunUntil(() => Hero.health < Hero.maxHealth, 12f));
 		Tap("Target button");

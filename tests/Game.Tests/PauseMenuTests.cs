@@ -136,6 +136,7 @@ public class PauseMenuTests : GameTest
 		Assert.Equal(new[] { 0.8f, 60f }, new[] { body.stepOffset, body.slopeLimit });
 		Assert.True(RunUntil(() => town.isPlaying && town.volume >= 0.5f && !background.isPlaying, 10f));
 		Assert.True(Find<AudioSource>("Fountain").isPlaying);
+		Assert.Equal(0.5f, Find<AudioSource>("Fountain").volume, 4);
 		Assert.False(GameObject.Find("Town House Roof").GetComponent<Renderer>().enabled);
 
 		Walk(new Vector2(-toTown.x, -toTown.y), 3f);
