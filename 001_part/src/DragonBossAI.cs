@@ -815,7 +815,13 @@ public class DragonBossAI : EnemyAI
             }
         }       
 
-        dragonLandPos[rndPos].GetComponent<SphereCollider>().enabled = true;
+        SphereCollider _landCollider = dragonLandPos[rndPos].GetComponent<SphereCollider>();
+
+        if (_landCollider != null)
+        {
+            _landCollider.enabled = true;
+        }
+
         target = dragonLandPos[rndPos];
        
         // Fly towards the target location.
@@ -842,7 +848,10 @@ public class DragonBossAI : EnemyAI
         capsuleCollider.isTrigger = false;
         makeImmune(false);
 
-        dragonLandPos[rndPos].GetComponent<SphereCollider>().enabled = false;
+        if (_landCollider != null)
+        {
+            _landCollider.enabled = false;
+        }
         animation.CrossFadeQueued(guardAnimation.name, 0.3f, QueueMode.CompleteOthers, PlayMode.StopAll);
         
         yield return new WaitForSeconds(1.5f);
