@@ -46,6 +46,9 @@ public class EnemySpawner : MonoBehaviour {
 	
 	private float lastTimeSpawned;
 	
+	private float lastTimeTicked;
+	private float repeatInterval;
+	
 	private SphereCollider sphereCollider;
 	private float sphereRadius;
 	
@@ -114,6 +117,8 @@ public class EnemySpawner : MonoBehaviour {
 			// Keeps the interval positive when a small repeatRate minus the level reduction
 			// reaches zero or below.
 			if(_repeat<=0) _repeat = 6f;
+			
+			repeatInterval = _repeat;
 			
 			// spawnStarted makes repeated trigger entries start only one repeating spawn.
 			InvokeRepeating("spawnEnemy", delay, _repeat);
@@ -251,12 +256,14 @@ public class EnemySpawner : MonoBehaviour {
 		if(GameManager.savingGame){
 			return;}
 		
-		float difference = Time.time-lastTimeSpawned;
+		float difference = Time.time-lastTimeTicked;
 		
-		// Guards against spawning sooner than the base repeatRate even though the invoke interval
-		// may be shorter.
-		if(lastTimeSpawned!=0 && difference < repeatRate){
+		// Guards against a tick arriving sooner than the current invoke interval after the last
+		// accepted tick, for example when spawning restarts.
+		if(lastTimeTicked!=0 && difference < repeatInterval - Time.maximumDeltaTime){
 			return;}
+		
+		lastTimeTicked = Time.time;
 		
 		if(GameManager.playerScript.playerBuff==PlayerMain.buff.vanish){
 			return;}

@@ -17,6 +17,8 @@ namespace UnityEngine
 		public static float time { get { return (float)now; } }
 		public static float deltaTime { get { return delta; } }
 		public static float realtimeSinceStartup { get { return (float)realtime; } }
+		// Unity's default cap on one frame's delta time; frames here are shorter.
+		public static float maximumDeltaTime { get { return 1f / 3f; } }
 
 		// 0 stops scaled time, WaitForSeconds and the fixed steps; unscaled time goes on.
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
