@@ -25,6 +25,9 @@ public class FinalTrigger : MonoBehaviour {
 	/// </summary>
 	private void OnTriggerEnter(Collider _coli){
 		
+		if(!_coli.transform.IsChildOf(GameManager.playerTransform))
+			return;
+		
 		if(Character.GetInstance().hasCompletedQuest(Quest.QuestName.KillFinalBoss))
 			return;
 		

@@ -65,6 +65,9 @@ namespace UnityEngine
 			if (p != null) p.children.Add(this);
 		}
 
+		// True for the transform itself and for anything below the given parent.
+		public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t.parentT) if (t == parent) return true; return false; }
+
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
 
 		public int childCount { get { return children.Count; } }
