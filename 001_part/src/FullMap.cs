@@ -193,8 +193,8 @@ public class FullMap : MonoBehaviour {
 		else
 			questScene = Character.GetInstance().currentQuest.targetQuest.currentQuest.questSceneLevel;
 		
-		if(questScene == GameManager.levelToLoad){
-			// Reached whenever the scene matches, which relies on targetQuest being set.
+		if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
+			// Reached when the scene matches and a target quest is set.
 			questAreaTransform = Character.GetInstance().currentQuest.targetQuest.getTargetArea();
 		}else{
 			
@@ -339,7 +339,7 @@ public class FullMap : MonoBehaviour {
 			else
 				questScene = Character.GetInstance().currentQuest.targetQuest.currentQuest.questSceneLevel;
 			
-			if(questScene == GameManager.levelToLoad){
+			if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
 				endArea = Character.GetInstance().currentQuest.targetQuest.getTargetArea();			
 				radiusArea = Character.GetInstance().currentQuest.targetQuest.getTargetAreaRadius();					
 			}else{
@@ -360,7 +360,7 @@ public class FullMap : MonoBehaviour {
 				
 				Vector3 endAreaOffset = Vector3.zero;
 				
-				if(questScene == GameManager.levelToLoad){
+				if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
 					endAreaOffset = Character.GetInstance().currentQuest.targetQuest.getTargetAreaOffset();
 				}else{					
 					if(currentIndicator != null)
@@ -463,7 +463,7 @@ public class FullMap : MonoBehaviour {
 			else
 				questScene = Character.GetInstance().currentQuest.targetQuest.currentQuest.questSceneLevel;
 			
-			if(questScene == GameManager.levelToLoad){
+			if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
 				areaTransform = Character.GetInstance().currentQuest.targetQuest.getTargetArea();						
 				mapSphereScript.radius = Character.GetInstance().currentQuest.targetQuest.getTargetAreaRadius();				
 			}else{
