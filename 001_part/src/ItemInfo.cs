@@ -67,6 +67,7 @@ public class ItemInfo : MonoBehaviour
 		{
 				//_newItem setup check
 				if (_newItem == null) {
+						currentItem = null; //clear currentItem
 						GameManager.playerScript.setEmptySlot (currentButton);
 						currentButton.isDraggable = false; //make not draggable
 				} else { //some item is setup
@@ -80,7 +81,7 @@ public class ItemInfo : MonoBehaviour
 		{
 				// A count of 1 or less shows no number and hides the black tag. Only stacks of 2
 				// or more display the count.
-				if (currentItem.quantity > 1) {
+				if (currentItem != null && currentItem.quantity > 1) {
 						currentButton.Text = currentItem.quantity.ToString (); 
 						if (blackTag != null) {
 								blackTag.Hide (false); //show black tag
