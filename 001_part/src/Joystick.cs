@@ -245,6 +245,7 @@ public class Joystick : MonoBehaviour
 									//new touch id: assign it to me
 				                    if (lastFingerId == -1 || lastFingerId != touch.fingerId) { 
 												lastFingerId = touch.fingerId;
+												fingerDownPos = touch.position;
 
 												if (tapTimeWindow > 0) {
 														tapCount++;
