@@ -293,6 +293,7 @@ public class Loading : MonoBehaviour {
 						loadingText.Text = Translations.GetInstance().getText(129);
 						
 						Debug.LogError("Load error: " + loadres + ". Error: " + www.error);
+						yield break;
 						
 					}else{
 						
