@@ -330,13 +330,15 @@ public class MusicManager : MonoBehaviour
             imFading = false;
 
             // just play the requested music
-            if (playingNow != null)
+            if (newMusic != null)
             {
-                if (!playingNow.isPlaying)
+                if (!newMusic.isPlaying)
                 {
-                    playingNow.volume = GameManager.MusicVolume;
-                    playingNow.Play();
+                    newMusic.volume = GameManager.MusicVolume;
+                    newMusic.Play();
                 }
+
+                currentlyPlaying = _typeMusic;
             }
         }
         else // one is currently playing, we want to fade it out and the new one in
@@ -412,6 +414,8 @@ public class MusicManager : MonoBehaviour
                 return;
             }
          
+            StopAllCoroutines();
+
             oldMusic.Pause();
             newMusic.Pause();
 
