@@ -91,7 +91,9 @@ public class MyTrap : MonoBehaviour {
 	IEnumerator processTrap () {
 		// Damage waits 0.25 s so the trap animation plays first.
 		yield return new WaitForSeconds (0.25f);
-		enemyTriggerScript.getHit (info.spellDamage, hitPoint, GameManager.playerTransform, info.itemName, info.spellDebuff, Weapon.WeaponType.offhandWeapon, info.debuffProbability, info.debuffDamage, info.debuffDuration);
+		if (enemyTriggerScript != null) {
+			enemyTriggerScript.getHit (info.spellDamage, hitPoint, GameManager.playerTransform, info.itemName, info.spellDebuff, Weapon.WeaponType.offhandWeapon, info.debuffProbability, info.debuffDamage, info.debuffDuration);
+		}
 		despawnNow ();
 	}
 }
