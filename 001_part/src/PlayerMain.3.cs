@@ -343,9 +343,9 @@ public partial class PlayerMain : MonoBehaviour {
 		}
 		
 		if (mSceneToLoad.lastCheckpointPos != null){
-			// The player's own transform becomes the last checkpoint and is then moved to the
-			// saved spot, so the player moves with it.
-			GameManager.lastCheckpoint = thisTransform;
+			// A separate transform marks the last checkpoint at the saved spot, so it stays put
+			// when the player moves.
+			GameManager.lastCheckpoint = new GameObject("Last Checkpoint").transform;
 			GameManager.lastCheckpoint.position = (Vector3)mSceneToLoad.lastCheckpointPos;
 			GameManager.lastCheckpoint.rotation = (Quaternion)mSceneToLoad.lastCheckpointRot;
 		}

@@ -107,6 +107,8 @@ public class SaveTests : GameTest
 		Assert.True(RunUntil(() => Playing(4), 20f), string.Join("\n", Host.errors));
 		Host.Run(0.5f);
 		Assert.Equal(saved, PlayerAndScene());
+		// The last checkpoint stays where it was reached, away from the player.
+		Assert.Equal(GameObject.Find("Checkpoint 1").transform.position, GameManager.lastCheckpoint.position);
 		Assert.Empty(Host.errors);
 	}
 
