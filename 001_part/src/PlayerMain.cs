@@ -338,7 +338,7 @@ public partial class PlayerMain : MonoBehaviour {
 	public void setEmptySlot(UIButton _button){
 		// Setting the material only when it differs avoids a material swap on every refresh. The
 		// UVs must still be set every time, because they depend on the material now in use.
-		if(_button.renderer.material != emptySlotMat){
+		if(_button.renderer.sharedMaterial != emptySlotMat){
 			_button.SetMaterial(emptySlotMat);
 		}
 		// The empty-slot material shows one 85x85 pixel region from its origin.
@@ -346,7 +346,7 @@ public partial class PlayerMain : MonoBehaviour {
 	}
 	
 	public void setSlotTexture(UIButton _button, int _iconId){
-		if(_button.renderer.material != atlasIconsMat){
+		if(_button.renderer.sharedMaterial != atlasIconsMat){
 			_button.SetMaterial(atlasIconsMat);
 		}
 		_button.SetUVsFromPixelCoords(getIconsAtlasPos(_iconId));

@@ -87,6 +87,9 @@ namespace UnityEngine
 			set { shared = value != null ? (Material[])value.Clone() : new Material[0]; instanced = true; }
 		}
 
+		// The first material as it is, without making this renderer's own copy.
+		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } }
+
 		public Material material
 		{
 			get

@@ -133,7 +133,7 @@ public class QuestTests : GameTest
 		NewGameInLevel4();
 		Character c = Character.GetInstance();
 		// The reward icon starts as an empty slot.
-		Assert.Same(GameManager.playerScript.emptySlotMat, Find<UIButton>("Journal Reward Icon").renderer.material);
+		Assert.Same(GameManager.playerScript.emptySlotMat, Find<UIButton>("Journal Reward Icon").renderer.sharedMaterial);
 		Accept(-22.2f, 20f);
 		Accept(-22.2f, 45f);
 		Tap("Journal Button");
