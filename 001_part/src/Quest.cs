@@ -221,7 +221,8 @@ public class Quest
 				// Slot 0 is assumed to hold a main quest to fall back to; this throws if the list
 				// is empty.
 				Character.GetInstance().currentQuest = Character.GetInstance().currentQuests[0];
-				Character.GetInstance().currentQuest.setQuestActive(true);
+				if (Character.GetInstance().currentQuest != null)
+					Character.GetInstance().currentQuest.setQuestActive(true);
 			}
 			
 			questCompleted = true;
