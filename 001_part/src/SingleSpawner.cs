@@ -172,14 +172,15 @@ public class SingleSpawner : MonoBehaviour
 					enAI.respawnAfter = respawnAfter;
 					if (adjustToLevel > 0)
 					{
+						int spawnLevel = adjustToLevel;
 						if (!dontAutoAdjust && Character.GetInstance().level >= 16)
 						{
-							// This adds to the stored field, so each spawn at player level 16 or
-							// above raises the level again by 6 to 11.
-							adjustToLevel += Random.Range(6, 12);
+							// This adds to a per-spawn copy, so each enemy spawned at player level
+							// 16 or above is 6 to 11 levels higher and the stored level stays.
+							spawnLevel += Random.Range(6, 12);
 							lootType = ItemManager.LootType.Common;
 						}
-						enAI.adjustParamsForLevel(adjustToLevel);
+						enAI.adjustParamsForLevel(spawnLevel);
 					}
 					enAI.randomizeAttackRate();
 					if (enemyId > 0)
