@@ -35,12 +35,9 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 		// completed write clears it.
 		try
 		{
-	        // First check to see whether there is already a file there
-	        // If there is, then delete it
-	        if (File.Exists(GameManager.getSaveFilePath()))
-	        {
-	            File.Delete(GameManager.getSaveFilePath());
-	        }
+	        // The data is written to a temporary file first, so an existing save stays intact
+	        // until the new one has been written completely
+	        string tempSavePath = GameManager.getSaveFileTemp();
 	
 	        // Here is an instance of what I'm trying to save to protobuf
 	        protosave.SaveData saveData = new protosave.SaveData();
@@ -66,11 +63,19 @@ public sealed class VersionDeserializationBinder : SerializationBinder
 			
 			// We use the .Create function on the File object to create a save file
 			// and then use it as our target to serialize data to.
-			using (FileStream fs = File.Create(GameManager.getSaveFilePath()))
+			using (FileStream fs = File.Create(tempSavePath))
 			{
 				// Use it as the father stream for protoBuf-net
 				serializer.Serialize(fs, saveData);
 			}
+			
+	        // Check to see whether there is already a file there
+	        // If there is, then delete it and put the new file in its place
+	        if (File.Exists(GameManager.getSaveFilePath()))
+	        {
+	            File.Delete(GameManager.getSaveFilePath());
+	        }
+			File.Move(tempSavePath, GameManager.getSaveFilePath());
 			
 			// Saving succeeded, clear the last error
 			GameManager.lastSaveError = null;
