@@ -146,9 +146,9 @@ public class WatchTower : MonoBehaviour
 	{
 		if(state != EnemyAI.EnemyState.dead) //check enemy still alive, no return if dead
 		{		
-			// Life is checked before damage is subtracted, so the hit that takes life to zero or
-			// below doesn't kill. With 300 life and a 300 damage hit, life becomes 0 and the tower
-			// dies only on the next accepted hit.
+			// Life is checked again after damage is subtracted, so the hit that takes life to zero or
+			// below kills. With 300 life and a 300 damage hit, life becomes 0 and the tower
+			// dies on that hit.
 			if(canIReceiveDamage(origin, nameOfWeapon)) //too frequent damage from the same weapon cannot hit
 			{
 				//check if enemy already dead
@@ -173,11 +173,15 @@ public class WatchTower : MonoBehaviour
 					
 					//cut down enemy life/health, also used for debuff if any
 					life -= damage; //using damage
+					if(life <= 0)
+					{
+						onDie(); //this hit ran life out, die now
+					}
 					
 					//if this enemy is current target becasue player focus on it, update enemy bar			
 					if(imBeingFocus) //watchtower is here, so can't use if(life == maxLife)
 					{
-						// The bar can show zero or negative life until the killing hit arrives.
+						// Life is still above zero here, since a hit that reaches zero has already killed.
 						GameManager.playerScript.updateEnemyProgressBar(maxLife, life);				
 					}		
 				}
@@ -251,11 +255,14 @@ public class WatchTower : MonoBehaviour
 			//count the kill and deactivate the root object
 			if(changeRootLayerToDefault)
 			{
-				// The kill is counted only when the root is also deactivated.
+				// The kill is counted only when changeRootLayerToDefault is set.
 				Character.GetInstance().addEnemyKilledCounter();
 				// This object is a child of the root, so it is disabled too; OnEnable resets the
 				// root layer when it comes back.
-				rootTransform.gameObject.SetActiveRecursively(false);
+				if(rootTransform != null)
+				{
+					rootTransform.gameObject.SetActiveRecursively(false);
+				}
 			}
 		}
 	}

@@ -317,7 +317,10 @@ public class CombatTests : GameTest
 		int strength = Hero.strength, dexterity = Hero.dexterity, resistance = Hero.resistance;
 		WalkTo(-10f, -22.2f, 0.2f);
 		Tap("Target button");
-		Assert.True(AttackUntil(() => GameObject.Find("Watch Tower") == null));
+		WatchTower tower = Find<WatchTower>("Tower Top");
+		// The hit that takes its life to zero brings it down.
+		Assert.True(AttackUntil(() => tower.life <= 0f));
+		Assert.Null(GameObject.Find("Watch Tower"));
 		Assert.Equal(2, Hero.level);
 		Assert.Equal(0f, Hero.experience);
 		Assert.Equal(maxHealth + 5f, Hero.maxHealth);
