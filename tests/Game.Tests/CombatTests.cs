@@ -3,7 +3,7 @@ using com.melvofen.rogue;
 using UnityEngine;
 using Xunit;
 
-// J7 moving, J8 fighting, J11 enemies, J10 experience, J23 death and checkpoints, J24 the end: one
+// Moving, fighting, enemies, experience, death and checkpoints, the end: one
 // test a job from a new game in level 4 (its south holds the fights), then the rules they rest on.
 public class CombatTests : GameTest
 {

@@ -2,8 +2,8 @@ using com.melvofen.rogue;
 using UnityEngine;
 using Xunit;
 
-// J12 loot and chests, J13 inventory and equipment, J14 debuffs and consumables, J18 the store and
-// purchases, J19 ads; then the rules they rest on: StoreItem.buyItem's answers, the stack and bag
+// Loot and chests, inventory and equipment, debuffs and consumables, the store and
+// purchases, ads; then the rules they rest on: StoreItem.buyItem's answers, the stack and bag
 // limits, the drops that are refused, and what each purchase code grants.
 public class LootTests : GameTest
 {
@@ -28,7 +28,7 @@ public class LootTests : GameTest
 	// What the phone sends once a purchase went through (a test's own call).
 	static void PhoneConfirms(string code) { GameObject.Find("PauseMenu").SendMessage("handle", code); }
 
-	// J12: a chest opens with the talk button; a double tap takes its gold, Loot All the rest. A
+	// A chest opens with the talk button; a double tap takes its gold, Loot All the rest. A
 	// goblin's bag opens as the player walks in. The chest that needs the golden key stays shut
 	// without it; another chest holds the key, which the first then uses up; Drop All leaves its
 	// content behind and the chest looted.
@@ -75,7 +75,7 @@ public class LootTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// J13 with a second bag bought earlier (the phone reports it): the arrows turn the pages, a tap
+	// Inventory with a second bag bought earlier (the phone reports it): the arrows turn the pages, a tap
 	// shows an item's info, the essences and the leather are used up for a stat point each, the
 	// potion is dragged onto the action bar, the bin refuses to delete and offers the no-ads
 	// purchase, and on the weapons tab the goblins' sword and shurikens are dragged into the hands.
@@ -124,7 +124,7 @@ public class LootTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// J14: poison ticks 2 health a second and, like the curse, slows the player; a tap on each
+	// Poison ticks 2 health a second and, like the curse, slows the player; a tap on each
 	// icon uses the cure from the inventory; a heal from the action bar gives health back; the ice
 	// is broken by its cure, and without one it melts after 10 seconds.
 	[Fact]
@@ -178,7 +178,7 @@ public class LootTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// J18: the store opens on the player settings' Store tab; a gold item is bought (too little
+	// The store opens on the player settings' Store tab; a gold item is bought (too little
 	// gold is answered with a popup); the next page's no-ads and a gold pack go to the phone's
 	// billing, which answers unavailable, so nothing is granted until the phone confirms.
 	[Fact]
@@ -231,7 +231,7 @@ public class LootTests : GameTest
 		Assert.Empty(Host.errors);
 	}
 
-	// J19: loading the level without the no-ads purchase shows the ad panel and asks the phone for
+	// Loading the level without the no-ads purchase shows the ad panel and asks the phone for
 	// an ad; buying no-ads hides it. With no-ads owned on this account none is shown.
 	[Fact]
 	public void EachLevelLoadShowsAnAdUnlessNoAdsIsOwned()

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J2: the main menu, and J3's new-game path through the loading scene into level 4.
+// The main menu, and the new-game path through the loading scene into level 4.
 public class MenuTests : GameTest
 {
 	[Fact]

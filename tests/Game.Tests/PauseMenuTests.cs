@@ -4,7 +4,7 @@ using UnityEngine;
 using Vectrosity;
 using Xunit;
 
-// J20 the pause menu and options, J21 the maps, J22 music and sound, J25 the debug helpers (with
+// The pause menu and options, the maps, music and sound, the debug helpers (with
 // the scene helpers where the runs meet them); then the volume, preference, help and per-level
 // map rules.
 public class PauseMenuTests : GameTest

@@ -3,7 +3,7 @@ using com.melvofen.rogue;
 using UnityEngine;
 using Xunit;
 
-// J15 quests and J16 talking to characters, reading, prompts and actions, on level 4's characters
+// Quests and talking to characters, reading, prompts and actions, on level 4's characters
 // (play/Level4Quests.cs); then the rules they rest on.
 public class QuestTests : GameTest
 {

@@ -6,8 +6,8 @@ using com.unity3d.player;
 using UnityEngine;
 using Xunit;
 
-// J4 saving (Save Game, Save and Exit, the silent save on pause, one field), J3's continue path
-// and J5 travel between areas; then the rules: a save survives a restart, a save of another device
+// Saving (Save Game, Save and Exit, the silent save on pause, one field), the continue path
+// and travel between areas; then the rules: a save survives a restart, a save of another device
 // or a missing one is refused, a one-field save keeps the rest.
 public class SaveTests : GameTest
 {

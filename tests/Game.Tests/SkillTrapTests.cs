@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J9 skills and spells and J17 traps, in level 4's trap glade (play/Level4Traps.cs): one test a job
+// Skills and spells and traps, in level 4's trap glade (play/Level4Traps.cs): one test a job
 // from a new game, then the rules they rest on (skill point spending, cooldowns, what the spells do
 // to an enemy, trap damage and rearm, the death sphere).
 public class SkillTrapTests : GameTest
@@ -53,7 +53,7 @@ public class SkillTrapTests : GameTest
 	public void SkillPointsUnlockTheTotemWhichTheActionBarPlacesByTheGoblin()
 	{
 		NewGameInLevel4();
-		// Three levels' worth of points (a level gives one, J10).
+		// Three levels' worth of points (a level gives one).
 		Hero.skillPoints = 3;
 		Tap("Character Button");
 		Tap("Skills Tab");

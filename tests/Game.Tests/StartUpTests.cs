@@ -3,7 +3,7 @@ using com.melvofen.rogue;
 using UnityEngine;
 using Xunit;
 
-// J1: the start-up check of scene 0 (version and expansion file), and J6: the translations.
+// The start-up check of scene 0 (version and expansion file), and the translations.
 public class StartUpTests : GameTest
 {
 	[Fact]
