@@ -3177,7 +3177,8 @@ public class PauseMenu : MonoBehaviour {
 
             if(_changeCurrent) {
                 Character.GetInstance().currentQuest = Character.GetInstance().currentQuests[0];
-                Character.GetInstance().currentQuest.setQuestActive(true);
+                if (Character.GetInstance().currentQuest != null)
+                    Character.GetInstance().currentQuest.setQuestActive(true);
             } 
 
             GameManager.playerScript.hideTalkButton();
