@@ -24,23 +24,23 @@ public class SkillManager : MonoBehaviour
 	private UIButton[] glowButtonShadowRow1;
 	private SpellInfoName[] spellInfoShadowRow1;
 	/// <summary>
-	/// Despite the "shadow" prefix, these three flags describe rows 1–3 of whichever discipline is
+	/// These three flags describe rows 1–3 of whichever discipline is
 	/// showing. updateRows sets them and glowRows reads them. Row 4 has no flag because no row
 	/// comes after it.
 	/// </summary>
-	private bool shadowRow1Completed;
+	private bool row1Completed;
 
 	public Transform[] shadowsRow2;
 	private UIButton[] spellButtonShadowRow2;
 	private UIButton[] glowButtonShadowRow2;
 	private SpellInfoName[] spellInfoShadowRow2;
-	private bool shadowRow2Completed;
+	private bool row2Completed;
 
 	public Transform[] shadowsRow3;
 	private UIButton[] spellButtonShadowRow3;
 	private UIButton[] glowButtonShadowRow3;
 	private SpellInfoName[] spellInfoShadowRow3;
-	private bool shadowRow3Completed;
+	private bool row3Completed;
 
 	public Transform[] shadowsRow4;
 	private UIButton[] spellButtonShadowRow4;
@@ -559,7 +559,7 @@ public class SkillManager : MonoBehaviour
 	public void glowRows(bool _enable)
 	{
 		// Uses the flags set by the last updateRows, so that call must come first.
-		if(!shadowRow1Completed)
+		if(!row1Completed)
 		{
 			for(int i = 0; i < totalRow1; i++)
 			{
@@ -615,7 +615,7 @@ public class SkillManager : MonoBehaviour
 			}
 		}
 
-		if(shadowRow1Completed && !shadowRow2Completed)
+		if(row1Completed && !row2Completed)
 		{
 			for(int i = 0; i < totalRow2; i++)
 			{
@@ -667,7 +667,7 @@ public class SkillManager : MonoBehaviour
 			}
 		}
 
-		if(shadowRow1Completed && shadowRow2Completed && !shadowRow3Completed)
+		if(row1Completed && row2Completed && !row3Completed)
 		{
 			for(int i = 0; i < totalRow3; i++)
 			{
@@ -719,7 +719,7 @@ public class SkillManager : MonoBehaviour
 			}
 		}
 		
-		if(shadowRow1Completed && shadowRow2Completed && shadowRow3Completed)
+		if(row1Completed && row2Completed && row3Completed)
 		{
 			for(int i = 0; i < totalRow4; i++)
 			{
@@ -787,9 +787,9 @@ public class SkillManager : MonoBehaviour
 		int countsRow3 = 0;
 
 		// Set to false
-		shadowRow1Completed = false;
-		shadowRow2Completed = false;
-		shadowRow3Completed = false;
+		row1Completed = false;
+		row2Completed = false;
+		row3Completed = false;
 
 		totalSpellsUnlocked = 0;
 
@@ -895,9 +895,9 @@ public class SkillManager : MonoBehaviour
 
 		// Compare if all the rows spells were unlocked
 		if(countsRow1 == totalRow1)
-			shadowRow1Completed = true;
+			row1Completed = true;
 		else
-			shadowRow1Completed = false;
+			row1Completed = false;
 
 
 
@@ -908,7 +908,7 @@ public class SkillManager : MonoBehaviour
 		for(i = 0; i < totalRow2; i++)
 		{
 			// Only if the previous has been completed, cos we test this first and then judge all the rest after!!
-			if(shadowRow1Completed)
+			if(row1Completed)
 			{
 				// Check if I have it if so it's white
 				if(Character.GetInstance().iveThisSpellByName(spellInfoRow2[i].spellName))
@@ -945,9 +945,9 @@ public class SkillManager : MonoBehaviour
 		
 		// Compare if all the rows spells were unlocked
 		if(countsRow2 == totalRow2)
-			shadowRow2Completed = true;
+			row2Completed = true;
 		else
-			shadowRow2Completed = false;
+			row2Completed = false;
 
 
 
@@ -957,7 +957,7 @@ public class SkillManager : MonoBehaviour
 		for(i = 0; i < totalRow3; i++)
 		{
 			// Only if the previous has been completed, cos we test this first and then judge all the rest after!!
-			if(shadowRow2Completed)
+			if(row2Completed)
 			{
 				// Check if I have it if so it's white
 				if(Character.GetInstance().iveThisSpellByName(spellInfoRow3[i].spellName))
@@ -993,9 +993,9 @@ public class SkillManager : MonoBehaviour
 		
 		// Compare if all the rows spells were unlocked
 		if(countsRow3 == totalRow3)
-			shadowRow3Completed = true;
+			row3Completed = true;
 		else
-			shadowRow3Completed = false;
+			row3Completed = false;
 
 
 
@@ -1007,7 +1007,7 @@ public class SkillManager : MonoBehaviour
 		for(i = 0; i < totalRow4; i++)
 		{
 			// Only if the previous has been completed, cos we test this first and then judge all the rest after!!
-			if(shadowRow3Completed)
+			if(row3Completed)
 			{
 				// Check if I have it if so it's white
 				if(Character.GetInstance().iveThisSpellByName(spellInfoRow4[i].spellName))
