@@ -285,8 +285,8 @@ public class Character
         }
         else
         {
-            KeyValuePair<ItemManager.ItemName, float> _T_food = food.Find(i => i.Key == _foodName);
-            food.Remove(_T_food);
+            KeyValuePair<ItemManager.ItemName, float> _oldFood = food.Find(i => i.Key == _foodName);
+            food.Remove(_oldFood);
             food.Add(_food);
         }
     }
@@ -483,32 +483,32 @@ public class Character
         return triggerMusicArea.Exists(ix => ix == _id);
     }
 
-    public void addPendingSpell(int _name, int _requiredPoints)
+    public void addPendingSpell(int _spellId, int _requiredPoints)
     {
         KeyValuePair<int, int> _spell;
-        if (!pendingSpells.Exists(ix => ix.Key == _name))
+        if (!pendingSpells.Exists(ix => ix.Key == _spellId))
         {
-            _spell = new KeyValuePair<int, int>(_name, _requiredPoints);
+            _spell = new KeyValuePair<int, int>(_spellId, _requiredPoints);
             pendingSpells.Add(_spell);
         }
         else
         {
-            _spell = new KeyValuePair<int, int>(_name, _requiredPoints);
+            _spell = new KeyValuePair<int, int>(_spellId, _requiredPoints);
             pendingSpells.Remove(_spell);
             pendingSpells.Add(_spell);
         }
     }
 
-    public bool existsPendingSpell(int _name)
+    public bool existsPendingSpell(int _spellId)
     {
-        return pendingSpells.Exists(ix => ix.Key == _name);
+        return pendingSpells.Exists(ix => ix.Key == _spellId);
     }
 
-    public void delPendingSpell(int _name)
+    public void delPendingSpell(int _spellId)
     {
-        if (existsPendingSpell(_name))
+        if (existsPendingSpell(_spellId))
         {
-            int _pos = pendingSpells.FindIndex(ix => ix.Key == _name);
+            int _pos = pendingSpells.FindIndex(ix => ix.Key == _spellId);
             if (_pos > -1)
             {
                 pendingSpells.RemoveAt(_pos);
@@ -522,18 +522,18 @@ public class Character
         // Vector3 == treats nearly equal positions as the same.
         if (!checkpoints.Exists(ix => ix.Key == _pos))
         {
-            KeyValuePair<Vector3, Quaternion> _cache = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
-            checkpoints.Add(_cache);
+            KeyValuePair<Vector3, Quaternion> _checkpoint = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
+            checkpoints.Add(_checkpoint);
         }
         else
         {
             // A known position is moved to the end unless it is already last.
             if (checkpoints[checkpoints.Count - 1].Key != _pos)
             {
-                KeyValuePair<Vector3, Quaternion> _cache = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
-                checkpoints.Remove(_cache);
+                KeyValuePair<Vector3, Quaternion> _checkpoint = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
+                checkpoints.Remove(_checkpoint);
                 //	and add at last position
-                checkpoints.Add(_cache);
+                checkpoints.Add(_checkpoint);
             }
         }
     }
@@ -1855,7 +1855,7 @@ public class Character
         // length when it is missing. Types other than spell and item return a new empty
         // ItemManager.
         int _whichItem = this.searchIndexByName(_name, _type);
-        ItemManager _spell = new ItemManager();
+        ItemManager _addedItem = new ItemManager();
         if ((int)_type == 0)
         {
             if ((int)allGameItems.spells[_whichItem].isImprovement != 0)
@@ -1895,13 +1895,13 @@ public class Character
                 }
             }
             // The improvement itself is then added like any other spell.
-            _spell = this.addItem(allGameItems.spells[_whichItem]);
+            _addedItem = this.addItem(allGameItems.spells[_whichItem]);
         }
         else if (_type == ItemManager.ItemType.Item)
         {
-            _spell = this.addItem(allGameItems.items[_whichItem]);
+            _addedItem = this.addItem(allGameItems.items[_whichItem]);
         }
-        return _spell;
+        return _addedItem;
     }
 
     public int getColor()
@@ -1912,9 +1912,9 @@ public class Character
     //Used for add items when we press Quick Add [CTRL KEY]
     public ItemManager addItemOnSlot(ItemManager _item, int _slotId)
     {
-        ItemManager _spell = this.addItem(_item);
-        this.setSlot(_slotId, _spell);
-        return _spell;
+        ItemManager _addedItem = this.addItem(_item);
+        this.setSlot(_slotId, _addedItem);
+        return _addedItem;
     }
 
     //Assign the given item to a slot
@@ -2053,16 +2053,16 @@ public class Character
         this.mainWeapon.weaponPosition = Weapon.WeaponPosition.rightHand;
         if ((int)this.mainWeapon.weaponType == 0)
         {
-            Transform _empty = null;
+            Transform _hand = null;
             if ((int)this.mainWeapon.weaponPosition == 0)
             {
-                _empty = this.leftHandPosition;
+                _hand = this.leftHandPosition;
             }
             else
             {
-                _empty = this.rightHandPosition;
+                _hand = this.rightHandPosition;
             }
-            this.mainWeaponTransform = GameManager.playerScript.instantiateWeapon(this.mainWeapon.prefab, _empty);
+            this.mainWeaponTransform = GameManager.playerScript.instantiateWeapon(this.mainWeapon.prefab, _hand);
             WeaponPrefab _weaponPrefab = mainWeaponTransform.GetComponent<WeaponPrefab>();
             this.playerWeaponScript = _weaponPrefab.playerWeaponScript;
             // A trail component is added only when the weapon script asks for one.
