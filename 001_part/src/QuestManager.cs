@@ -132,13 +132,13 @@ public class QuestManager : MonoBehaviour
 		// inverted
 		if (trapsInitDeactivated.Length > 0)
 		{
-			foreach (TrapInfo traps in trapsInitDeactivated)
+			foreach (TrapInfo trap in trapsInitDeactivated)
 			{
 				// Every trap is switched off regardless of _objectId.
-				traps.setToActive(false);
-				if (traps.gameObject.active)
+				trap.setToActive(false);
+				if (trap.gameObject.active)
 				{
-					traps.gameObject.SetActiveRecursively(false);
+					trap.gameObject.SetActiveRecursively(false);
 				}
 			}
 		}

@@ -293,17 +293,17 @@ public class SlotManager : MonoBehaviour
 			}
 			
 			int oldQuantity = itemInfo.quantity;
-			int consumedQuantity = Character.GetInstance().consumeItem(ref itemInfo);
+			int remainingQuantity = Character.GetInstance().consumeItem(ref itemInfo);
 			// If a consumable item reports the same quantity as before, nothing was used, so no
 			// cooldown starts.
-			if(itemInfo.isConsumable && consumedQuantity == oldQuantity)
+			if(itemInfo.isConsumable && remainingQuantity == oldQuantity)
 			{
 				GameManager.playerScript.effectManagerScript.playInterfaceSFX(0);
 				return;
 			}
 			
 			//--## Remove item from slot ##--//
-			if(consumedQuantity < 1)
+			if(remainingQuantity < 1)
 			{
 				this.currentItemSlot.currentItem.itemName = ItemManager.ItemName.none;
 				GameManager.playerScript.setEmptySlot(this.button);
@@ -399,8 +399,8 @@ public class SlotManager : MonoBehaviour
 		while(this.currentItemSlot.currentItem.currentCooldown > 0f)
 		{
 			float elapsedTime = Time.time - this.currentItemSlot.currentItem.lastTimeCoolDown;
-			float progress = this.currentItemSlot.currentItem.coolDown - elapsedTime;
-			this.cooldownButton.Text = string.Format("{0:F1}",progress);
+			float remainingTime = this.currentItemSlot.currentItem.coolDown - elapsedTime;
+			this.cooldownButton.Text = string.Format("{0:F1}",remainingTime);
 			this.currentItemSlot.currentItem.currentCooldown = (this.currentItemSlot.currentItem.coolDown - elapsedTime);
 			yield return null;
 		}

@@ -72,8 +72,8 @@ public class TrapTrigger : MonoBehaviour {
 			}
 			// Only traps without a quest rearm, after 60 to 120 seconds.
 			if (trapInfoScript.info.linkToQuest == null) {
-				float changeX = UnityEngine.Random.Range(60,120);
-				StartCoroutine(reactivateAfter(changeX));
+				float reactivateDelay = UnityEngine.Random.Range(60,120);
+				StartCoroutine(reactivateAfter(reactivateDelay));
 			}
 			foreach (Transform _transform in childs) {
 				// Children are matched by name, so any that share this object's name stay visible.
