@@ -100,8 +100,7 @@ public class SingleSpawner : MonoBehaviour
 			realRespawnAfterMin = 15f;
 			realRespawnAfterMax = _sec + 15f;
 		}
-		float rnd = Random.Range(realRespawnAfterMin, realRespawnAfterMax);
-		yield return new WaitForSeconds(rnd);
+		yield return new WaitForSeconds(Random.Range(realRespawnAfterMin, realRespawnAfterMax));
 		// A respawn that finishes while the game is saving leaves the collider off, so this
 		// spawner stays idle until reactivateCollider is called again.
 		if (!GameManager.savingGame)

@@ -86,8 +86,7 @@ public class TouchLoot : MonoBehaviour {
 	public void autoDefineLoot() {
 		itemLoot = new List<ItemManager>();
 		foreach (Item item in autoDefinedItems) {
-			ItemManager itemToAdd = item;
-			itemLoot.Add(itemToAdd);
+			itemLoot.Add(item);
 		}
 		itemsDefined = true;
 		if (sphereCollider != null) {
