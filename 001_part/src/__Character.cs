@@ -1340,14 +1340,12 @@ public class Character
     {
         // 16 slots per inventory page and 8 per weapons page, so 16 slots give 1 and 2 pages and
         // 32 slots give 2 and 4.
-        int _pages = MAX_INVENTORY_SLOTS / 16;
-        return _pages;
+        return MAX_INVENTORY_SLOTS / 16;
     }
 
     public int getWeaponsTotalPages()
     {
-        int _pages = MAX_INVENTORY_SLOTS / 8;
-        return _pages;
+        return MAX_INVENTORY_SLOTS / 8;
     }
 
     public int getCurrentInventoryPage()
@@ -2421,8 +2419,7 @@ public class Character
     public float getStrengthCursed()
     {
         // Dividing by 2f keeps the half, so 5 strength gives 2.5 rather than 2.
-        float _s = this.strength / 2f;
-        return _s;
+        return this.strength / 2f;
     }
 
     public float getOffhandDamageCursed()
@@ -2434,14 +2431,12 @@ public class Character
 
     public float getMainWeaponDamageWithGem()
     {
-        float _t = this.mainWeapon.damage + this.mainWeapon.damageBonif;
-        return _t;
+        return this.mainWeapon.damage + this.mainWeapon.damageBonif;
     }
 
     public float getOffhandDamageWithGem()
     {
-        float _t = this.offhandWeapon.damage + this.offhandWeapon.damageBonif;
-        return _t;
+        return this.offhandWeapon.damage + this.offhandWeapon.damageBonif;
     }
 
     public float getTotalMainWeaponDamage()
