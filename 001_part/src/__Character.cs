@@ -704,14 +704,14 @@ public class Character
 
     public ItemManager getWeaponByLoad(int _itemName, int _itemQuality)
     {
-        // Turns saved integers back into enums. Quality 0 searches the poor table, and Common and
+        // Turns saved integers back into enums. Poor quality searches the poor table, and Common and
         // Epic search their own. Any other quality, or a name missing from the chosen table,
         // returns null.
         ItemManager.LootType _lootType = (ItemManager.LootType)_itemQuality;
         ItemManager.ItemName _iName = (ItemManager.ItemName)_itemName;
         ItemManager _weapon = null;
         int allWeaponsLength = 0;
-        if ((int)_lootType == 0)
+        if (_lootType == ItemManager.LootType.Poor)
         {
             allWeaponsLength = allGameItems.poorWeapons.Length;
             for (int i = 0; i < allWeaponsLength; i++)
@@ -799,7 +799,7 @@ public class Character
         ItemManager.ItemName _iName = (ItemManager.ItemName)_itemName;
         ItemManager _item = null;
         int allItemsLength = 0;
-        if ((int)_lootType == 0)
+        if (_lootType == ItemManager.LootType.Poor)
         {
             allItemsLength = allGameItems.poorItems.Length;
             for (int i = 0; i < allItemsLength; i++)
@@ -1762,9 +1762,9 @@ public class Character
         }
         if (!_exist)
         {
-            // Weapon type 0 is checked against the main weapon, and any other type against the
+            // Weapon type mainWeapon is checked against the main weapon, and any other type against the
             // offhand weapon.
-            if ((int)_item.weaponType == 0)
+            if (_item.weaponType == Weapon.WeaponType.mainWeapon)
             {
                 if (this.mainWeapon != null)
                 {
@@ -1819,12 +1819,12 @@ public class Character
     //Used when pick up items from loot
     public ItemManager addItem(ItemManager _item)
     {
-        // Type 0 items are spells. A spell already known adds its quantity to the stored one, and
+        // ItemType.Spell items are spells. A spell already known adds its quantity to the stored one, and
         // that stored object is returned. A new spell is added to currentSpells as the passed
         // object. Any other type is returned unchanged and is not stored here.
         int _position = 0;
         ItemManager _returnItem = null;
-        if ((int)_item.itemType == 0)
+        if (_item.itemType == ItemManager.ItemType.Spell)
         {
             if (currentSpells.Exists(i => i.itemName == _item.itemName))
             {
@@ -1854,9 +1854,9 @@ public class Character
         // ItemManager.
         int _whichItem = this.searchIndexByName(_name, _type);
         ItemManager _addedItem = new ItemManager();
-        if ((int)_type == 0)
+        if (_type == ItemManager.ItemType.Spell)
         {
-            if ((int)allGameItems.spells[_whichItem].isImprovement != 0)
+            if (allGameItems.spells[_whichItem].isImprovement != ItemManager.ItemName.none)
             {
                 Spell _improvedSpellToAdd = null;
                 // Looks the base spell up in allGameItems.spells, so the improved values below
@@ -1992,7 +1992,7 @@ public class Character
         // Returns the table length when the name is absent, and 0 for types other than spell and
         // item.
         int i = 0;
-        if ((int)_type == 0)
+        if (_type == ItemManager.ItemType.Spell)
         {
             for (i = 0; i < allGameItems.spells.Length; i++)
             {
@@ -2017,9 +2017,9 @@ public class Character
 
     public void equipWeaponHand(Weapon.WeaponPosition _hand)
     {
-        // Position 0 is the left hand and anything else the right. This moves the current main
+        // Position leftHand is the left hand and anything else the right. This moves the current main
         // weapon object, which setMainWeapon creates.
-        if ((int)_hand == 0)
+        if (_hand == Weapon.WeaponPosition.leftHand)
         {
             this.mainWeaponTransform.position = this.leftHandPosition.position;
         }
@@ -2049,10 +2049,10 @@ public class Character
         this.mainWeapon = new Weapon(_newWeapon);
         // The main weapon is always placed in the right hand here.
         this.mainWeapon.weaponPosition = Weapon.WeaponPosition.rightHand;
-        if ((int)this.mainWeapon.weaponType == 0)
+        if (this.mainWeapon.weaponType == Weapon.WeaponType.mainWeapon)
         {
             Transform _hand = null;
-            if ((int)this.mainWeapon.weaponPosition == 0)
+            if (this.mainWeapon.weaponPosition == Weapon.WeaponPosition.leftHand)
             {
                 _hand = this.leftHandPosition;
             }
@@ -2189,9 +2189,9 @@ public class Character
         // Applies the item's magic attribute and returns the quantity left. A refused use keeps
         // the quantity: full health, nothing to cure, too few essences or a weaker gem.
         bool _doesntConsume = false;
-        // Attribute value 0 heals through playerScript.addHealth and is refused at full health, so
+        // MagicAttribute.heal heals through playerScript.addHealth and is refused at full health, so
         // no item is used.
-        if ((int)_item.magicAttribute == 0)
+        if (_item.magicAttribute == Item.MagicAttribute.heal)
         {
             if (this.health < this.maxHealth)
             {
