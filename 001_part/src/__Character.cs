@@ -285,8 +285,8 @@ public class Character
         }
         else
         {
-            KeyValuePair<ItemManager.ItemName, float> _T_food = food.Find(i => i.Key == _foodName);
-            food.Remove(_T_food);
+            KeyValuePair<ItemManager.ItemName, float> _oldFood = food.Find(i => i.Key == _foodName);
+            food.Remove(_oldFood);
             food.Add(_food);
         }
     }
@@ -483,32 +483,32 @@ public class Character
         return triggerMusicArea.Exists(ix => ix == _id);
     }
 
-    public void addPendingSpell(int _name, int _requiredPoints)
+    public void addPendingSpell(int _spellId, int _requiredPoints)
     {
         KeyValuePair<int, int> _spell;
-        if (!pendingSpells.Exists(ix => ix.Key == _name))
+        if (!pendingSpells.Exists(ix => ix.Key == _spellId))
         {
-            _spell = new KeyValuePair<int, int>(_name, _requiredPoints);
+            _spell = new KeyValuePair<int, int>(_spellId, _requiredPoints);
             pendingSpells.Add(_spell);
         }
         else
         {
-            _spell = new KeyValuePair<int, int>(_name, _requiredPoints);
+            _spell = new KeyValuePair<int, int>(_spellId, _requiredPoints);
             pendingSpells.Remove(_spell);
             pendingSpells.Add(_spell);
         }
     }
 
-    public bool existsPendingSpell(int _name)
+    public bool existsPendingSpell(int _spellId)
     {
-        return pendingSpells.Exists(ix => ix.Key == _name);
+        return pendingSpells.Exists(ix => ix.Key == _spellId);
     }
 
-    public void delPendingSpell(int _name)
+    public void delPendingSpell(int _spellId)
     {
-        if (existsPendingSpell(_name))
+        if (existsPendingSpell(_spellId))
         {
-            int _pos = pendingSpells.FindIndex(ix => ix.Key == _name);
+            int _pos = pendingSpells.FindIndex(ix => ix.Key == _spellId);
             if (_pos > -1)
             {
                 pendingSpells.RemoveAt(_pos);
@@ -522,18 +522,18 @@ public class Character
         // Vector3 == treats nearly equal positions as the same.
         if (!checkpoints.Exists(ix => ix.Key == _pos))
         {
-            KeyValuePair<Vector3, Quaternion> _cache = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
-            checkpoints.Add(_cache);
+            KeyValuePair<Vector3, Quaternion> _checkpoint = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
+            checkpoints.Add(_checkpoint);
         }
         else
         {
             // A known position is moved to the end unless it is already last.
             if (checkpoints[checkpoints.Count - 1].Key != _pos)
             {
-                KeyValuePair<Vector3, Quaternion> _cache = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
-                checkpoints.Remove(_cache);
+                KeyValuePair<Vector3, Quaternion> _checkpoint = new KeyValuePair<Vector3, Quaternion>(_pos, _rot);
+                checkpoints.Remove(_checkpoint);
                 //	and add at last position
-                checkpoints.Add(_cache);
+                checkpoints.Add(_checkpoint);
             }
         }
     }
@@ -704,14 +704,14 @@ public class Character
 
     public ItemManager getWeaponByLoad(int _itemName, int _itemQuality)
     {
-        // Turns saved integers back into enums. Quality 0 searches the poor table, and Common and
+        // Turns saved integers back into enums. Poor quality searches the poor table, and Common and
         // Epic search their own. Any other quality, or a name missing from the chosen table,
         // returns null.
         ItemManager.LootType _lootType = (ItemManager.LootType)_itemQuality;
         ItemManager.ItemName _iName = (ItemManager.ItemName)_itemName;
         ItemManager _weapon = null;
         int allWeaponsLength = 0;
-        if ((int)_lootType == 0)
+        if (_lootType == ItemManager.LootType.Poor)
         {
             allWeaponsLength = allGameItems.poorWeapons.Length;
             for (int i = 0; i < allWeaponsLength; i++)
@@ -799,7 +799,7 @@ public class Character
         ItemManager.ItemName _iName = (ItemManager.ItemName)_itemName;
         ItemManager _item = null;
         int allItemsLength = 0;
-        if ((int)_lootType == 0)
+        if (_lootType == ItemManager.LootType.Poor)
         {
             allItemsLength = allGameItems.poorItems.Length;
             for (int i = 0; i < allItemsLength; i++)
@@ -1340,14 +1340,12 @@ public class Character
     {
         // 16 slots per inventory page and 8 per weapons page, so 16 slots give 1 and 2 pages and
         // 32 slots give 2 and 4.
-        int _pages = MAX_INVENTORY_SLOTS / 16;
-        return _pages;
+        return MAX_INVENTORY_SLOTS / 16;
     }
 
     public int getWeaponsTotalPages()
     {
-        int _pages = MAX_INVENTORY_SLOTS / 8;
-        return _pages;
+        return MAX_INVENTORY_SLOTS / 8;
     }
 
     public int getCurrentInventoryPage()
@@ -1764,9 +1762,9 @@ public class Character
         }
         if (!_exist)
         {
-            // Weapon type 0 is checked against the main weapon, and any other type against the
+            // Weapon type mainWeapon is checked against the main weapon, and any other type against the
             // offhand weapon.
-            if ((int)_item.weaponType == 0)
+            if (_item.weaponType == Weapon.WeaponType.mainWeapon)
             {
                 if (this.mainWeapon != null)
                 {
@@ -1821,12 +1819,12 @@ public class Character
     //Used when pick up items from loot
     public ItemManager addItem(ItemManager _item)
     {
-        // Type 0 items are spells. A spell already known adds its quantity to the stored one, and
+        // ItemType.Spell items are spells. A spell already known adds its quantity to the stored one, and
         // that stored object is returned. A new spell is added to currentSpells as the passed
         // object. Any other type is returned unchanged and is not stored here.
         int _position = 0;
         ItemManager _returnItem = null;
-        if ((int)_item.itemType == 0)
+        if (_item.itemType == ItemManager.ItemType.Spell)
         {
             if (currentSpells.Exists(i => i.itemName == _item.itemName))
             {
@@ -1855,10 +1853,10 @@ public class Character
         // length when it is missing. Types other than spell and item return a new empty
         // ItemManager.
         int _whichItem = this.searchIndexByName(_name, _type);
-        ItemManager _spell = new ItemManager();
-        if ((int)_type == 0)
+        ItemManager _addedItem = new ItemManager();
+        if (_type == ItemManager.ItemType.Spell)
         {
-            if ((int)allGameItems.spells[_whichItem].isImprovement != 0)
+            if (allGameItems.spells[_whichItem].isImprovement != ItemManager.ItemName.none)
             {
                 Spell _improvedSpellToAdd = null;
                 // Looks the base spell up in allGameItems.spells, so the improved values below
@@ -1895,13 +1893,13 @@ public class Character
                 }
             }
             // The improvement itself is then added like any other spell.
-            _spell = this.addItem(allGameItems.spells[_whichItem]);
+            _addedItem = this.addItem(allGameItems.spells[_whichItem]);
         }
         else if (_type == ItemManager.ItemType.Item)
         {
-            _spell = this.addItem(allGameItems.items[_whichItem]);
+            _addedItem = this.addItem(allGameItems.items[_whichItem]);
         }
-        return _spell;
+        return _addedItem;
     }
 
     public int getColor()
@@ -1912,9 +1910,9 @@ public class Character
     //Used for add items when we press Quick Add [CTRL KEY]
     public ItemManager addItemOnSlot(ItemManager _item, int _slotId)
     {
-        ItemManager _spell = this.addItem(_item);
-        this.setSlot(_slotId, _spell);
-        return _spell;
+        ItemManager _addedItem = this.addItem(_item);
+        this.setSlot(_slotId, _addedItem);
+        return _addedItem;
     }
 
     //Assign the given item to a slot
@@ -1994,7 +1992,7 @@ public class Character
         // Returns the table length when the name is absent, and 0 for types other than spell and
         // item.
         int i = 0;
-        if ((int)_type == 0)
+        if (_type == ItemManager.ItemType.Spell)
         {
             for (i = 0; i < allGameItems.spells.Length; i++)
             {
@@ -2019,9 +2017,9 @@ public class Character
 
     public void equipWeaponHand(Weapon.WeaponPosition _hand)
     {
-        // Position 0 is the left hand and anything else the right. This moves the current main
+        // Position leftHand is the left hand and anything else the right. This moves the current main
         // weapon object, which setMainWeapon creates.
-        if ((int)_hand == 0)
+        if (_hand == Weapon.WeaponPosition.leftHand)
         {
             this.mainWeaponTransform.position = this.leftHandPosition.position;
         }
@@ -2051,18 +2049,18 @@ public class Character
         this.mainWeapon = new Weapon(_newWeapon);
         // The main weapon is always placed in the right hand here.
         this.mainWeapon.weaponPosition = Weapon.WeaponPosition.rightHand;
-        if ((int)this.mainWeapon.weaponType == 0)
+        if (this.mainWeapon.weaponType == Weapon.WeaponType.mainWeapon)
         {
-            Transform _empty = null;
-            if ((int)this.mainWeapon.weaponPosition == 0)
+            Transform _hand = null;
+            if (this.mainWeapon.weaponPosition == Weapon.WeaponPosition.leftHand)
             {
-                _empty = this.leftHandPosition;
+                _hand = this.leftHandPosition;
             }
             else
             {
-                _empty = this.rightHandPosition;
+                _hand = this.rightHandPosition;
             }
-            this.mainWeaponTransform = GameManager.playerScript.instantiateWeapon(this.mainWeapon.prefab, _empty);
+            this.mainWeaponTransform = GameManager.playerScript.instantiateWeapon(this.mainWeapon.prefab, _hand);
             WeaponPrefab _weaponPrefab = mainWeaponTransform.GetComponent<WeaponPrefab>();
             this.playerWeaponScript = _weaponPrefab.playerWeaponScript;
             // A trail component is added only when the weapon script asks for one.
@@ -2191,9 +2189,9 @@ public class Character
         // Applies the item's magic attribute and returns the quantity left. A refused use keeps
         // the quantity: full health, nothing to cure, too few essences or a weaker gem.
         bool _doesntConsume = false;
-        // Attribute value 0 heals through playerScript.addHealth and is refused at full health, so
+        // MagicAttribute.heal heals through playerScript.addHealth and is refused at full health, so
         // no item is used.
-        if ((int)_item.magicAttribute == 0)
+        if (_item.magicAttribute == Item.MagicAttribute.heal)
         {
             if (this.health < this.maxHealth)
             {
@@ -2421,8 +2419,7 @@ public class Character
     public float getStrengthCursed()
     {
         // Dividing by 2f keeps the half, so 5 strength gives 2.5 rather than 2.
-        float _s = this.strength / 2f;
-        return _s;
+        return this.strength / 2f;
     }
 
     public float getOffhandDamageCursed()
@@ -2434,14 +2431,12 @@ public class Character
 
     public float getMainWeaponDamageWithGem()
     {
-        float _t = this.mainWeapon.damage + this.mainWeapon.damageBonif;
-        return _t;
+        return this.mainWeapon.damage + this.mainWeapon.damageBonif;
     }
 
     public float getOffhandDamageWithGem()
     {
-        float _t = this.offhandWeapon.damage + this.offhandWeapon.damageBonif;
-        return _t;
+        return this.offhandWeapon.damage + this.offhandWeapon.damageBonif;
     }
 
     public float getTotalMainWeaponDamage()
