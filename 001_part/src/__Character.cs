@@ -1819,7 +1819,7 @@ public class Character
     //Used when pick up items from loot
     public ItemManager addItem(ItemManager _item)
     {
-        // ItemType.Spell items are spells. A spell already known adds its quantity to the stored one, and
+        // Spells (ItemType.Spell): a spell already known adds its quantity to the stored one, and
         // that stored object is returned. A new spell is added to currentSpells as the passed
         // object. Any other type is returned unchanged and is not stored here.
         int _position = 0;
