@@ -92,9 +92,9 @@ public partial class PlayerMain : MonoBehaviour
                 {
                     for (int i = 0; i < levelsGained; i++)
                     {
-                        int l = (Character.GetInstance().level - levelsGained) + (i + 1);
+                        int levelReached = (Character.GetInstance().level - levelsGained) + (i + 1);
 
-                        if (l % 2 == 0)
+                        if (levelReached % 2 == 0)
                         {
                             Character.GetInstance().addDexterity(1);
                             Character.GetInstance().addResistance(1);
@@ -835,13 +835,13 @@ public partial class PlayerMain : MonoBehaviour
 
             Character.GetInstance().addItemOnSlotByName(GameManager.initialDiscipline, ItemManager.ItemType.Spell, Character.SLOT_1, 1);
             Character.GetInstance().addItemOnSlotByName(ItemManager.ItemName.MinorHeal, ItemManager.ItemType.Item, Character.SLOT_2, 3);
-            int defaultweapon = (int)defaultWeapon;
-            int defaultShield = (int)defaultOffhand;
-            int defaultweapondif = 0;
-            Weapon weaponLoad = (Weapon)Character.GetInstance().getWeaponByLoad(defaultweapon, defaultweapondif);
+            int defaultWeaponId = (int)defaultWeapon;
+            int defaultOffhandId = (int)defaultOffhand;
+            int defaultQuality = 0;
+            Weapon weaponLoad = (Weapon)Character.GetInstance().getWeaponByLoad(defaultWeaponId, defaultQuality);
             Weapon newWeaponLoad = (Weapon)Character.GetInstance().addItem(weaponLoad);
             Character.GetInstance().setMainWeapon(newWeaponLoad);
-            Weapon offhandLoad = (Weapon)Character.GetInstance().getWeaponByLoad(defaultShield, defaultweapondif);
+            Weapon offhandLoad = (Weapon)Character.GetInstance().getWeaponByLoad(defaultOffhandId, defaultQuality);
             Weapon newOffhandLoad = (Weapon)Character.GetInstance().addItem(offhandLoad);
             Character.GetInstance().setOffhandWeapon(newOffhandLoad);
             int maxInv = Character.GetInstance().getMaxInv();

@@ -798,9 +798,9 @@ public partial class PlayerMain : MonoBehaviour {
 			if (_GoldenKey){
 				ItemManager _GoldenKeyItem = Character.GetInstance().getItemByName(ItemManager.ItemName.GoldenKey);
 												
-				Item x = _GoldenKeyItem as Item;
+				Item goldenKey = _GoldenKeyItem as Item;
 				// One golden key from the inventory is used up to open the chest.
-				Character.GetInstance().consumeItem( ref x);
+				Character.GetInstance().consumeItem( ref goldenKey);
 				
 				effectManagerScript.playInterfaceSFX(22);//SFX character key chest
 				chestInfoScript.openChest();

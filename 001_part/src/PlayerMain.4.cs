@@ -260,9 +260,9 @@ public partial class PlayerMain : MonoBehaviour {
 			}else if( nextChar == "." ){
 				// A dot followed by another dot or by "!" gets no pause, so "..." pauses only
 				// after its last dot. A dot that ends the text gets no pause either.
-				int sigChar = i+1;
-				if( sigChar < talkingDestText.Length ){
-					if(  talkingDestText.Substring(sigChar, 1) != "." && talkingDestText.Substring(sigChar, 1) != "!"  )
+				int nextCharIndex = i+1;
+				if( nextCharIndex < talkingDestText.Length ){
+					if(  talkingDestText.Substring(nextCharIndex, 1) != "." && talkingDestText.Substring(nextCharIndex, 1) != "!"  )
 						yield return new WaitForSeconds(0.5f);// Long delay in a natural dot conversation
 				}
 			}else if( nextChar == "!" ){

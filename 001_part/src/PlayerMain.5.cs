@@ -150,7 +150,7 @@ public partial class PlayerMain : MonoBehaviour
     private Transform checkAssassinate()
     {
         Collider[] enemiesInRange = Physics.OverlapSphere(thisTransform.position, enemyCheckRadius, enemyMask);
-        Transform sendParameter = null;
+        Transform assassinationTarget = null;
         if(enemiesInRange.Length > 0)
         {
             Transform transformToFocus = null;
@@ -171,7 +171,7 @@ public partial class PlayerMain : MonoBehaviour
             // the player is then turned to it on the horizontal plane only.
             if(transformToFocus != null && minCreatureDistance <= 3f)
             {
-                sendParameter = transformToFocus;
+                assassinationTarget = transformToFocus;
                 Vector3 temp = new Vector3(transformToFocus.position.x, thisTransform.position.y, transformToFocus.position.z);
                 thisTransform.LookAt(temp);
 
@@ -179,7 +179,7 @@ public partial class PlayerMain : MonoBehaviour
                 thisTransform.forward = thisTransform.TransformDirection(Vector3.forward);
             }
         }
-        return sendParameter;
+        return assassinationTarget;
     }
 
     /*
@@ -220,21 +220,21 @@ public partial class PlayerMain : MonoBehaviour
                 // is the distance lower than the current minimum distance?    
                 if ((minCreatureDistance > distance) && (!Physics.Linecast(thisTransform.TransformPoint(playerOffset), tempTransform.TransformPoint(playerOffset), wallMask)))
                 {
-                    EnemyTrigger xtempEnemyTriggerScript = tempTransform.GetComponent<EnemyTrigger>();
-                    if(xtempEnemyTriggerScript != null
-                       && xtempEnemyTriggerScript.enabled
-                       && xtempEnemyTriggerScript.getState() != EnemyAI.EnemyState.dead)
+                    EnemyTrigger candidateTrigger = tempTransform.GetComponent<EnemyTrigger>();
+                    if(candidateTrigger != null
+                       && candidateTrigger.enabled
+                       && candidateTrigger.getState() != EnemyAI.EnemyState.dead)
                     {
                         minCreatureDistance = distance;
                         transformToFocus = tempTransform;
                     }else
                     {
-                        if(xtempEnemyTriggerScript == null)
+                        if(candidateTrigger == null)
                         {
-                            WatchTower xtempWatchTowerScript = tempTransform.GetComponent<WatchTower>();
-                            if(xtempWatchTowerScript != null
-                               && xtempWatchTowerScript.enabled
-                               && xtempWatchTowerScript.getState() != EnemyAI.EnemyState.dead)
+                            WatchTower candidateTower = tempTransform.GetComponent<WatchTower>();
+                            if(candidateTower != null
+                               && candidateTower.enabled
+                               && candidateTower.getState() != EnemyAI.EnemyState.dead)
                             {
                                 minCreatureDistance = distance;
                                 transformToFocus = tempTransform;
@@ -280,10 +280,10 @@ public partial class PlayerMain : MonoBehaviour
                     {
                         //Powers will focus, triggers if and only if player is targetting 
                         //And deactivates if player has chosen another target
-                        EnemyTrigger xtempScript = lastTarget.GetComponent<EnemyTrigger>();
-                        if(xtempScript != null)
+                        EnemyTrigger previousTargetTrigger = lastTarget.GetComponent<EnemyTrigger>();
+                        if(previousTargetTrigger != null)
                         {
-                            xtempScript.imFocus(false);
+                            previousTargetTrigger.imFocus(false);
                         }else
                         {
                             WatchTower watchTowerTemp = lastTarget.GetComponent<WatchTower>();
@@ -372,8 +372,8 @@ public partial class PlayerMain : MonoBehaviour
 
         // The fan is spawned at the ring's world position, cached before any further movement of
         // the player.
-        Transform FODT = PoolManager.Pools["Weapons"].Spawn(effectManagerScript.getWeapon("FanOfDaggers"), newPos, Quaternion.identity);
-        ThrowDaggers spellScript = FODT.GetComponent<ThrowDaggers>();
+        Transform fanOfDaggers = PoolManager.Pools["Weapons"].Spawn(effectManagerScript.getWeapon("FanOfDaggers"), newPos, Quaternion.identity);
+        ThrowDaggers spellScript = fanOfDaggers.GetComponent<ThrowDaggers>();
         if(spellScript != null)
         {
             spellScript.shootKnives(lastSpell);
@@ -721,23 +721,23 @@ public partial class PlayerMain : MonoBehaviour
     {
         // Only one origin is remembered. A hit from a new origin is always accepted and replaces
         // it, so two enemies hitting in turn are never throttled against each other.
-        float timeActual = Time.time;
+        float currentTime = Time.time;
         if(lastTransformHitMe != _origin)
         {
             lastTransformHitMe = _origin;
-            lastTimeReceivedDamage = timeActual;
+            lastTimeReceivedDamage = currentTime;
             lastNameOfWeaponDamage = _nameOfWeapon;
 
             return true;
         }else
         {
-            float diff = timeActual - lastTimeReceivedDamage;
+            float diff = currentTime - lastTimeReceivedDamage;
             
             //If name of weapon has changed then don't wait!
             if(_nameOfWeapon != lastNameOfWeaponDamage)
             {
                 lastNameOfWeaponDamage = _nameOfWeapon;
-                lastTimeReceivedDamage = timeActual;
+                lastTimeReceivedDamage = currentTime;
 
                 return true;
             }
@@ -745,7 +745,7 @@ public partial class PlayerMain : MonoBehaviour
             if(diff >= canReceiveDamageAfter)
             {
                 lastNameOfWeaponDamage = _nameOfWeapon;
-                lastTimeReceivedDamage = timeActual;
+                lastTimeReceivedDamage = currentTime;
 
                 return true;
             }
@@ -786,8 +786,8 @@ public partial class PlayerMain : MonoBehaviour
         //Get out player is in Vanish Mode if spell is not advanced!
         if(playerBuff == buff.vanish)
         {
-            Spell thespell = Character.GetInstance().getSpellByName(ItemManager.ItemName.Vanish);
-            if(thespell == null || !thespell.improvedSpell)
+            Spell vanishSpell = Character.GetInstance().getSpellByName(ItemManager.ItemName.Vanish);
+            if(vanishSpell == null || !vanishSpell.improvedSpell)
                 unVanish();
         }
 
@@ -851,8 +851,8 @@ public partial class PlayerMain : MonoBehaviour
                 {
                     // Unity's integer Random.Range excludes the upper bound, so this yields 1 or
                     // 2, matching the two clips "gethit1" and "gethit2".
-                    int value2 = UnityEngine.Random.Range(1, 3);
-                    animation.CrossFade("gethit" + value2);
+                    int hitAnimIndex = UnityEngine.Random.Range(1, 3);
+                    animation.CrossFade("gethit" + hitAnimIndex);
                 }
                 
                 //Play SFX when get hit!
@@ -965,8 +965,8 @@ public partial class PlayerMain : MonoBehaviour
         deactivateSpeedNow();
 
         /** Use 3 different deaths */
-        int value1 = UnityEngine.Random.Range(1, 4);
-        animation.CrossFade("death" + value1);
+        int deathAnimIndex = UnityEngine.Random.Range(1, 4);
+        animation.CrossFade("death" + deathAnimIndex);
         // Disabling this component stops its Update, but coroutines on an enabled-false
         // MonoBehaviour keep running, hence StopAllCoroutines below.
         this.enabled = false;

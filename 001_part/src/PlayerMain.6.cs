@@ -28,15 +28,15 @@ public partial class PlayerMain : MonoBehaviour {
 			RaycastHit groundHit = new RaycastHit();
 			
 			bool passed = false;
-			// When anything on the somethingHere layers lies within 2 units of the last
+			// When anything on the obstaclesMask layers lies within 2 units of the last
 			// checkpoint, the stored checkpoints are walked newest first and the first one with
 			// nothing on those layers within 5 units is used instead.
-			Collider[] colliders = Physics.OverlapSphere(checkpointPosition, 2.0f, somethingHere);
+			Collider[] colliders = Physics.OverlapSphere(checkpointPosition, 2.0f, obstaclesMask);
 			if(colliders.Length > 0) {
 				for(int i = Character.GetInstance().checkpoints.Count - 1; i >= 0; i--) {
 					Vector3 onlyPosition = Character.GetInstance().checkpoints[i].Key;
 					
-					colliders = Physics.OverlapSphere(onlyPosition, 5.0f, somethingHere);
+					colliders = Physics.OverlapSphere(onlyPosition, 5.0f, obstaclesMask);
 					if(colliders.Length == 0) {
 						passed = true;
 						checkpointPosition = onlyPosition;

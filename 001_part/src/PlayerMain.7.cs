@@ -387,28 +387,28 @@ public partial class PlayerMain : MonoBehaviour
 					}
 					else //si no ha tocado el UI miramos si ha tocado el suelo
 					{	
-						Ray ray1 			= ((Camera)mainCamera.camera).ScreenPointToRay(touchPos);
+						Ray worldRay 			= ((Camera)mainCamera.camera).ScreenPointToRay(touchPos);
 						if(GameManager.levelToLoad == 5) //chiquos
 						{
-							RaycastHit hit1;
-							if(Physics.Raycast(ray1,out hit1,Mathf.Infinity,wallMask))
+							RaycastHit groundHit;
+							if(Physics.Raycast(worldRay,out groundHit,Mathf.Infinity,wallMask))
 							{
 								// On level 5 only wall hits at or below y = 0 count as ground.
-								if(hit1.point.y <= 0)
+								if(groundHit.point.y <= 0)
 								{
-									positionToPlace 		= hit1.point;
-									positionToPlaceNormal 	= hit1.normal;
+									positionToPlace 		= groundHit.point;
+									positionToPlaceNormal 	= groundHit.normal;
 									touchDone = true;
 								}
 							}
 						}
 						else
 						{
-							RaycastHit hit1;
-							if(Physics.Raycast(ray1,out hit1,Mathf.Infinity,groundMask))
+							RaycastHit groundHit;
+							if(Physics.Raycast(worldRay,out groundHit,Mathf.Infinity,groundMask))
 							{
-								positionToPlace 		= hit1.point;
-								positionToPlaceNormal 	= hit1.normal;
+								positionToPlace 		= groundHit.point;
+								positionToPlaceNormal 	= groundHit.normal;
 								touchDone 	= true;
 							}
 						}

@@ -148,7 +148,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private SpriteText levelUpSpriteText;
 	public SkinnedMeshRenderer assassinationKnife;
 	public MeleeWeaponTrail meleeWeaponTrailScript;
-	private LayerMask somethingHere = 1 << 12 | 1 << 26;
+	private LayerMask obstaclesMask = 1 << 12 | 1 << 26;
 	
 	[HideInInspector]
 	public bool imTalking = false;

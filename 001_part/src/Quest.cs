@@ -67,13 +67,13 @@ public class Quest
 	/// Copy constructor by reflection: every instance field, public and private, is copied
 	/// shallowly, so lists and scene references end up shared with the source quest.
 	/// </summary>
-	public Quest(Quest _newQuest)
+	public Quest(Quest _sourceQuest)
 	{
 		FieldInfo[] fields = GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance |
                                               BindingFlags.Public);
 		foreach (FieldInfo info in fields)
 		{
-	        info.SetValue(this, info.GetValue(_newQuest)); 
+	        info.SetValue(this, info.GetValue(_sourceQuest)); 
 		}
 	}
 
