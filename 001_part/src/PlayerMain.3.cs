@@ -327,9 +327,7 @@ public partial class PlayerMain : MonoBehaviour {
 		if (_Manager == null) {
 			// When no QuestManager in allQuests runs this quest, a new Quest is built from
 			// Character's data instead.
-			Quest mNewQuest = new Quest (Character.GetInstance().findQuestByName(_myQuestName));
-			
-			return mNewQuest;
+			return new Quest (Character.GetInstance().findQuestByName(_myQuestName));
 		}
 		return _Manager.currentQuest;
 	}
@@ -638,14 +636,14 @@ public partial class PlayerMain : MonoBehaviour {
 					// For weapons damageBonif holds the bonus; for Gold the same field holds
 					// magicAttributeValue.
 					mWeapon.damageBonif = _item.damageBonif;
-					mItemReturned = (ItemManager)mWeapon;
+					mItemReturned = mWeapon;
 				}else if (_item.itemType == 2){//Item
 					Item mItem = (Item)mItemLookup;
 					
 					if (mItemLookup.itemName == ItemManager.ItemName.Gold){
 						mItem.magicAttributeValue = _item.damageBonif;
 					}
-					mItemReturned = (ItemManager)mItem;
+					mItemReturned = mItem;
 				}
 				// Quantity comes from the save; a failed lookup returns null and callers store
 				// null.
@@ -794,11 +792,8 @@ public partial class PlayerMain : MonoBehaviour {
 		// The button is dismissed before the key check so it can't be pressed twice.
 		panelTalkButtonManager.DismissImmediate();
 		if (chestInfoScript.requireKey){
-			bool _GoldenKey = Character.GetInstance().hasItem(ItemManager.ItemName.GoldenKey);
-			if (_GoldenKey){
-				ItemManager _GoldenKeyItem = Character.GetInstance().getItemByName(ItemManager.ItemName.GoldenKey);
-												
-				Item goldenKey = _GoldenKeyItem as Item;
+			if (Character.GetInstance().hasItem(ItemManager.ItemName.GoldenKey)){
+				Item goldenKey = Character.GetInstance().getItemByName(ItemManager.ItemName.GoldenKey) as Item;
 				// One golden key from the inventory is used up to open the chest.
 				Character.GetInstance().consumeItem( ref goldenKey);
 				

@@ -252,7 +252,7 @@ public partial class PlayerMain : MonoBehaviour {
 			// seconds to type out.
 			yield return new WaitForSeconds(0.045f);//Animation delay, the lower more quickly
 			string nextChar = talkingDestText.Substring(i, 1);
-			talkingContent.Text = talkingContent.Text + nextChar.ToString();
+			talkingContent.Text = talkingContent.Text + nextChar;
 			
 			// Get next text FX
 			if( nextChar == "," ){
@@ -336,8 +336,7 @@ public partial class PlayerMain : MonoBehaviour {
 
 		// If the quest cannot be added, only the error sound plays. The NPC stays talkable, and
 		// the dialogue still closes below.
-		bool addQuest = Character.GetInstance().addQuest(q);
-		if( addQuest == true ){
+		if( Character.GetInstance().addQuest(q) ){
 			effectManagerScript.playInterfaceSFX(18);//New Quest acquired sound
 			q.activateObjects(true);
 			lastNPC.canTalk = false;

@@ -538,7 +538,7 @@ public partial class PlayerMain : MonoBehaviour
             //Delete current one
             Character.GetInstance().deleteItem(Character.GetInstance().offhandWeapon);
             //This ones is left there, before changing it!
-            ItemManager tempMove = (ItemManager)item;
+            ItemManager tempMove = item;
             
             //Check if weapon is in weapons List too! (aka Shurikens, Thrown Knifes, etc) -> If delete both, if not, delete just left array
             int slotInInventory = Character.GetInstance().getInventorySlotExistingWeapon(tempMove.itemName);

@@ -729,8 +729,7 @@ public partial class PlayerMain : MonoBehaviour {
 		
 		Vector3 screenPosFromWorld = mainCamera.camera.WorldToScreenPoint(thisTransform.position);
 		// The progress bar sits 100 pixels above the hero's screen position.
-		Vector3 screenPos = new Vector3(screenPosFromWorld.x, screenPosFromWorld.y + 100, screenPosFromWorld.z);
-		deactivateTrapScreenPlacement.screenPos = screenPos;
+		deactivateTrapScreenPlacement.screenPos = new Vector3(screenPosFromWorld.x, screenPosFromWorld.y + 100, screenPosFromWorld.z);
 		deactivateTrapScreenPlacement.PositionOnScreen();
 		deactivateTrapProgressBar.Hide(false);
 		StartCoroutine("deactivateTrap");

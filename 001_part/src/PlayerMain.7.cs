@@ -387,7 +387,7 @@ public partial class PlayerMain : MonoBehaviour
 					}
 					else //si no ha tocado el UI miramos si ha tocado el suelo
 					{	
-						Ray worldRay 			= ((Camera)mainCamera.camera).ScreenPointToRay(touchPos);
+						Ray worldRay 			= mainCamera.camera.ScreenPointToRay(touchPos);
 						if(GameManager.levelToLoad == 5) //chiquos
 						{
 							RaycastHit groundHit;

@@ -331,8 +331,7 @@ public partial class PlayerMain : MonoBehaviour {
 		Vector3 a = myAtlasInfo[_iconId];
 		// Each atlas entry stores x, y and one size value, so every icon rect is square. For
 		// example, an entry of (170, 85, 85) gives a rect at 170,85 that is 85 by 85 pixels.
-		Rect  myPixelRect = new Rect( a.x,a.y,a.z, a.z);
-		return myPixelRect;
+		return new Rect( a.x,a.y,a.z, a.z);
 	}
 	
 	public void setEmptySlot(UIButton _button){

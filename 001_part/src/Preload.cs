@@ -77,9 +77,7 @@ public class Preload : MonoBehaviour
 			
 			// Scene 1 loads only when the expansion files are in place; otherwise the download
 			// starts and this script does nothing more.
-			bool expReady = cls.CallStatic<bool>("expansionFilesDelivered");
-			
-			if(expReady)
+			if(cls.CallStatic<bool>("expansionFilesDelivered"))
 				continueCheck();
 			else
 			{

@@ -154,8 +154,7 @@ public class Quest
 		// the objective count still advances.
 		if (_objAccomplishedId != -1 && !objectiveAccomplishedId.Exists(id => id.Key == _objAccomplishedId))
 		{
-			KeyValuePair<int,bool> newId = new KeyValuePair<int, bool>(_objAccomplishedId, _activate);
-			objectiveAccomplishedId.Add(newId);
+			objectiveAccomplishedId.Add(new KeyValuePair<int, bool>(_objAccomplishedId, _activate));
 		}
 		
 		addObjectiveCompleted();
