@@ -954,7 +954,7 @@ public partial class PlayerMain : MonoBehaviour
 
     void updateEryn()
     {
-        if (GameManager.levelToLoad == 4)
+        if (GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld)
         {
             GameObject eryn = GameObject.Find("Eryn");
 

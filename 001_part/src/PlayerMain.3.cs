@@ -12,15 +12,15 @@ public partial class PlayerMain : MonoBehaviour {
 	private protosave.SceneWorld getSceneParams(){
 		protosave.SceneWorld _SceneToLoad = new protosave.SceneWorld();
 		
-		if (GameManager.levelToLoad == 4){
+		if (GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.world;
-		}else if (GameManager.levelToLoad == 5){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Cave){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.caveScene;
-		}else if (GameManager.levelToLoad == 6){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Dungeon){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.dungeonScene;
-		}else if (GameManager.levelToLoad == 7){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Temple){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.templeScene;
-		}else if (GameManager.levelToLoad == 8){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.FinalBoss){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.finalScene;
 		}					
 		

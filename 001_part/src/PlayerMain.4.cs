@@ -598,7 +598,7 @@ public partial class PlayerMain : MonoBehaviour {
 		readingMode = false;
 		
 		//Popup rename player
-		if(  GameManager.loadSaveGame == false && GameManager.levelToLoad == 4 ){
+		if(  GameManager.loadSaveGame == false && GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld ){
 			if( pauseMenuScript.showInitialPopup()  ){
 				pauseMenuScript.saveInitialPopup();
 				pauseMenuScript.showPanelHelp(0);

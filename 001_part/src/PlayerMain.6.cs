@@ -870,7 +870,7 @@ public partial class PlayerMain : MonoBehaviour {
 							LayerMask groundToCheck;
 							
 							// Level 5 measures trap distance from wall geometry instead of ground.
-							if(GameManager.levelToLoad == 5) {
+							if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) {
 								groundToCheck = wallMask;
 							} else {
 								groundToCheck = groundMask;

@@ -262,7 +262,7 @@ public partial class PlayerMain : MonoBehaviour
 						{
 							// On level 4 the spawn is tilted so its up axis follows the touched
 							// surface normal; elsewhere it keeps the spawn rotation.
-							if(GameManager.levelToLoad == 4) //Background
+							if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 							{
 								newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 							}
@@ -303,7 +303,7 @@ public partial class PlayerMain : MonoBehaviour
 	
 					if(newWeapon != null)
 					{
-						if(GameManager.levelToLoad == 4) //Background
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 						{
 							newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 						}
@@ -337,7 +337,7 @@ public partial class PlayerMain : MonoBehaviour
 					Transform newWeapon 										= PoolManager.Pools["Weapons"].Spawn(effectManagerScript.getWeapon("Animated_Trap"),positionToPlace,Quaternion.identity);
 					if(newWeapon != null)
 					{
-						if(GameManager.levelToLoad == 4) //Background
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 						{
 							newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 						}
@@ -388,7 +388,7 @@ public partial class PlayerMain : MonoBehaviour
 					else //si no ha tocado el UI miramos si ha tocado el suelo
 					{	
 						Ray worldRay 			= mainCamera.camera.ScreenPointToRay(touchPos);
-						if(GameManager.levelToLoad == 5) //chiquos
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) //chiquos
 						{
 							RaycastHit groundHit;
 							if(Physics.Raycast(worldRay,out groundHit,Mathf.Infinity,wallMask))
@@ -429,7 +429,7 @@ public partial class PlayerMain : MonoBehaviour
 	{
 		//devuelve false si hay algo parecido en algun radio
 		LayerMask affectedLayersForSpell; //todos los layers
-		if(GameManager.levelToLoad == 5) //sin el listado de walls
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) //sin el listado de walls
 			affectedLayersForSpell 		= affectedLayersNoWall;
 		else
 			affectedLayersForSpell 		= affectedLayers;

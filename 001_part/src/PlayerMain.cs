@@ -502,9 +502,9 @@ public partial class PlayerMain : MonoBehaviour {
 	/// </summary>
 	public void adjust3DVolume(){
 		switch(GameManager.levelToLoad){
-		case 4:
-		case 5:
-		case 6:
+		case (int)GameManager.Scenes.OverWorld:
+		case (int)GameManager.Scenes.Cave:
+		case (int)GameManager.Scenes.Dungeon:
 			GameObject[] soundsBox = GameObject.FindGameObjectsWithTag("sound");
 			if(soundsBox.Length > 0){
 				foreach(GameObject _soundBox in soundsBox){
@@ -551,7 +551,7 @@ public partial class PlayerMain : MonoBehaviour {
 			return;
 		}
 		// Slope limits are restored only when the level being loaded is 4.
-		if(GameManager.levelToLoad == 4){
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			restoreSlopeLimits();
 		}
 		
@@ -680,7 +680,7 @@ public partial class PlayerMain : MonoBehaviour {
 				}
 			}
 			// Only a new game on level 4 plays the intro conversation.
-			if( GameManager.levelToLoad == 4){
+			if( GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 				StartCoroutine(startIntro());
 			}
 		}
