@@ -828,7 +828,7 @@ public partial class PlayerMain : MonoBehaviour
             updateEryn();
 
             // Enum value 0 means no discipline was chosen, and Vanish is used as the default.
-            if ((int)GameManager.initialDiscipline == 0)
+            if (GameManager.initialDiscipline == ItemManager.ItemName.none)
             {
                 GameManager.initialDiscipline = ItemManager.ItemName.Vanish;
             }

@@ -317,7 +317,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private Quest findQuest(int _questName){
 		// Quest value 0 means no quest and returns null; callers below use the result without a
 		// null check.
-		if (_questName == 0){
+		if (_questName == (int)Quest.QuestName.none){
 			return null;
 		}
 		
@@ -612,18 +612,18 @@ public partial class PlayerMain : MonoBehaviour {
 		
 		// itemType 0 is a spell, 1 a weapon, 2 an item; itemProcedence 0 is base weapon or item, 1
 		// store, 2 other.
-		if (_item.itemType == 0){
+		if (_item.itemType == (int)ItemManager.ItemType.Spell){
 			mItemReturned = Character.GetInstance().getSpellByName((ItemManager.ItemName)_item.itemName);
 		}else{
-			if (_item.itemProcedence == 0){//Item category = Weapon or Item
-				if (_item.itemType == 1){//Weapon
+			if (_item.itemProcedence == (int)ItemManager.Procedence.Loot){//Item category = Weapon or Item
+				if (_item.itemType == (int)ItemManager.ItemType.Weapon){//Weapon
 					mItemLookup = Character.GetInstance().getWeaponByLoad(_item.itemName, _item.itemQuality);
-				}else if (_item.itemType == 2){//Item
+				}else if (_item.itemType == (int)ItemManager.ItemType.Item){//Item
 					mItemLookup = Character.GetInstance().getItemByLoad(_item.itemName, _item.itemQuality);
 				}			
-			}else if (_item.itemProcedence == 1){//Store item
+			}else if (_item.itemProcedence == (int)ItemManager.Procedence.Store){//Store item
 				mItemLookup = Character.GetInstance().getStoreItemByLoad(_item.itemName);
-			}else if (_item.itemProcedence == 2){
+			}else if (_item.itemProcedence == (int)ItemManager.Procedence.Other){
 				mItemLookup = Character.GetInstance().getOtherItemByLoad(_item.itemName);
 			}
 			
@@ -631,13 +631,13 @@ public partial class PlayerMain : MonoBehaviour {
 				// A copy is built, but for weapons and items it is replaced below by the looked-up
 				// object, so only other types keep the copy.
 				mItemReturned = new ItemManager(mItemLookup);
-				if (_item.itemType == 1){//Weapon
+				if (_item.itemType == (int)ItemManager.ItemType.Weapon){//Weapon
 					Weapon mWeapon = (Weapon)mItemLookup;
 					// For weapons damageBonif holds the bonus; for Gold the same field holds
 					// magicAttributeValue.
 					mWeapon.damageBonif = _item.damageBonif;
 					mItemReturned = mWeapon;
-				}else if (_item.itemType == 2){//Item
+				}else if (_item.itemType == (int)ItemManager.ItemType.Item){//Item
 					Item mItem = (Item)mItemLookup;
 					
 					if (mItemLookup.itemName == ItemManager.ItemName.Gold){

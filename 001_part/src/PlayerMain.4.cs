@@ -82,7 +82,7 @@ public partial class PlayerMain : MonoBehaviour {
 			
 			lastNPC.playRndVoice();
 			
-			if( (int)lastNPC.getNPCConversation().getCurrentConversation().orderTalking[0] == 0 ){
+			if( lastNPC.getNPCConversation().getCurrentConversation().orderTalking[0] == Conversation.OrderTalking.NPC ){
 				talkingContent.SetColor(GameManager.talkingColor);
 				talkingAvatar.SetTexture(lastNPC.npcInfo.avatar);
 				if( lastNPC.npcInfo.translatedName > -1 )
@@ -438,7 +438,7 @@ public partial class PlayerMain : MonoBehaviour {
 			}
 		
 			// An entry of 0 selects the NPC as speaker. Any other value shows the player.
-			if( (int)lastNPC.getNPCConversation().getCurrentConversation().orderTalking[ currentTalkId ] == 0 ){
+			if( lastNPC.getNPCConversation().getCurrentConversation().orderTalking[ currentTalkId ] == Conversation.OrderTalking.NPC ){
 				talkingAvatar.SetTexture(lastNPC.npcInfo.avatar);
 				if( lastNPC.npcInfo.translatedName > -1 )
 					talkingName.Text = Translations.GetInstance().getNPCName(lastNPC.npcInfo.translatedName);
