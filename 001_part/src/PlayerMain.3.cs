@@ -12,15 +12,15 @@ public partial class PlayerMain : MonoBehaviour {
 	private protosave.SceneWorld getSceneParams(){
 		protosave.SceneWorld _SceneToLoad = new protosave.SceneWorld();
 		
-		if (GameManager.levelToLoad == 4){
+		if (GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.world;
-		}else if (GameManager.levelToLoad == 5){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Cave){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.caveScene;
-		}else if (GameManager.levelToLoad == 6){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Dungeon){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.dungeonScene;
-		}else if (GameManager.levelToLoad == 7){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.Temple){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.templeScene;
-		}else if (GameManager.levelToLoad == 8){
+		}else if (GameManager.levelToLoad == (int)GameManager.Scenes.FinalBoss){
 			_SceneToLoad = SaveGame.GetInstance().loadedData.finalScene;
 		}					
 		
@@ -317,7 +317,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private Quest findQuest(int _questName){
 		// Quest value 0 means no quest and returns null; callers below use the result without a
 		// null check.
-		if (_questName == 0){
+		if (_questName == (int)Quest.QuestName.none){
 			return null;
 		}
 		
@@ -327,9 +327,7 @@ public partial class PlayerMain : MonoBehaviour {
 		if (_Manager == null) {
 			// When no QuestManager in allQuests runs this quest, a new Quest is built from
 			// Character's data instead.
-			Quest mNewQuest = new Quest (Character.GetInstance().findQuestByName(_myQuestName));
-			
-			return mNewQuest;
+			return new Quest (Character.GetInstance().findQuestByName(_myQuestName));
 		}
 		return _Manager.currentQuest;
 	}
@@ -614,18 +612,18 @@ public partial class PlayerMain : MonoBehaviour {
 		
 		// itemType 0 is a spell, 1 a weapon, 2 an item; itemProcedence 0 is base weapon or item, 1
 		// store, 2 other.
-		if (_item.itemType == 0){
+		if (_item.itemType == (int)ItemManager.ItemType.Spell){
 			mItemReturned = Character.GetInstance().getSpellByName((ItemManager.ItemName)_item.itemName);
 		}else{
-			if (_item.itemProcedence == 0){//Item category = Weapon or Item
-				if (_item.itemType == 1){//Weapon
+			if (_item.itemProcedence == (int)ItemManager.Procedence.Loot){//Item category = Weapon or Item
+				if (_item.itemType == (int)ItemManager.ItemType.Weapon){//Weapon
 					mItemLookup = Character.GetInstance().getWeaponByLoad(_item.itemName, _item.itemQuality);
-				}else if (_item.itemType == 2){//Item
+				}else if (_item.itemType == (int)ItemManager.ItemType.Item){//Item
 					mItemLookup = Character.GetInstance().getItemByLoad(_item.itemName, _item.itemQuality);
 				}			
-			}else if (_item.itemProcedence == 1){//Store item
+			}else if (_item.itemProcedence == (int)ItemManager.Procedence.Store){//Store item
 				mItemLookup = Character.GetInstance().getStoreItemByLoad(_item.itemName);
-			}else if (_item.itemProcedence == 2){
+			}else if (_item.itemProcedence == (int)ItemManager.Procedence.Other){
 				mItemLookup = Character.GetInstance().getOtherItemByLoad(_item.itemName);
 			}
 			
@@ -633,19 +631,19 @@ public partial class PlayerMain : MonoBehaviour {
 				// A copy is built, but for weapons and items it is replaced below by the looked-up
 				// object, so only other types keep the copy.
 				mItemReturned = new ItemManager(mItemLookup);
-				if (_item.itemType == 1){//Weapon
+				if (_item.itemType == (int)ItemManager.ItemType.Weapon){//Weapon
 					Weapon mWeapon = (Weapon)mItemLookup;
 					// For weapons damageBonif holds the bonus; for Gold the same field holds
 					// magicAttributeValue.
 					mWeapon.damageBonif = _item.damageBonif;
-					mItemReturned = (ItemManager)mWeapon;
-				}else if (_item.itemType == 2){//Item
+					mItemReturned = mWeapon;
+				}else if (_item.itemType == (int)ItemManager.ItemType.Item){//Item
 					Item mItem = (Item)mItemLookup;
 					
 					if (mItemLookup.itemName == ItemManager.ItemName.Gold){
 						mItem.magicAttributeValue = _item.damageBonif;
 					}
-					mItemReturned = (ItemManager)mItem;
+					mItemReturned = mItem;
 				}
 				// Quantity comes from the save; a failed lookup returns null and callers store
 				// null.
@@ -794,13 +792,10 @@ public partial class PlayerMain : MonoBehaviour {
 		// The button is dismissed before the key check so it can't be pressed twice.
 		panelTalkButtonManager.DismissImmediate();
 		if (chestInfoScript.requireKey){
-			bool _GoldenKey = Character.GetInstance().hasItem(ItemManager.ItemName.GoldenKey);
-			if (_GoldenKey){
-				ItemManager _GoldenKeyItem = Character.GetInstance().getItemByName(ItemManager.ItemName.GoldenKey);
-												
-				Item x = _GoldenKeyItem as Item;
+			if (Character.GetInstance().hasItem(ItemManager.ItemName.GoldenKey)){
+				Item goldenKey = Character.GetInstance().getItemByName(ItemManager.ItemName.GoldenKey) as Item;
 				// One golden key from the inventory is used up to open the chest.
-				Character.GetInstance().consumeItem( ref x);
+				Character.GetInstance().consumeItem( ref goldenKey);
 				
 				effectManagerScript.playInterfaceSFX(22);//SFX character key chest
 				chestInfoScript.openChest();

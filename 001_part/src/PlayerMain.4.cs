@@ -82,7 +82,7 @@ public partial class PlayerMain : MonoBehaviour {
 			
 			lastNPC.playRndVoice();
 			
-			if( (int)lastNPC.getNPCConversation().getCurrentConversation().orderTalking[0] == 0 ){
+			if( lastNPC.getNPCConversation().getCurrentConversation().orderTalking[0] == Conversation.OrderTalking.NPC ){
 				talkingContent.SetColor(GameManager.talkingColor);
 				talkingAvatar.SetTexture(lastNPC.npcInfo.avatar);
 				if( lastNPC.npcInfo.translatedName > -1 )
@@ -252,7 +252,7 @@ public partial class PlayerMain : MonoBehaviour {
 			// seconds to type out.
 			yield return new WaitForSeconds(0.045f);//Animation delay, the lower more quickly
 			string nextChar = talkingDestText.Substring(i, 1);
-			talkingContent.Text = talkingContent.Text + nextChar.ToString();
+			talkingContent.Text = talkingContent.Text + nextChar;
 			
 			// Get next text FX
 			if( nextChar == "," ){
@@ -260,9 +260,9 @@ public partial class PlayerMain : MonoBehaviour {
 			}else if( nextChar == "." ){
 				// A dot followed by another dot or by "!" gets no pause, so "..." pauses only
 				// after its last dot. A dot that ends the text gets no pause either.
-				int sigChar = i+1;
-				if( sigChar < talkingDestText.Length ){
-					if(  talkingDestText.Substring(sigChar, 1) != "." && talkingDestText.Substring(sigChar, 1) != "!"  )
+				int nextCharIndex = i+1;
+				if( nextCharIndex < talkingDestText.Length ){
+					if(  talkingDestText.Substring(nextCharIndex, 1) != "." && talkingDestText.Substring(nextCharIndex, 1) != "!"  )
 						yield return new WaitForSeconds(0.5f);// Long delay in a natural dot conversation
 				}
 			}else if( nextChar == "!" ){
@@ -336,8 +336,7 @@ public partial class PlayerMain : MonoBehaviour {
 
 		// If the quest cannot be added, only the error sound plays. The NPC stays talkable, and
 		// the dialogue still closes below.
-		bool addQuest = Character.GetInstance().addQuest(q);
-		if( addQuest == true ){
+		if( Character.GetInstance().addQuest(q) ){
 			effectManagerScript.playInterfaceSFX(18);//New Quest acquired sound
 			q.activateObjects(true);
 			lastNPC.canTalk = false;
@@ -439,7 +438,7 @@ public partial class PlayerMain : MonoBehaviour {
 			}
 		
 			// An entry of 0 selects the NPC as speaker. Any other value shows the player.
-			if( (int)lastNPC.getNPCConversation().getCurrentConversation().orderTalking[ currentTalkId ] == 0 ){
+			if( lastNPC.getNPCConversation().getCurrentConversation().orderTalking[ currentTalkId ] == Conversation.OrderTalking.NPC ){
 				talkingAvatar.SetTexture(lastNPC.npcInfo.avatar);
 				if( lastNPC.npcInfo.translatedName > -1 )
 					talkingName.Text = Translations.GetInstance().getNPCName(lastNPC.npcInfo.translatedName);
@@ -599,7 +598,7 @@ public partial class PlayerMain : MonoBehaviour {
 		readingMode = false;
 		
 		//Popup rename player
-		if(  GameManager.loadSaveGame == false && GameManager.levelToLoad == 4 ){
+		if(  GameManager.loadSaveGame == false && GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld ){
 			if( pauseMenuScript.showInitialPopup()  ){
 				pauseMenuScript.saveInitialPopup();
 				pauseMenuScript.showPanelHelp(0);

@@ -28,15 +28,15 @@ public partial class PlayerMain : MonoBehaviour {
 			RaycastHit groundHit = new RaycastHit();
 			
 			bool passed = false;
-			// When anything on the somethingHere layers lies within 2 units of the last
+			// When anything on the obstaclesMask layers lies within 2 units of the last
 			// checkpoint, the stored checkpoints are walked newest first and the first one with
 			// nothing on those layers within 5 units is used instead.
-			Collider[] colliders = Physics.OverlapSphere(checkpointPosition, 2.0f, somethingHere);
+			Collider[] colliders = Physics.OverlapSphere(checkpointPosition, 2.0f, obstaclesMask);
 			if(colliders.Length > 0) {
 				for(int i = Character.GetInstance().checkpoints.Count - 1; i >= 0; i--) {
 					Vector3 onlyPosition = Character.GetInstance().checkpoints[i].Key;
 					
-					colliders = Physics.OverlapSphere(onlyPosition, 5.0f, somethingHere);
+					colliders = Physics.OverlapSphere(onlyPosition, 5.0f, obstaclesMask);
 					if(colliders.Length == 0) {
 						passed = true;
 						checkpointPosition = onlyPosition;
@@ -729,8 +729,7 @@ public partial class PlayerMain : MonoBehaviour {
 		
 		Vector3 screenPosFromWorld = mainCamera.camera.WorldToScreenPoint(thisTransform.position);
 		// The progress bar sits 100 pixels above the hero's screen position.
-		Vector3 screenPos = new Vector3(screenPosFromWorld.x, screenPosFromWorld.y + 100, screenPosFromWorld.z);
-		deactivateTrapScreenPlacement.screenPos = screenPos;
+		deactivateTrapScreenPlacement.screenPos = new Vector3(screenPosFromWorld.x, screenPosFromWorld.y + 100, screenPosFromWorld.z);
 		deactivateTrapScreenPlacement.PositionOnScreen();
 		deactivateTrapProgressBar.Hide(false);
 		StartCoroutine("deactivateTrap");
@@ -871,7 +870,7 @@ public partial class PlayerMain : MonoBehaviour {
 							LayerMask groundToCheck;
 							
 							// Level 5 measures trap distance from wall geometry instead of ground.
-							if(GameManager.levelToLoad == 5) {
+							if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) {
 								groundToCheck = wallMask;
 							} else {
 								groundToCheck = groundMask;

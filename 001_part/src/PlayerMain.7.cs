@@ -262,7 +262,7 @@ public partial class PlayerMain : MonoBehaviour
 						{
 							// On level 4 the spawn is tilted so its up axis follows the touched
 							// surface normal; elsewhere it keeps the spawn rotation.
-							if(GameManager.levelToLoad == 4) //Background
+							if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 							{
 								newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 							}
@@ -303,7 +303,7 @@ public partial class PlayerMain : MonoBehaviour
 	
 					if(newWeapon != null)
 					{
-						if(GameManager.levelToLoad == 4) //Background
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 						{
 							newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 						}
@@ -337,7 +337,7 @@ public partial class PlayerMain : MonoBehaviour
 					Transform newWeapon 										= PoolManager.Pools["Weapons"].Spawn(effectManagerScript.getWeapon("Animated_Trap"),positionToPlace,Quaternion.identity);
 					if(newWeapon != null)
 					{
-						if(GameManager.levelToLoad == 4) //Background
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) //Background
 						{
 							newWeapon.rotation = Quaternion.FromToRotation(thisTransform.up,positionToPlaceNormal)*thisTransform.rotation;
 						}
@@ -387,28 +387,28 @@ public partial class PlayerMain : MonoBehaviour
 					}
 					else //si no ha tocado el UI miramos si ha tocado el suelo
 					{	
-						Ray ray1 			= ((Camera)mainCamera.camera).ScreenPointToRay(touchPos);
-						if(GameManager.levelToLoad == 5) //chiquos
+						Ray worldRay 			= mainCamera.camera.ScreenPointToRay(touchPos);
+						if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) //chiquos
 						{
-							RaycastHit hit1;
-							if(Physics.Raycast(ray1,out hit1,Mathf.Infinity,wallMask))
+							RaycastHit groundHit;
+							if(Physics.Raycast(worldRay,out groundHit,Mathf.Infinity,wallMask))
 							{
 								// On level 5 only wall hits at or below y = 0 count as ground.
-								if(hit1.point.y <= 0)
+								if(groundHit.point.y <= 0)
 								{
-									positionToPlace 		= hit1.point;
-									positionToPlaceNormal 	= hit1.normal;
+									positionToPlace 		= groundHit.point;
+									positionToPlaceNormal 	= groundHit.normal;
 									touchDone = true;
 								}
 							}
 						}
 						else
 						{
-							RaycastHit hit1;
-							if(Physics.Raycast(ray1,out hit1,Mathf.Infinity,groundMask))
+							RaycastHit groundHit;
+							if(Physics.Raycast(worldRay,out groundHit,Mathf.Infinity,groundMask))
 							{
-								positionToPlace 		= hit1.point;
-								positionToPlaceNormal 	= hit1.normal;
+								positionToPlace 		= groundHit.point;
+								positionToPlaceNormal 	= groundHit.normal;
 								touchDone 	= true;
 							}
 						}
@@ -429,7 +429,7 @@ public partial class PlayerMain : MonoBehaviour
 	{
 		//devuelve false si hay algo parecido en algun radio
 		LayerMask affectedLayersForSpell; //todos los layers
-		if(GameManager.levelToLoad == 5) //sin el listado de walls
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) //sin el listado de walls
 			affectedLayersForSpell 		= affectedLayersNoWall;
 		else
 			affectedLayersForSpell 		= affectedLayers;

@@ -148,7 +148,7 @@ public partial class PlayerMain : MonoBehaviour {
 	private SpriteText levelUpSpriteText;
 	public SkinnedMeshRenderer assassinationKnife;
 	public MeleeWeaponTrail meleeWeaponTrailScript;
-	private LayerMask somethingHere = 1 << 12 | 1 << 26;
+	private LayerMask obstaclesMask = 1 << 12 | 1 << 26;
 	
 	[HideInInspector]
 	public bool imTalking = false;
@@ -331,8 +331,7 @@ public partial class PlayerMain : MonoBehaviour {
 		Vector3 a = myAtlasInfo[_iconId];
 		// Each atlas entry stores x, y and one size value, so every icon rect is square. For
 		// example, an entry of (170, 85, 85) gives a rect at 170,85 that is 85 by 85 pixels.
-		Rect  myPixelRect = new Rect( a.x,a.y,a.z, a.z);
-		return myPixelRect;
+		return new Rect( a.x,a.y,a.z, a.z);
 	}
 	
 	public void setEmptySlot(UIButton _button){
@@ -503,9 +502,9 @@ public partial class PlayerMain : MonoBehaviour {
 	/// </summary>
 	public void adjust3DVolume(){
 		switch(GameManager.levelToLoad){
-		case 4:
-		case 5:
-		case 6:
+		case (int)GameManager.Scenes.OverWorld:
+		case (int)GameManager.Scenes.Cave:
+		case (int)GameManager.Scenes.Dungeon:
 			GameObject[] soundsBox = GameObject.FindGameObjectsWithTag("sound");
 			if(soundsBox.Length > 0){
 				foreach(GameObject _soundBox in soundsBox){
@@ -552,7 +551,7 @@ public partial class PlayerMain : MonoBehaviour {
 			return;
 		}
 		// Slope limits are restored only when the level being loaded is 4.
-		if(GameManager.levelToLoad == 4){
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			restoreSlopeLimits();
 		}
 		
@@ -681,7 +680,7 @@ public partial class PlayerMain : MonoBehaviour {
 				}
 			}
 			// Only a new game on level 4 plays the intro conversation.
-			if( GameManager.levelToLoad == 4){
+			if( GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 				StartCoroutine(startIntro());
 			}
 		}

@@ -67,13 +67,13 @@ public class Quest
 	/// Copy constructor by reflection: every instance field, public and private, is copied
 	/// shallowly, so lists and scene references end up shared with the source quest.
 	/// </summary>
-	public Quest(Quest _newQuest)
+	public Quest(Quest _sourceQuest)
 	{
 		FieldInfo[] fields = GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance |
                                               BindingFlags.Public);
 		foreach (FieldInfo info in fields)
 		{
-	        info.SetValue(this, info.GetValue(_newQuest)); 
+	        info.SetValue(this, info.GetValue(_sourceQuest)); 
 		}
 	}
 
@@ -154,8 +154,7 @@ public class Quest
 		// the objective count still advances.
 		if (_objAccomplishedId != -1 && !objectiveAccomplishedId.Exists(id => id.Key == _objAccomplishedId))
 		{
-			KeyValuePair<int,bool> newId = new KeyValuePair<int, bool>(_objAccomplishedId, _activate);
-			objectiveAccomplishedId.Add(newId);
+			objectiveAccomplishedId.Add(new KeyValuePair<int, bool>(_objAccomplishedId, _activate));
 		}
 		
 		addObjectiveCompleted();
