@@ -201,14 +201,14 @@ public class EnemySpawner : MonoBehaviour {
 			Vector3 target = GameManager.playerTransform.position;
 			
 			Vector3 directionToSpawnPoint;
-			float dot;
+			float sqrDistance;
 			for(int i=0; i<totalSpawnPoints; i++){
 				directionToSpawnPoint = spawnPositions[i].position - target;
-				dot = directionToSpawnPoint.sqrMagnitude;
+				sqrDistance = directionToSpawnPoint.sqrMagnitude;
 				// Points at exactly the same squared distance are dropped, so only the first of
 				// them is considered.
-				if(!tempTable.ContainsKey(dot)){
-					tempTable.Add(dot, i);
+				if(!tempTable.ContainsKey(sqrDistance)){
+					tempTable.Add(sqrDistance, i);
 				}
 			}
 			
@@ -222,7 +222,7 @@ public class EnemySpawner : MonoBehaviour {
 			}
 		}
 		else if(proximity==Proximity.RandomPlace){
-			bool cool = false;
+			bool placeAccepted = false;
 			
 			place = Random.Range(0, totalSpawnPoints);			
 			for(int i=0; i<totalSpawnPoints; i++){				
@@ -232,10 +232,10 @@ public class EnemySpawner : MonoBehaviour {
 					place = Random.Range(0, totalSpawnPoints);
 				}
 				else{
-					cool = true; break;}
+					placeAccepted = true; break;}
 			}
 			
-			if(!cool) place = -1;
+			if(!placeAccepted) place = -1;
 		}
 		
 		if(place!=-1){

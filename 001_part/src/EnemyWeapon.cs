@@ -90,13 +90,13 @@ public class EnemyWeapon : MonoBehaviour {
 			if(Time.time-lastRaycastHitNotice>=enemyScript.attackRate && enemyScript.imAttacking(multiAttackAnimation)){
 				lastRaycastHitNotice = Time.time;
 				
-				Vector3 closestOnPlayer = coli.ClosestPointOnBounds(thisTransform.position);
+				Vector3 closestPoint = coli.ClosestPointOnBounds(thisTransform.position);
 				
 				Transform t = coli.gameObject.transform;
 				
 				CrossbowReceiveDamage rd = t.GetComponent<CrossbowReceiveDamage>();
 				if(rd!=null){
-					rd.getHit(enemyScript.damage, closestOnPlayer);}
+					rd.getHit(enemyScript.damage, closestPoint);}
 			}
 		}
 	}

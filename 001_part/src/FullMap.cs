@@ -185,7 +185,7 @@ public class FullMap : MonoBehaviour {
 		
 		GameManager.playerScript.effectManagerScript.playClickSFX();
 		
-		Vector3 questAreaTransform = Vector3.zero;
+		Vector3 questAreaPosition = Vector3.zero;
 		
 		int questScene = 0;
 		if(Character.GetInstance().currentQuest.targetQuest == null)
@@ -195,18 +195,18 @@ public class FullMap : MonoBehaviour {
 		
 		if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
 			// Reached when the scene matches and a target quest is set.
-			questAreaTransform = Character.GetInstance().currentQuest.targetQuest.getTargetArea();
+			questAreaPosition = Character.GetInstance().currentQuest.targetQuest.getTargetArea();
 		}else{
 			
 			Indicator currentIndicator = getIndicatorForScene(questScene);
 			
 			if(currentIndicator != null){
-				questAreaTransform = currentIndicator.mapPosition;
+				questAreaPosition = currentIndicator.mapPosition;
 			}
 		}
 		
-		questAreaTransform = new Vector3(questAreaTransform.x, cameraMapTransform.position.y, questAreaTransform.z);
-		autoMovementEnd = questAreaTransform;
+		questAreaPosition = new Vector3(questAreaPosition.x, cameraMapTransform.position.y, questAreaPosition.z);
+		autoMovementEnd = questAreaPosition;
 		autoMovement = true;
 		}
 	#endregion
@@ -375,7 +375,7 @@ public class FullMap : MonoBehaviour {
 				// Ray-sphere test: if the line from start to target crosses the quest sphere, the
 				// target moves to the first entry point, dot - sqrt(r² - d²). E.g. r=60, d²=1200,
 				// dot=100 gives 100 - sqrt(2400) ≈ 51.
-				float newRadiusFix = radiusArea * radiusArea;							
+				float radiusSqr = radiusArea * radiusArea;							
 				
 				// If start is overlapping the sphere, find the mit-point between start and end
 				Ray ray = new Ray(startPosition, (endAreaOffset - startPosition));
@@ -385,8 +385,8 @@ public class FullMap : MonoBehaviour {
 				
 				if (dot > 0.0f) {
 					float distanceSqr = Vector3.Dot (difference, difference) - dot * dot;
-					if (distanceSqr < newRadiusFix) {
-						float thc = Mathf.Sqrt (newRadiusFix - distanceSqr);
+					if (distanceSqr < radiusSqr) {
+						float thc = Mathf.Sqrt (radiusSqr - distanceSqr);
 						float t0 = dot - thc;					
 						
 						endAreaOffset = ray.GetPoint(t0);
@@ -455,7 +455,7 @@ public class FullMap : MonoBehaviour {
 		
 		//The quest sphere has to be centered before we can update the button for the player center
 		if(Character.GetInstance().currentQuest != null){
-			Vector3 areaTransform = Vector3.zero;			
+			Vector3 areaPosition = Vector3.zero;			
 			
 			int questScene = 0;
 			if(Character.GetInstance().currentQuest.targetQuest == null)
@@ -464,19 +464,19 @@ public class FullMap : MonoBehaviour {
 				questScene = Character.GetInstance().currentQuest.targetQuest.currentQuest.questSceneLevel;
 			
 			if(questScene == GameManager.levelToLoad && Character.GetInstance().currentQuest.targetQuest != null){
-				areaTransform = Character.GetInstance().currentQuest.targetQuest.getTargetArea();						
+				areaPosition = Character.GetInstance().currentQuest.targetQuest.getTargetArea();						
 				mapSphereScript.radius = Character.GetInstance().currentQuest.targetQuest.getTargetAreaRadius();				
 			}else{
 				
 				Indicator currentIndicator = getIndicatorForScene(questScene);
 				if(currentIndicator != null)						
 				{
-					areaTransform = currentIndicator.mapPosition;
+					areaPosition = currentIndicator.mapPosition;
 					mapSphereScript.radius = currentIndicator.mapRadius;					
 				}			
 			}
 			
-			Vector3 positions = new Vector3(areaTransform.x, addedHeight, areaTransform.z);		
+			Vector3 positions = new Vector3(areaPosition.x, addedHeight, areaPosition.z);		
 			
 			//Light
 			mapSphere.position = positions;
@@ -557,9 +557,9 @@ public class FullMap : MonoBehaviour {
 			// within 1 unit (squared distance under 1). Panning is ignored meanwhile; pinch still
 			// works.
 			cameraMapTransform.position = Vector3.Lerp(cameraMapTransform.position, autoMovementEnd, Time.deltaTime * 1.5f);
-			float distance = (autoMovementEnd - cameraMapTransform.position).sqrMagnitude;
+			float sqrDistance = (autoMovementEnd - cameraMapTransform.position).sqrMagnitude;
 			
-			if(distance < 1){
+			if(sqrDistance < 1){
 				autoMovement = false; // stopped moving			
 								
 			}

@@ -242,17 +242,17 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static bool playerInsideSphere(Vector3 _spherePosition, float _sphereRadius)
 	{
-		float hip_x= playerTransform.position.x-_spherePosition.x;
-		float hip_y= playerTransform.position.y-_spherePosition.y;
-		float hip_z= playerTransform.position.z-_spherePosition.z;
+		float dx= playerTransform.position.x-_spherePosition.x;
+		float dy= playerTransform.position.y-_spherePosition.y;
+		float dz= playerTransform.position.z-_spherePosition.z;
 		
-		if (hip_x<0) hip_x= -hip_x;
-		if (hip_y<0) hip_y= -hip_y;
-		if (hip_z<0) hip_z= -hip_z;
+		if (dx<0) dx= -dx;
+		if (dy<0) dy= -dy;
+		if (dz<0) dz= -dz;
 		
-		float total_hip= hip_x+hip_y+hip_z;
+		float manhattanDistance= dx+dy+dz;
 		
-		if (total_hip<=_sphereRadius)
+		if (manhattanDistance<=_sphereRadius)
 			return true;
 		else
 			return false;
@@ -264,17 +264,17 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static bool playerInsideSphereSqr(Vector3 _spherePosition, float _sphereRadius)
 	{
-		float hip_x= playerTransform.position.x-_spherePosition.x;
-		float hip_y= playerTransform.position.y-_spherePosition.y;
-		float hip_z= playerTransform.position.z-_spherePosition.z;
+		float dx= playerTransform.position.x-_spherePosition.x;
+		float dy= playerTransform.position.y-_spherePosition.y;
+		float dz= playerTransform.position.z-_spherePosition.z;
 		
-		if (hip_x<0) hip_x= -hip_x;
-		if (hip_y<0) hip_y= -hip_y;
-		if (hip_z<0) hip_z= -hip_z;
+		if (dx<0) dx= -dx;
+		if (dy<0) dy= -dy;
+		if (dz<0) dz= -dz;
 		
-		float total_hip= hip_x*hip_x+hip_y*hip_y+hip_z*hip_z;
+		float sqrDistance= dx*dx+dy*dy+dz*dz;
 		
-		if (total_hip<=(_sphereRadius*_sphereRadius))
+		if (sqrDistance<=(_sphereRadius*_sphereRadius))
 			return true;
 		else
 			return false;
@@ -285,17 +285,17 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public static bool enemyInsideSphere(Vector3 _enemyPos, Vector3 _spherePosition, float _sphereRadius)
 	{
-		float hip_x= _enemyPos.x-_spherePosition.x;
-		float hip_y= _enemyPos.y-_spherePosition.y;
-		float hip_z= _enemyPos.z-_spherePosition.z;
+		float dx= _enemyPos.x-_spherePosition.x;
+		float dy= _enemyPos.y-_spherePosition.y;
+		float dz= _enemyPos.z-_spherePosition.z;
 		
-		if (hip_x<0) hip_x= -hip_x;
-		if (hip_y<0) hip_y= -hip_y;
-		if (hip_z<0) hip_z= -hip_z;
+		if (dx<0) dx= -dx;
+		if (dy<0) dy= -dy;
+		if (dz<0) dz= -dz;
 		
-		float total_hip= hip_x+hip_y+hip_z;
+		float manhattanDistance= dx+dy+dz;
 		
-		if (total_hip<=_sphereRadius)
+		if (manhattanDistance<=_sphereRadius)
 			return true;
 		else
 			return false;

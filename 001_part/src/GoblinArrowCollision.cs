@@ -55,16 +55,16 @@ public class GoblinArrowCollision : MonoBehaviour
 	{
 		if (_target != null)
 		{
-			float thisLevel= 0;
+			float minAimHeight= 0;
 
 			// From level 12 the lowest aim point rises from 0 to 0.5 above the target origin, the
 			// top staying at 1.5.
 			if (Character.GetInstance().level >= 12)
-				thisLevel= 0.5f;
+				minAimHeight= 0.5f;
 			else
-				thisLevel= 0;
+				minAimHeight= 0;
 
-			this.thisTransform.LookAt(_target.TransformPoint(new Vector3(0, Random.Range(thisLevel, 1.5f), 0)));
+			this.thisTransform.LookAt(_target.TransformPoint(new Vector3(0, Random.Range(minAimHeight, 1.5f), 0)));
 		}
 		
 		// Velocity is zeroed before the impulse so leftover motion from a previous use does not
