@@ -20,7 +20,7 @@ public class Loading : MonoBehaviour {
 	/// Level ids whose bundles were already loaded this process, so a second visit to the same
 	/// level skips reloading its bundle.
 	/// </summary>
-	private static System.Collections.Generic.List<int> levelLoad = new System.Collections.Generic.List<int>();
+	private static System.Collections.Generic.List<int> loadedLevelBundles = new System.Collections.Generic.List<int>();
 
 	private void Awake(){
 		// Ids above 4 show a different loading caption than the first level.
@@ -193,8 +193,8 @@ public class Loading : MonoBehaviour {
 						AssetBundleRequest request= bundle.LoadAsync("Player", typeof(Transform));
 						yield return request;
 						
-						Transform assetBundle = (Transform)Instantiate(request.asset, Vector3.zero, Quaternion.identity);
-						assetBundle.name = "Player";
+						Transform playerInstance = (Transform)Instantiate(request.asset, Vector3.zero, Quaternion.identity);
+						playerInstance.name = "Player";
 						
 						wasLoaded = true;
 						
@@ -272,9 +272,9 @@ public class Loading : MonoBehaviour {
 			
 			string loadres = string.Empty;
 			
-			loadres = "file://" + GameManager.GetInstance().getObbContainer(loadById(GameManager.levelToLoad)+".so") + "/" + loadById(GameManager.levelToLoad)+".so";
+			loadres = "file://" + GameManager.GetInstance().getObbContainer(getLevelBundleName(GameManager.levelToLoad)+".so") + "/" + getLevelBundleName(GameManager.levelToLoad)+".so";
 			
-			if(!levelLoad.Contains(GameManager.levelToLoad)){
+			if(!loadedLevelBundles.Contains(GameManager.levelToLoad)){
 				using(WWW www = WWW.LoadFromCacheOrDownload (loadres, GameManager.GetInstance().getObbVersion())) {
 					
 					www.threadPriority = ThreadPriority.High;
@@ -308,7 +308,7 @@ public class Loading : MonoBehaviour {
 						www.assetBundle.LoadAll();
 
 						// Recorded only on success, so a failed bundle is tried again next time.
-						levelLoad.Add(GameManager.levelToLoad);
+						loadedLevelBundles.Add(GameManager.levelToLoad);
 					}	
 				}
 			}
@@ -363,7 +363,7 @@ public class Loading : MonoBehaviour {
 	/// <summary>
 	/// Maps a level id to its bundle file name; unknown ids fall back to level 4.
 	/// </summary>
-	private string loadById(int id){
+	private string getLevelBundleName(int id){
 		string ret = string.Empty;
 		switch(id){
 			default:
@@ -388,7 +388,7 @@ public class Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Maps a level id to its scene name, with the same fallback to 4 as loadById.
+	/// Maps a level id to its scene name, with the same fallback to 4 as getLevelBundleName.
 	/// </summary>
 	private string getLevelString(int id){
 		string ret = string.Empty;
