@@ -54,9 +54,8 @@ public class EnemyWeapon : MonoBehaviour {
 		if(Time.time-lastRaycastHitNotice>=enemyScript.attackRate && enemyScript.imAttacking(multiAttackAnimation)){
 			if(Physics.Linecast(raycastStart.position, raycastEnd.position, out hit, enemyCanAttackMask)){
 				lastRaycastHitNotice = Time.time;
-				Transform t = hit.transform;
 				
-				CrossbowReceiveDamage rd = t.GetComponent<CrossbowReceiveDamage>();
+				CrossbowReceiveDamage rd = hit.transform.GetComponent<CrossbowReceiveDamage>();
 				if(rd!=null){
 					rd.getHit(enemyScript.damage, hit.point);}
 			}
@@ -92,9 +91,7 @@ public class EnemyWeapon : MonoBehaviour {
 				
 				Vector3 closestPoint = coli.ClosestPointOnBounds(thisTransform.position);
 				
-				Transform t = coli.gameObject.transform;
-				
-				CrossbowReceiveDamage rd = t.GetComponent<CrossbowReceiveDamage>();
+				CrossbowReceiveDamage rd = coli.gameObject.transform.GetComponent<CrossbowReceiveDamage>();
 				if(rd!=null){
 					rd.getHit(enemyScript.damage, closestPoint);}
 			}

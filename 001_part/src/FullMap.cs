@@ -228,11 +228,9 @@ public class FullMap : MonoBehaviour {
 	}
 	
 	public void centerMap(){
-		Vector3 worldPos = new Vector3(GameManager.playerTransform.position.x,
+		cameraMapTransform.position = new Vector3(GameManager.playerTransform.position.x,
 										cameraMapTransform.position.y,
 										GameManager.playerTransform.position.z);
-		
-		cameraMapTransform.position = worldPos;	
 
 	}
 	

@@ -30,8 +30,7 @@ public class GoblinArrowTrigger : MonoBehaviour
 		}
 		else if (coli.gameObject.layer == 26)
 		{
-			Transform hitTransform = coli.gameObject.transform;
-			CrossbowReceiveDamage receiver = hitTransform.GetComponent<CrossbowReceiveDamage>();
+			CrossbowReceiveDamage receiver = coli.gameObject.transform.GetComponent<CrossbowReceiveDamage>();
 
 			if (receiver != null)
 			{

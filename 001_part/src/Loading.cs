@@ -316,9 +316,7 @@ public class Loading : MonoBehaviour {
 			
 			progressBar.Value = 0.75f;
 			
-			string levelToLoadString = getLevelString(GameManager.levelToLoad);
-			
-			AsyncOperation asyncLoading = Application.LoadLevelAsync(levelToLoadString);
+			AsyncOperation asyncLoading = Application.LoadLevelAsync(getLevelString(GameManager.levelToLoad));
 			while (!asyncLoading.isDone) {
 				progressBar.Value = 0.75f + (asyncLoading.progress*0.25f);
 				yield return null;

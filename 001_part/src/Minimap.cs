@@ -134,7 +134,7 @@ public class Minimap : MonoBehaviour
             mapRenderTexture.isPowerOfTwo = true;
             mapRenderTexture.Create();
 
-            mapCamera.targetTexture = (RenderTexture)mapRenderTexture;
+            mapCamera.targetTexture = mapRenderTexture;
             mapPlane.renderer.material.SetTexture("_MainTex", mapRenderTexture);
         }
 
@@ -145,7 +145,7 @@ public class Minimap : MonoBehaviour
         minimapRenderTexture.Create();
 
         // set texture for minimap camera
-        minimapCamera.targetTexture = (RenderTexture)minimapRenderTexture;
+        minimapCamera.targetTexture = minimapRenderTexture;
 
         // set texture
         minimap.material.SetTexture("_MainTex", minimapRenderTexture);

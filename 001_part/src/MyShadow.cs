@@ -39,8 +39,7 @@ public class MyShadow : MonoBehaviour
 
         shadow = go.GetComponent<FS_ShadowSimple>();
         shadow.girth = shadowSize;           
-        LayerMask l = 8389632;
-        shadow.layerMask = l;
+        shadow.layerMask = 8389632;
         shadow.shadowHoverHeight = 0.01f;
         // The shadow starts disabled and must be enabled from elsewhere. Girth comes from
         // shadowSize, 0.75 by default.

@@ -2080,8 +2080,7 @@ public class PauseMenu : MonoBehaviour {
             GameManager.playerScript.musicManagerScript.stopMusic();
             GameManager.playerScript.effectManagerScript.stopUniqueAudioSource();
             GameManager.playerScript.playerMaterial.shader = GameManager.playerScript.mobileBumpedDiffuse;
-            AudioListener playerAudioListener = GameManager.playerTransform.GetComponent<AudioListener>();
-            playerAudioListener.enabled = false;
+            GameManager.playerTransform.GetComponent<AudioListener>().enabled = false;
 
             yield return new WaitForEndOfFrame();
         }
