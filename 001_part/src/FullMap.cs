@@ -103,7 +103,7 @@ public class FullMap : MonoBehaviour {
 		
 		transform.position = new Vector3(transform.position.x, 140, transform.position.z);
 			
-		if(_level >= 5)
+		if(_level >= (int)GameManager.Scenes.Cave)
 			gameObject.AddComponent<DisableFog>();
 		
 		
@@ -242,14 +242,14 @@ public class FullMap : MonoBehaviour {
 			
 			Vector3 iconPosLocal = minimapIcon.localPosition;
 		
-			if(GameManager.levelToLoad == 4)
+			if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld)
 			{
 				minimapIcon.localPosition = new Vector3(iconPosLocal.x, 125f, iconPosLocal.z);
 				minimapIcon.position = new Vector3(minimapIcon.position.x, 125f, minimapIcon.position.z);				
 			}				
-			else if(GameManager.levelToLoad == 5)			
+			else if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave)			
 				minimapIcon.localPosition = new Vector3(iconPosLocal.x, 6f, iconPosLocal.z);			
-			else if(GameManager.levelToLoad == 6)
+			else if(GameManager.levelToLoad == (int)GameManager.Scenes.Dungeon)
 				minimapIcon.localPosition = new Vector3(iconPosLocal.x, 10f, iconPosLocal.z);   				
 			else
 				minimapIcon.localPosition = new Vector3(iconPosLocal.x, 10f, iconPosLocal.z);

@@ -208,7 +208,7 @@ public class GameManager : MonoBehaviour
 	/// <summary>
 	/// Defaults used until a save or menu changes them.
 	/// </summary>
-	public static int levelToLoad= 4;
+	public static int levelToLoad= (int)Scenes.OverWorld;
 	public static int levelToSave= 0;
 	public static bool loadSaveGame= false;
 	public static bool savingGame= false;

@@ -23,8 +23,8 @@ public class Loading : MonoBehaviour {
 	private static System.Collections.Generic.List<int> loadedLevelBundles = new System.Collections.Generic.List<int>();
 
 	private void Awake(){
-		// Ids above 4 show a different loading caption than the first level.
-		if(GameManager.levelToLoad > 4){
+		// Ids above OverWorld show a different loading caption than the first level.
+		if(GameManager.levelToLoad > (int)GameManager.Scenes.OverWorld){
 			loadingText.Text = Translations.GetInstance().getMainMenuText(9);
 		}else{
 			loadingText.Text = Translations.GetInstance().getMainMenuText(0);
@@ -264,7 +264,7 @@ public class Loading : MonoBehaviour {
 			loadingText.Text = string.Empty;
 			
 			// The caption is chosen again because a restored save may have changed levelToLoad.
-			if(GameManager.levelToLoad > 4){
+			if(GameManager.levelToLoad > (int)GameManager.Scenes.OverWorld){
 				loadingText.Text = Translations.GetInstance().getMainMenuText(9);
 			}else{
 				loadingText.Text = Translations.GetInstance().getMainMenuText(0);
@@ -359,25 +359,25 @@ public class Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Maps a level id to its bundle file name; unknown ids fall back to level 4.
+	/// Maps a level id to its bundle file name; unknown ids fall back to OverWorld.
 	/// </summary>
 	private string getLevelBundleName(int id){
 		string ret = string.Empty;
 		switch(id){
 			default:
-			case 4:
+			case (int)GameManager.Scenes.OverWorld:
 				ret = "sw";
 				break;
-			case 5:
+			case (int)GameManager.Scenes.Cave:
 				ret = "sc";
 				break;
-			case 6:
+			case (int)GameManager.Scenes.Dungeon:
 				ret = "sd";
 				break;
-			case 7:
+			case (int)GameManager.Scenes.Temple:
 				ret = "st";
 				break;
-			case 8:
+			case (int)GameManager.Scenes.FinalBoss:
 				ret = "sl";
 				break;
 		}
@@ -386,25 +386,25 @@ public class Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Maps a level id to its scene name, with the same fallback to 4 as getLevelBundleName.
+	/// Maps a level id to its scene name, with the same fallback to OverWorld as getLevelBundleName.
 	/// </summary>
 	private string getLevelString(int id){
 		string ret = string.Empty;
 		switch(id){
 			default:
-			case 4:
+			case (int)GameManager.Scenes.OverWorld:
 				ret = "newScene2";
 				break;
-			case 5:
+			case (int)GameManager.Scenes.Cave:
 				ret = "cave_scene";
 				break;
-			case 6:
+			case (int)GameManager.Scenes.Dungeon:
 				ret = "Scene1";
 				break;
-			case 7:
+			case (int)GameManager.Scenes.Temple:
 				ret = "temple_silence";
 				break;
-			case 8:
+			case (int)GameManager.Scenes.FinalBoss:
 				ret = "lastlevel";
 				break;
 		}

@@ -188,7 +188,7 @@ public class MainMenu : MonoBehaviour {
 		playClickSFX();
 		GameManager.loadSaveGame = false;
 		
-		GameManager.levelToLoad = 4;
+		GameManager.levelToLoad = (int)GameManager.Scenes.OverWorld;
 		
 		if(System.IO.File.Exists(GameManager.getSaveFilePath())){
 			System.IO.File.Delete(GameManager.getSaveFilePath());
@@ -249,9 +249,9 @@ public class MainMenu : MonoBehaviour {
 		playClickSFX();
 		GameManager.loadSaveGame = true;
 		
-		// The level is set to 4 here; the loading scene replaces it with the saved level after a
+		// The level is set to OverWorld here; the loading scene replaces it with the saved level after a
 		// successful restore.
-		GameManager.levelToLoad = 4;
+		GameManager.levelToLoad = (int)GameManager.Scenes.OverWorld;
 		
 		loadLevel();
 	}

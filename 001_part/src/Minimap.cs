@@ -92,23 +92,23 @@ public class Minimap : MonoBehaviour
             mapCamera = GetComponent<Camera>();
         }
 
-        // Orthographic half-height per level: 4 gets 485, 6 gets 75, and every other level gets
-        // 150. Cases 5 and 7 only repeat the default.
+        // Orthographic half-height per level: OverWorld gets 485, Dungeon gets 75, and every other
+        // level gets 150. Cave and Temple only repeat the default.
         switch (_level)
         {
-            case 4:
+            case (int)GameManager.Scenes.OverWorld:
                 mapCamera.orthographicSize = 485;
                 break;
 
-            case 5:
+            case (int)GameManager.Scenes.Cave:
                 mapCamera.orthographicSize = 150;
                 break;
 
-            case 6:
+            case (int)GameManager.Scenes.Dungeon:
                 mapCamera.orthographicSize = 75;
                 break;
 
-            case 7:
+            case (int)GameManager.Scenes.Temple:
                 mapCamera.orthographicSize = 150;
                 break;
 

@@ -40,30 +40,30 @@ public class MinimapCamera : MonoBehaviour
         _level = GameManager.levelToLoad;
 
         // The old DisableFog is removed before a new one may be added, so loads do not stack
-        // copies. Level 4 goes to height 140 with fog kept. Levels 5 to 8 go to 30 with fog
+        // copies. OverWorld goes to height 140 with fog kept. Cave to FinalBoss go to 30 with fog
         // disabled, and other levels keep the current height.
         deleteDisableFog();
 
-        if (_level == 4)
+        if (_level == (int)GameManager.Scenes.OverWorld)
         {
             transform.position = new Vector3(transform.position.x, 140f, transform.position.z);
         }
-        else if (_level == 5)
+        else if (_level == (int)GameManager.Scenes.Cave)
         {
             transform.position = new Vector3(transform.position.x, 30f, transform.position.z);
             gameObject.AddComponent<DisableFog>();
         }
-        else if (_level == 6)
+        else if (_level == (int)GameManager.Scenes.Dungeon)
         {
             transform.position = new Vector3(transform.position.x, 30f, transform.position.z);
             gameObject.AddComponent<DisableFog>();
         }
-        else if (_level == 7)
+        else if (_level == (int)GameManager.Scenes.Temple)
         {
             transform.position = new Vector3(transform.position.x, 30f, transform.position.z);
             gameObject.AddComponent<DisableFog>();
         }
-        else if (_level == 8)
+        else if (_level == (int)GameManager.Scenes.FinalBoss)
         {
             transform.position = new Vector3(transform.position.x, 30f, transform.position.z);
             gameObject.AddComponent<DisableFog>();
