@@ -62,7 +62,7 @@ public class GameManager : MonoBehaviour
 		public bool MogaKeysBinded;
 
 		/// State of Moga Controller.
-		private int MogaState = 0;
+		private int MogaState = (int)MogaInput.State.NONE;
 
 		/// List of ids.
 		public List<string> iteList = new List<string>();
@@ -110,8 +110,8 @@ public class GameManager : MonoBehaviour
 		/// Returns value of MOGA state.
 		public bool IsMogaAvailable()
 		{		
-			// Any state other than 1, including values never set, reads as unavailable.
-			if (this.MogaState == 1)
+			// Any state other than CONNECTION, including values never set, reads as unavailable.
+			if (this.MogaState == (int)MogaInput.State.CONNECTION)
 				return true;
 			else
 				return false;
