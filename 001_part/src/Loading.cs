@@ -20,11 +20,11 @@ public class Loading : MonoBehaviour {
 	/// Level ids whose bundles were already loaded this process, so a second visit to the same
 	/// level skips reloading its bundle.
 	/// </summary>
-	private static System.Collections.Generic.List<int> levelLoad = new System.Collections.Generic.List<int>();
+	private static System.Collections.Generic.List<int> loadedLevelBundles = new System.Collections.Generic.List<int>();
 
 	private void Awake(){
-		// Ids above 4 show a different loading caption than the first level.
-		if(GameManager.levelToLoad > 4){
+		// Ids above OverWorld show a different loading caption than the first level.
+		if(GameManager.levelToLoad > (int)GameManager.Scenes.OverWorld){
 			loadingText.Text = Translations.GetInstance().getMainMenuText(9);
 		}else{
 			loadingText.Text = Translations.GetInstance().getMainMenuText(0);
@@ -193,8 +193,8 @@ public class Loading : MonoBehaviour {
 						AssetBundleRequest request= bundle.LoadAsync("Player", typeof(Transform));
 						yield return request;
 						
-						Transform assetBundle = (Transform)Instantiate(request.asset, Vector3.zero, Quaternion.identity);
-						assetBundle.name = "Player";
+						Transform playerInstance = (Transform)Instantiate(request.asset, Vector3.zero, Quaternion.identity);
+						playerInstance.name = "Player";
 						
 						wasLoaded = true;
 						
@@ -264,7 +264,7 @@ public class Loading : MonoBehaviour {
 			loadingText.Text = string.Empty;
 			
 			// The caption is chosen again because a restored save may have changed levelToLoad.
-			if(GameManager.levelToLoad > 4){
+			if(GameManager.levelToLoad > (int)GameManager.Scenes.OverWorld){
 				loadingText.Text = Translations.GetInstance().getMainMenuText(9);
 			}else{
 				loadingText.Text = Translations.GetInstance().getMainMenuText(0);
@@ -272,9 +272,9 @@ public class Loading : MonoBehaviour {
 			
 			string loadres = string.Empty;
 			
-			loadres = "file://" + GameManager.GetInstance().getObbContainer(loadById(GameManager.levelToLoad)+".so") + "/" + loadById(GameManager.levelToLoad)+".so";
+			loadres = "file://" + GameManager.GetInstance().getObbContainer(getLevelBundleName(GameManager.levelToLoad)+".so") + "/" + getLevelBundleName(GameManager.levelToLoad)+".so";
 			
-			if(!levelLoad.Contains(GameManager.levelToLoad)){
+			if(!loadedLevelBundles.Contains(GameManager.levelToLoad)){
 				using(WWW www = WWW.LoadFromCacheOrDownload (loadres, GameManager.GetInstance().getObbVersion())) {
 					
 					www.threadPriority = ThreadPriority.High;
@@ -308,7 +308,7 @@ public class Loading : MonoBehaviour {
 						www.assetBundle.LoadAll();
 
 						// Recorded only on success, so a failed bundle is tried again next time.
-						levelLoad.Add(GameManager.levelToLoad);
+						loadedLevelBundles.Add(GameManager.levelToLoad);
 					}	
 				}
 			}
@@ -316,9 +316,7 @@ public class Loading : MonoBehaviour {
 			
 			progressBar.Value = 0.75f;
 			
-			string levelToLoadString = getLevelString(GameManager.levelToLoad);
-			
-			AsyncOperation asyncLoading = Application.LoadLevelAsync(levelToLoadString);
+			AsyncOperation asyncLoading = Application.LoadLevelAsync(getLevelString(GameManager.levelToLoad));
 			while (!asyncLoading.isDone) {
 				progressBar.Value = 0.75f + (asyncLoading.progress*0.25f);
 				yield return null;
@@ -361,25 +359,25 @@ public class Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Maps a level id to its bundle file name; unknown ids fall back to level 4.
+	/// Maps a level id to its bundle file name; unknown ids fall back to OverWorld.
 	/// </summary>
-	private string loadById(int id){
+	private string getLevelBundleName(int id){
 		string ret = string.Empty;
 		switch(id){
 			default:
-			case 4:
+			case (int)GameManager.Scenes.OverWorld:
 				ret = "sw";
 				break;
-			case 5:
+			case (int)GameManager.Scenes.Cave:
 				ret = "sc";
 				break;
-			case 6:
+			case (int)GameManager.Scenes.Dungeon:
 				ret = "sd";
 				break;
-			case 7:
+			case (int)GameManager.Scenes.Temple:
 				ret = "st";
 				break;
-			case 8:
+			case (int)GameManager.Scenes.FinalBoss:
 				ret = "sl";
 				break;
 		}
@@ -388,25 +386,25 @@ public class Loading : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Maps a level id to its scene name, with the same fallback to 4 as loadById.
+	/// Maps a level id to its scene name, with the same fallback to OverWorld as getLevelBundleName.
 	/// </summary>
 	private string getLevelString(int id){
 		string ret = string.Empty;
 		switch(id){
 			default:
-			case 4:
+			case (int)GameManager.Scenes.OverWorld:
 				ret = "newScene2";
 				break;
-			case 5:
+			case (int)GameManager.Scenes.Cave:
 				ret = "cave_scene";
 				break;
-			case 6:
+			case (int)GameManager.Scenes.Dungeon:
 				ret = "Scene1";
 				break;
-			case 7:
+			case (int)GameManager.Scenes.Temple:
 				ret = "temple_silence";
 				break;
-			case 8:
+			case (int)GameManager.Scenes.FinalBoss:
 				ret = "lastlevel";
 				break;
 		}
