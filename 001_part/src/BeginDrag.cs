@@ -7,10 +7,10 @@ public class BeginDrag : MonoBehaviour
 	{
 		this.button = base.GetComponent<UIButton>();
 		this.itemInfo = base.GetComponent<ItemInfo>();
-		Transform transform = base.transform.FindChild("Black Tag");
-		if (transform != null)
+		Transform blackTagTransform = base.transform.FindChild("Black Tag");
+		if (blackTagTransform != null)
 		{
-			this.blackTag = transform.GetComponent<UIButton>();
+			this.blackTag = blackTagTransform.GetComponent<UIButton>();
 		}
 		if (this.isLoot)
 		{
@@ -481,12 +481,12 @@ public class BeginDrag : MonoBehaviour
 				{
 					draggedSlot = parms.dragObj.gameObject.GetComponent<BeginDrag>();
 					Weapon weapon = (Weapon)draggedSlot.itemInfo.currentItem;
-					Weapon currentItem = Character.GetInstance().mainWeapon;
+					Weapon previousMainWeapon = Character.GetInstance().mainWeapon;
 					Character.GetInstance().setMainWeapon(weapon);
-					Character.GetInstance().weaponsList[weaponIndex] = currentItem;
+					Character.GetInstance().weaponsList[weaponIndex] = previousMainWeapon;
 					ItemInfo mainSlotInfo = this.targetDrop.GetComponent<ItemInfo>();
 					mainSlotInfo.setItem(weapon);
-					this.itemInfo.setItem(currentItem);
+					this.itemInfo.setItem(previousMainWeapon);
 					GameManager.playerScript.pauseMenuScript.refreshWeaponStats();
 					dropSucceeded = true;
 					GameManager.playerScript.effectManagerScript.playInterfaceSFX(6);
@@ -529,10 +529,10 @@ public class BeginDrag : MonoBehaviour
 						else
 						{
 							ItemManager previousOffhand = offhandWeapon;
-							int inventorySlotForItem2 = Character.GetInstance().getInventorySlotForItem(previousOffhand);
-							if (inventorySlotForItem2 != -1)
+							int previousOffhandSlot = Character.GetInstance().getInventorySlotForItem(previousOffhand);
+							if (previousOffhandSlot != -1)
 							{
-								Character.GetInstance().inventoryList[inventorySlotForItem2] = null;
+								Character.GetInstance().inventoryList[previousOffhandSlot] = null;
 							}
 							Character.GetInstance().deleteItem(previousOffhand);
 							Character.GetInstance().weaponsList[weaponIndex] = null;
@@ -788,8 +788,8 @@ public class BeginDrag : MonoBehaviour
 										}
 										else
 										{
-											int inventorySlotForItem3 = Character.GetInstance().getInventorySlotForItem(this.itemInfo.currentItem);
-											if (inventorySlotForItem3 == -1)
+											int stackSlot = Character.GetInstance().getInventorySlotForItem(this.itemInfo.currentItem);
+											if (stackSlot == -1)
 											{
 												dropSucceeded = Character.GetInstance().addItemOnInventoryArray(this.itemInfo.currentItem, targetInventoryIndex);
 												if (dropSucceeded)
@@ -799,7 +799,7 @@ public class BeginDrag : MonoBehaviour
 											}
 											else
 											{
-												dropSucceeded = Character.GetInstance().addItemOnInventoryArray(this.itemInfo.currentItem, inventorySlotForItem3);
+												dropSucceeded = Character.GetInstance().addItemOnInventoryArray(this.itemInfo.currentItem, stackSlot);
 												if (dropSucceeded)
 												{
 													targetSlot.setItem(this.itemInfo.currentItem);
@@ -835,8 +835,8 @@ public class BeginDrag : MonoBehaviour
 									bool itemOnInventory = Character.GetInstance().isItemOnInventory(this.itemInfo.currentItem.itemName);
 									if (itemOnInventory)
 									{
-										int inventorySlotForItem4 = Character.GetInstance().getInventorySlotForItem(this.itemInfo.currentItem);
-										if (inventorySlotForItem4 == -1)
+										int stackSlot = Character.GetInstance().getInventorySlotForItem(this.itemInfo.currentItem);
+										if (stackSlot == -1)
 										{
 											GameManager.playerScript.showPanelTextNoBorder(0x1F, null);
 											GameManager.playerScript.effectManagerScript.playVoiceSFXCannotCarryMore();
@@ -844,12 +844,12 @@ public class BeginDrag : MonoBehaviour
 										}
 										else
 										{
-											Character.GetInstance().inventoryList[inventorySlotForItem4].quantity += this.itemInfo.currentItem.quantity;
+											Character.GetInstance().inventoryList[stackSlot].quantity += this.itemInfo.currentItem.quantity;
 											Character.GetInstance().playItemSound(this.itemInfo.currentItem);
-											if (targetInventoryIndex != inventorySlotForItem4)
+											if (targetInventoryIndex != stackSlot)
 											{
-												Character.GetInstance().inventoryList[targetInventoryIndex] = Character.GetInstance().inventoryList[inventorySlotForItem4];
-												Character.GetInstance().inventoryList[inventorySlotForItem4] = null;
+												Character.GetInstance().inventoryList[targetInventoryIndex] = Character.GetInstance().inventoryList[stackSlot];
+												Character.GetInstance().inventoryList[stackSlot] = null;
 											}
 											refreshInventory = true;
 											dropSucceeded = true;
