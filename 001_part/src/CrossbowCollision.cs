@@ -4,7 +4,7 @@ public class CrossbowCollision : MonoBehaviour
 {	
 	private Transform thisTransform; 
 	private Transform arrowTransform;
-	private Rigidbody thisRigibody;
+	private Rigidbody thisRigidbody;
 	public Transform contactPoint;
 	public TrailFade arrowTrail;
 	
@@ -12,7 +12,7 @@ public class CrossbowCollision : MonoBehaviour
 	void Awake ()
 	{
 		thisTransform = transform;
-		thisRigibody = rigidbody;
+		thisRigidbody = rigidbody;
        
 		arrowTransform = thisTransform.FindChild("Arrow Mesh");
 	}
@@ -23,9 +23,9 @@ public class CrossbowCollision : MonoBehaviour
         // impact only.
         if(GameManager.checkCollisionMask(coli.gameObject.layer) && arrowTransform.renderer.enabled) //atingiu objeto válido que pode ser atingido pela flecha e ela ainda não atingiu nada          
             {          
-                thisRigibody.Sleep();//para o objeto caso esteja se movendo
+                thisRigidbody.Sleep();//para o objeto caso esteja se movendo
                 // Kinematic keeps the arrow fixed where it hit instead of falling or bouncing.
-                thisRigibody.isKinematic = true;
+                thisRigidbody.isKinematic = true;
                 arrowTransform.renderer.enabled = false;
                 GameManager.playerScript.effectManagerScript.playArrowImpact(contactPoint.position); //cria o impacto no objeto
                 PoolManager.Pools["Effects"].Spawn(GameManager.playerScript.effectManagerScript.getEffect("holyExplosionBase"), contactPoint.position, thisTransform.rotation); //cria um impacto          
