@@ -149,8 +149,8 @@ public class CrossbowWeapon : MonoBehaviour {
 		this.prepareNewWeapon ();
 		this.searchNearestEnemy ();
 		if (this.enemyFocus != null) {
-			Vector3 a = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
-			this.thisTransform.rotation = Quaternion.LookRotation (a - this.thisTransform.position);
+			Vector3 aimPoint = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
+			this.thisTransform.rotation = Quaternion.LookRotation (aimPoint - this.thisTransform.position);
 			base.StartCoroutine ("shootDelay");
 		}
 	}
@@ -217,16 +217,16 @@ public class CrossbowWeapon : MonoBehaviour {
 		} else if (this.enemyFocus == null) {
 			this.searchNearestEnemy ();
 		} else {
-			EnemyTrigger component = this.enemyFocus.GetComponent<EnemyTrigger> ();
-			if (component != null) {
-				if (component.imDead ()) {
+			EnemyTrigger enemyTrigger = this.enemyFocus.GetComponent<EnemyTrigger> ();
+			if (enemyTrigger != null) {
+				if (enemyTrigger.imDead ()) {
 					this.enemyFocus = null;
 				} else if (!this.iFired) {
 					// Aiming uses the turret's own height so it only turns about the vertical
 					// axis.
-					Vector3 a = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
-					Quaternion quaternion = Quaternion.LookRotation (a - this.thisTransform.position);
-					this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, quaternion, Time.deltaTime * this.rotationSpeed);
+					Vector3 aimPoint = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
+					Quaternion targetRotation = Quaternion.LookRotation (aimPoint - this.thisTransform.position);
+					this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, targetRotation, Time.deltaTime * this.rotationSpeed);
 					if (!this.imFiring) {
 						float num = Time.time - this.lastShot;
 						if (num >= this.firingRate) {
@@ -235,14 +235,14 @@ public class CrossbowWeapon : MonoBehaviour {
 					}
 				}
 			} else {
-				WatchTower component2 = this.enemyFocus.GetComponent<WatchTower> ();
-				if (this.enemyFocus != null && component2 != null) {
-					if (component2.getState () == EnemyAI.EnemyState.dead) {
+				WatchTower watchTower = this.enemyFocus.GetComponent<WatchTower> ();
+				if (this.enemyFocus != null && watchTower != null) {
+					if (watchTower.getState () == EnemyAI.EnemyState.dead) {
 						this.enemyFocus = null;
 					} else if (!this.iFired) {
-						Vector3 a2 = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
-						Quaternion quaternion2 = Quaternion.LookRotation (a2 - this.thisTransform.position);
-						this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, quaternion2, Time.deltaTime * this.rotationSpeed);
+						Vector3 aimPoint = new Vector3 (this.enemyFocus.position.x, this.thisTransform.position.y, this.enemyFocus.position.z);
+						Quaternion targetRotation = Quaternion.LookRotation (aimPoint - this.thisTransform.position);
+						this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, targetRotation, Time.deltaTime * this.rotationSpeed);
 						if (!this.imFiring) {
 							float num2 = Time.time - this.lastShot;
 							if (num2 >= this.firingRate) {
@@ -262,27 +262,27 @@ public class CrossbowWeapon : MonoBehaviour {
 	/// </summary>
 	private void searchNearestEnemy ()
 	{
-		Collider[] array = Physics.OverlapSphere (this.thisTransform.position, this.attackRadius, this.enemyMask);
-		if (array.Length > 0) {
+		Collider[] colliders = Physics.OverlapSphere (this.thisTransform.position, this.attackRadius, this.enemyMask);
+		if (colliders.Length > 0) {
 			this.enemyFocus = null;
-			float num = float.PositiveInfinity;
-			foreach (Collider collider in array) {
-				Transform transform = collider.transform;
-				Vector3 a = transform.position - this.thisTransform.position;
-				float sqrMagnitude = a.sqrMagnitude;
-				EnemyTrigger component = transform.GetComponent<EnemyTrigger> ();
-				if (component != null) {
-					if (num > sqrMagnitude && component.enabled && component.getState () != EnemyAI.EnemyState.talker && component.getState () != EnemyAI.EnemyState.dead && !Physics.Linecast (this.thisTransform.TransformPoint (this.offset), transform.TransformPoint (this.offset), this.wallMask)) {
-						num = sqrMagnitude;
-						this.enemyFocus = transform;
+			float nearestSqrDistance = float.PositiveInfinity;
+			foreach (Collider collider in colliders) {
+				Transform candidate = collider.transform;
+				Vector3 a = candidate.position - this.thisTransform.position;
+				float sqrDistance = a.sqrMagnitude;
+				EnemyTrigger enemyTrigger = candidate.GetComponent<EnemyTrigger> ();
+				if (enemyTrigger != null) {
+					if (nearestSqrDistance > sqrDistance && enemyTrigger.enabled && enemyTrigger.getState () != EnemyAI.EnemyState.talker && enemyTrigger.getState () != EnemyAI.EnemyState.dead && !Physics.Linecast (this.thisTransform.TransformPoint (this.offset), candidate.TransformPoint (this.offset), this.wallMask)) {
+						nearestSqrDistance = sqrDistance;
+						this.enemyFocus = candidate;
 					}
 				} else {
 					// Any collider on the enemy layer without EnemyTrigger is assumed to carry
 					// WatchTower.
-					WatchTower component2 = transform.GetComponent<WatchTower> ();
-					if (num > sqrMagnitude && component2.enabled && component2.getState () != EnemyAI.EnemyState.talker && component2.getState () != EnemyAI.EnemyState.dead && !Physics.Linecast (this.thisTransform.TransformPoint (this.offset), transform.TransformPoint (this.offset), this.wallMask)) {
-						num = sqrMagnitude;
-						this.enemyFocus = transform;
+					WatchTower watchTower = candidate.GetComponent<WatchTower> ();
+					if (nearestSqrDistance > sqrDistance && watchTower.enabled && watchTower.getState () != EnemyAI.EnemyState.talker && watchTower.getState () != EnemyAI.EnemyState.dead && !Physics.Linecast (this.thisTransform.TransformPoint (this.offset), candidate.TransformPoint (this.offset), this.wallMask)) {
+						nearestSqrDistance = sqrDistance;
+						this.enemyFocus = candidate;
 					}
 				}
 			}
