@@ -58,17 +58,17 @@ public class Crusader : MonoBehaviour {
 		this.parentAnim.CrossFade ("SwordCombatReady");
 		if (Time.time - this.timeElapsed >= this.attackTime) {
 			// Index starts at 1, skipping the first clip in enumeration order.
-			int num = UnityEngine.Random.Range (1, this.totalAnim);
-			int num2 = 0;
+			int clipIndex = UnityEngine.Random.Range (1, this.totalAnim);
+			int currentIndex = 0;
 			foreach (AnimationState animationState in this.parentAnim) {
-				if (num2 == num) {
+				if (currentIndex == clipIndex) {
 					this.parentAnim.CrossFade (animationState.name);
 					if (this.SFXSwing.Length > 0) {
 						base.StartCoroutine (this.playSFXSwing (0.5f));
 					}
 					break;
 				}
-				num2++;
+				currentIndex++;
 			}
 			this.attackTime = UnityEngine.Random.Range (1, 3);
 			this.timeElapsed = Time.time;

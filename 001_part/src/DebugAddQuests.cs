@@ -17,8 +17,8 @@ public class DebugAddQuests : MonoBehaviour {
 		}
 		// Marks each quest under "Quests" completed in hierarchy order, stopping at
 		// advanceUntilQuest, which becomes the current quest.
-		GameObject gameObject = GameObject.Find ("Quests");
-		QuestManager[] componentsInChildren = gameObject.GetComponentsInChildren<QuestManager> ();
+		GameObject questsObject = GameObject.Find ("Quests");
+		QuestManager[] componentsInChildren = questsObject.GetComponentsInChildren<QuestManager> ();
 		foreach (QuestManager questManager in componentsInChildren) {
 			Character.GetInstance ().addQuestCompleted (questManager.currentQuest.questName, questManager.currentQuest.questSceneLevel);
 			Debug.Log ("Added quest completed: " + questManager.currentQuest.questName);

@@ -20,9 +20,9 @@ public class DummyTrigger : MonoBehaviour {
 			return;
 		}
 		int index = UnityEngine.Random.Range (0, this.woodHitSFX.Length);
-		Vector3 a = coli.ClosestPointOnBounds (this.thisTransform.position);
-		PoolManager.Pools ["Effects"].Spawn (GameManager.playerScript.effectManagerScript.getRandomHitEffect (), a, this.thisTransform.rotation);
+		Vector3 hitPoint = coli.ClosestPointOnBounds (this.thisTransform.position);
+		PoolManager.Pools ["Effects"].Spawn (GameManager.playerScript.effectManagerScript.getRandomHitEffect (), hitPoint, this.thisTransform.rotation);
 		// Throws if woodHitSFX is empty.
-		AudioSource.PlayClipAtPoint (this.woodHitSFX [index], a, GameManager.SFXVolume);
+		AudioSource.PlayClipAtPoint (this.woodHitSFX [index], hitPoint, GameManager.SFXVolume);
 	}
 }
