@@ -68,10 +68,10 @@ public class DragonBossAI : EnemyAI
     private List<int> randomRunes = new List<int>();
     private Shuffler shuffler = new Shuffler();
     private DragonRune playerDragonRune;
-    private int rndPos;
+    private int landPosIndex;
     private bool objectsSet = false;
     private bool canAttack = true;
-    private SortedDictionary<float, int> tempTable = new SortedDictionary<float, int>();
+    private SortedDictionary<float, int> landSpotsByDistance = new SortedDictionary<float, int>();
 
     private LayerMask obstaclesMask = (1 << 8) | (1 << 12) | (1 << 26);
     int projectiles = 6;
@@ -86,11 +86,11 @@ public class DragonBossAI : EnemyAI
         if (objectsSet)
             return;
 
-        GameObject _tempObject = GameObject.Find("DragonHelper");
+        GameObject _helperObject = GameObject.Find("DragonHelper");
 
-        if (_tempObject != null)
+        if (_helperObject != null)
         {
-            DragonHelper _helper = _tempObject.GetComponent<DragonHelper>();
+            DragonHelper _helper = _helperObject.GetComponent<DragonHelper>();
 
             rockDragon = _helper.rockDragon;
             dragonLandPos = _helper.dragonLandPos.GetComponentsInChildren<Transform>();
@@ -218,11 +218,11 @@ public class DragonBossAI : EnemyAI
         capsuleCollider.isTrigger = false;
         makeImmune(false);
 
-        // rndPos may refer to a spot from an earlier flight, so the collider is looked up
+        // landPosIndex may refer to a spot from an earlier flight, so the collider is looked up
         // defensively.
-        if (dragonLandPos[rndPos] != null)
+        if (dragonLandPos[landPosIndex] != null)
         {
-            SphereCollider _sphereCollider = dragonLandPos[rndPos].GetComponent<SphereCollider>();
+            SphereCollider _sphereCollider = dragonLandPos[landPosIndex].GetComponent<SphereCollider>();
 
             if (_sphereCollider != null)
             {
@@ -783,11 +783,11 @@ public class DragonBossAI : EnemyAI
 
         // If every spot is blocked by an obstacle, this stays 0. GetComponentsInChildren also
         // returns the container's own transform, so index 0 is the container.
-        rndPos = 0;
+        landPosIndex = 0;
         // The comparer sorts this table by descending key, so iterating it visits the landing
         // spots from furthest to nearest. Keys are squared distances, which keep the same order as
         // real distances without a square root.
-        tempTable = new SortedDictionary<float, int>(new ReverseComparer<float>(Comparer<float>.Default));
+        landSpotsByDistance = new SortedDictionary<float, int>(new ReverseComparer<float>(Comparer<float>.Default));
 
         Vector3 playerPosition = GameManager.playerTransform.position;
 
@@ -799,30 +799,30 @@ public class DragonBossAI : EnemyAI
 
             // Spots at exactly the same distance share a key, so only the first index with that
             // distance is kept.
-            if (!tempTable.ContainsKey(distance))
+            if (!landSpotsByDistance.ContainsKey(distance))
             {
-                tempTable.Add(distance, i);
+                landSpotsByDistance.Add(distance, i);
             }
         }
 
         // Pick a point that is the furthest position away from the player and also doesn't check any obstacle [tree, object, etc.].
-        foreach (KeyValuePair<float, int> _position in tempTable)
+        foreach (KeyValuePair<float, int> _position in landSpotsByDistance)
         {
             if (!Physics.CheckSphere(dragonLandPos[_position.Value].position, 2.0f, obstaclesMask))
             {
-                rndPos = _position.Value;
+                landPosIndex = _position.Value;
                 break;
             }
         }       
 
-        SphereCollider _landCollider = dragonLandPos[rndPos].GetComponent<SphereCollider>();
+        SphereCollider _landCollider = dragonLandPos[landPosIndex].GetComponent<SphereCollider>();
 
         if (_landCollider != null)
         {
             _landCollider.enabled = true;
         }
 
-        target = dragonLandPos[rndPos];
+        target = dragonLandPos[landPosIndex];
        
         // Fly towards the target location.
         animation.CrossFade("fly");
