@@ -777,7 +777,7 @@ public class EnemyAI : MonoBehaviour {
 					
 					// Counts failed draws, whether a duplicate or a failed chance. Stopping at
 					// items.Length keeps the loop finite even when nothing qualifies.
-					int itemAlreadyExist = 0;
+					int failedItemDraws = 0;
 					
 					while(!finish){
 						
@@ -795,8 +795,8 @@ public class EnemyAI : MonoBehaviour {
 								}
 							}
 							if(itemExist){
-								itemAlreadyExist ++;
-								if(itemAlreadyExist >= items.Length){
+								failedItemDraws ++;
+								if(failedItemDraws >= items.Length){
 									finish = true;
 									break;
 								}
@@ -831,8 +831,8 @@ public class EnemyAI : MonoBehaviour {
 							itemsToDrop ++;
 							
 						}else{
-							itemAlreadyExist ++;
-							if(itemAlreadyExist >= items.Length){
+							failedItemDraws ++;
+							if(failedItemDraws >= items.Length){
 								finish = true;
 								break;
 							}
@@ -870,8 +870,8 @@ public class EnemyAI : MonoBehaviour {
 					finish = false;
 					
 					// iterations if control
-					int itemWasHardcoded = 0;
-					int weaponAlreadyOwned = 0;
+					int ownedWeaponSkips = 0;
+					int weaponMisses = 0;
 					while(!finish){
 	
 						// what weapon will be chosen?
@@ -882,8 +882,8 @@ public class EnemyAI : MonoBehaviour {
 						// The weapon loop ends after one weapon, or after weapons.Length misses,
 						// whether those come from duplicates, failed rolls or owned weapons.
 						if(loot.Count > 0 && loot.Contains(weapon)){
-							weaponAlreadyOwned ++;
-							if(weaponAlreadyOwned >= weapons.Length){
+							weaponMisses ++;
+							if(weaponMisses >= weapons.Length){
 								finish = true;
 								break;
 							}else{
@@ -902,8 +902,8 @@ public class EnemyAI : MonoBehaviour {
 								// melee weapons (weapon type 0) the player already owns are skipped
 								if((int)weapon.weaponType == 0 && Character.GetInstance().checkIfWeaponExists(weapon)){
 									
-									itemWasHardcoded ++;
-									if(itemWasHardcoded >= weapons.Length) {
+									ownedWeaponSkips ++;
+									if(ownedWeaponSkips >= weapons.Length) {
 										finish = true;
 										break;
 									}else{
@@ -928,8 +928,8 @@ public class EnemyAI : MonoBehaviour {
 								
 								
 							}else{
-								weaponAlreadyOwned ++;
-								if(weaponAlreadyOwned >= weapons.Length){
+								weaponMisses ++;
+								if(weaponMisses >= weapons.Length){
 									finish = true;
 								}
 							}
@@ -990,9 +990,9 @@ public class EnemyAI : MonoBehaviour {
 	/// </summary>
 	protected bool canIPlaceMageHere(Vector3 _pos){
 		
-		Collider[] items = Physics.OverlapSphere(_pos, 2, affectedLayers);
+		Collider[] colliders = Physics.OverlapSphere(_pos, 2, affectedLayers);
 		
-		if(items.Length > 0){
+		if(colliders.Length > 0){
 			return false;
 		}
 		
@@ -1841,19 +1841,19 @@ public class EnemyAI : MonoBehaviour {
 		if(dropExperience > 0){
 			
 			int difference = 0;
-			int experience = Character.GetInstance().level;
+			int playerLevel = Character.GetInstance().level;
 			int newExperience = dropExperience;
 			
 			// An enemy 5 or more levels below the player gives dropExperience divided by the gap,
 			// using integer division, and drops no loot. Example: 100 xp with a gap of 6 gives 16.
-			if(enemyLevel < experience){
-				difference = experience - enemyLevel;
+			if(enemyLevel < playerLevel){
+				difference = playerLevel - enemyLevel;
 				if(difference >= 5){
 					newExperience = Mathf.RoundToInt( dropExperience/difference );						
 					generateLootFinally = false;
 				}
 			}else{
-				difference = enemyLevel - experience;
+				difference = enemyLevel - playerLevel;
 				if(difference < 0){
 					difference = 0;
 				}
