@@ -8,8 +8,7 @@ public class AddEmptySlot : MonoBehaviour
 	void Start () 
 	{
 		// RequireComponent guarantees the button exists, so GetComponent never returns null here.
-		UIButton thisButton = GetComponent<UIButton>();
-		GameManager.playerScript.setEmptySlot(thisButton);
+		GameManager.playerScript.setEmptySlot(GetComponent<UIButton>());
 	}
 	
 

@@ -228,8 +228,7 @@ public class CrossbowWeapon : MonoBehaviour {
 					Quaternion targetRotation = Quaternion.LookRotation (aimPoint - this.thisTransform.position);
 					this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, targetRotation, Time.deltaTime * this.rotationSpeed);
 					if (!this.imFiring) {
-						float num = Time.time - this.lastShot;
-						if (num >= this.firingRate) {
+						if (Time.time - this.lastShot >= this.firingRate) {
 							base.StartCoroutine ("shootDelay");
 						}
 					}
@@ -244,8 +243,7 @@ public class CrossbowWeapon : MonoBehaviour {
 						Quaternion targetRotation = Quaternion.LookRotation (aimPoint - this.thisTransform.position);
 						this.thisTransform.rotation = Quaternion.Slerp (this.thisTransform.rotation, targetRotation, Time.deltaTime * this.rotationSpeed);
 						if (!this.imFiring) {
-							float num2 = Time.time - this.lastShot;
-							if (num2 >= this.firingRate) {
+							if (Time.time - this.lastShot >= this.firingRate) {
 								base.StartCoroutine ("shootDelay");
 							}
 						}
@@ -268,8 +266,7 @@ public class CrossbowWeapon : MonoBehaviour {
 			float nearestSqrDistance = float.PositiveInfinity;
 			foreach (Collider collider in colliders) {
 				Transform candidate = collider.transform;
-				Vector3 a = candidate.position - this.thisTransform.position;
-				float sqrDistance = a.sqrMagnitude;
+				float sqrDistance = (candidate.position - this.thisTransform.position).sqrMagnitude;
 				EnemyTrigger enemyTrigger = candidate.GetComponent<EnemyTrigger> ();
 				if (enemyTrigger != null) {
 					if (nearestSqrDistance > sqrDistance && enemyTrigger.enabled && enemyTrigger.getState () != EnemyAI.EnemyState.talker && enemyTrigger.getState () != EnemyAI.EnemyState.dead && !Physics.Linecast (this.thisTransform.TransformPoint (this.offset), candidate.TransformPoint (this.offset), this.wallMask)) {

@@ -18,8 +18,7 @@ public class DebugAddQuests : MonoBehaviour {
 		// Marks each quest under "Quests" completed in hierarchy order, stopping at
 		// advanceUntilQuest, which becomes the current quest.
 		GameObject questsObject = GameObject.Find ("Quests");
-		QuestManager[] componentsInChildren = questsObject.GetComponentsInChildren<QuestManager> ();
-		foreach (QuestManager questManager in componentsInChildren) {
+		foreach (QuestManager questManager in questsObject.GetComponentsInChildren<QuestManager> ()) {
 			Character.GetInstance ().addQuestCompleted (questManager.currentQuest.questName, questManager.currentQuest.questSceneLevel);
 			Debug.Log ("Added quest completed: " + questManager.currentQuest.questName);
 			questManager.activateOtherActivatorsAlwaysEnabled ();
