@@ -22,10 +22,8 @@ public class Dragon : MonoBehaviour {
 	public void emitFire ()
 	{
 		base.animation.CrossFade ("fly_breath");
-		ParticleSystem[] array = this.dragonFire;
-		for (int i = 0; i < array.Length; i++) {
-			ParticleSystem particleSystem = array [i];
-			particleSystem.Play ();
+		foreach (ParticleSystem fire in this.dragonFire) {
+			fire.Play ();
 		}
 		base.animation.CrossFade ("fly");
 	}
@@ -72,15 +70,13 @@ public class Dragon : MonoBehaviour {
 	/// </summary>
 	public float getDistance ()
 	{
-		Vector3 a = this.endPoint.position - this.thisTransform.position;
-		return a.sqrMagnitude;
+		return (this.endPoint.position - this.thisTransform.position).sqrMagnitude;
 	}
 	
 	
 	public float distanceToPlayer ()
 	{
-		Vector3 a = GameManager.playerTransform.position - this.thisTransform.position;
-		return a.sqrMagnitude;
+		return (GameManager.playerTransform.position - this.thisTransform.position).sqrMagnitude;
 	}
 	
 	

@@ -81,8 +81,7 @@ public class EffectsManager : MonoBehaviour {
 		// Random.Range with ints excludes the upper bound, so this picks 1 to 4, and the Effects
 		// pool needs hitEffect1Base through hitEffect4Base.
 		int random = Random.Range(1,5);
-		System.Text.StringBuilder str = new System.Text.StringBuilder("hitEffect"+random+"Base");
-		return PoolManager.Pools["Effects"].prefabs[str.ToString()];
+		return PoolManager.Pools["Effects"].prefabs["hitEffect"+random+"Base"];
 	}
 	
 	private void playSFX(AudioClip _clip, Vector3 _pos){

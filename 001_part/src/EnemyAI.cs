@@ -718,8 +718,7 @@ public class EnemyAI : MonoBehaviour {
 
 			List<ItemManager> items = new List<ItemManager>();
 			foreach(Item newItem in playerLootItems){
-				ItemManager thisItem = newItem;
-				items.Add(thisItem);
+				items.Add(newItem);
 			}
 			
 			lootScript.defineLootTexture(lootType);
