@@ -16,13 +16,13 @@ public class AttachCamera : MonoBehaviour
 		/// Minimap height by level; any level not listed uses 10.
 		/// </summary>
 		void OnLevelWasLoaded(int level) {
-				if(GameManager.levelToLoad == 4) {
+				if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld) {
 						freezeMinimapYPos = 125.0f;
 				}
-				else if(GameManager.levelToLoad == 5) {
+				else if(GameManager.levelToLoad == (int)GameManager.Scenes.Cave) {
 						freezeMinimapYPos = 6.0f;
 				}
-			else if(GameManager.levelToLoad == 6) {
+			else if(GameManager.levelToLoad == (int)GameManager.Scenes.Dungeon) {
 				freezeMinimapYPos = 10.0f;
 			}
 			else {

@@ -579,7 +579,7 @@ public class EnemyAI : MonoBehaviour {
 			AIAgent = GetComponent<NavMeshAgent>();
 		}
 		
-		if(GameManager.levelToLoad == 4){
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			AIAgent.baseOffset = -.3f;
 		}else{
 			AIAgent.baseOffset = 0f;
@@ -972,7 +972,7 @@ public class EnemyAI : MonoBehaviour {
 			// IF i have graphical adjustments due to enviroment, then i need to adapt to healthbar height
 			float heightAdjust = 0.1f;
 			
-			if(GameManager.levelToLoad == 4){
+			if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 				heightAdjust = .30f;
 			}
 			if(enemyType == EnemyType.DragonBoss){
@@ -1097,7 +1097,7 @@ public class EnemyAI : MonoBehaviour {
 		// get the Navmesh
 		AIAgent = GetComponent<NavMeshAgent>();
 		
-		if(GameManager.levelToLoad == 4){ // sewer
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){ // sewer
 			AIAgent.baseOffset = -.3f;
 		}else{
 			AIAgent.baseOffset = 0f;
