@@ -898,8 +898,8 @@ public class EnemyAI : MonoBehaviour {
 							   weapon.itemMaxLevelOnLoot >= playerLevel && weapon.itemLevel <= playerLevel && (int)weapon.lootType <= (int)lootType
 							){
 								
-								// melee weapons (weapon type 0) the player already owns are skipped
-								if((int)weapon.weaponType == 0 && Character.GetInstance().checkIfWeaponExists(weapon)){
+								// melee weapons (weapon type mainWeapon) the player already owns are skipped
+								if(weapon.weaponType == Weapon.WeaponType.mainWeapon && Character.GetInstance().checkIfWeaponExists(weapon)){
 									
 									ownedWeaponSkips ++;
 									if(ownedWeaponSkips >= weapons.Length) {
@@ -1460,9 +1460,9 @@ public class EnemyAI : MonoBehaviour {
 			
 			// in this case, mage will teleport on hit
 			bool frozen = hasDeBuff(DeBuff.ice);
-			// A mage that is not frozen and is hit by weapon type 0 teleports instead of taking
+			// A mage that is not frozen and is hit by weapon type mainWeapon teleports instead of taking
 			// damage. The return skips the health loss completely.
-			if(enemyClass == EnemyClass.mage && !frozen && _weaponType == 0){	
+			if(enemyClass == EnemyClass.mage && !frozen && _weaponType == Weapon.WeaponType.mainWeapon){	
 				// only normal attacks will make teleport a mage, if can from a boss
 				mageMakeTeleport();
 				return;
