@@ -20,27 +20,27 @@ public class CharacterMovement : MonoBehaviour
 		
 		// Binds each Unity joystick button to a controller code; mogaUpdate reads the buttons
 		// through these KeyCodes.
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton0,96);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton1,97);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton2,99);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton3,100);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton4,102);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton5,103);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton6,109);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton7,108);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton8,106);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton9,107);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton10,104);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton11,105);		
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton12,19);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton13,20);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton14,21);
-		MogaInput.RegisterInputKey(KeyCode.JoystickButton15,22);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton0,(int)MogaInput.Key.A);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton1,(int)MogaInput.Key.B);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton2,(int)MogaInput.Key.X);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton3,(int)MogaInput.Key.Y);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton4,(int)MogaInput.Key.L1);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton5,(int)MogaInput.Key.R1);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton6,(int)MogaInput.Key.SELECT);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton7,(int)MogaInput.Key.START);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton8,(int)MogaInput.Key.THUMBL);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton9,(int)MogaInput.Key.THUMBR);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton10,(int)MogaInput.Key.L2);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton11,(int)MogaInput.Key.R2);		
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton12,(int)MogaInput.Key.DPAD_UP);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton13,(int)MogaInput.Key.DPAD_DOWN);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton14,(int)MogaInput.Key.DPAD_LEFT);
+		MogaInput.RegisterInputKey(KeyCode.JoystickButton15,(int)MogaInput.Key.DPAD_RIGHT);
 		// Axis names registered here are the ones mogaUpdate reads with GetAxis.
-		MogaInput.RegisterInputAxis("Horizontal", 0);
-		MogaInput.RegisterInputAxis("Vertical", 1);		
-		MogaInput.RegisterInputAxis("LookHorizontal", 11);
-		MogaInput.RegisterInputAxis("LookVertical", 14);
+		MogaInput.RegisterInputAxis("Horizontal", (int)MogaInput.Axis.X);
+		MogaInput.RegisterInputAxis("Vertical", (int)MogaInput.Axis.Y);		
+		MogaInput.RegisterInputAxis("LookHorizontal", (int)MogaInput.Axis.Z);
+		MogaInput.RegisterInputAxis("LookVertical", (int)MogaInput.Axis.RZ);
 		MogaInput.RegisterInputAxis("L2", 17);
 		MogaInput.RegisterInputAxis("R2", 18);		
 	}
