@@ -579,7 +579,7 @@ public class EnemyAI : MonoBehaviour {
 			AIAgent = GetComponent<NavMeshAgent>();
 		}
 		
-		if(GameManager.levelToLoad == 4){
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 			AIAgent.baseOffset = -.3f;
 		}else{
 			AIAgent.baseOffset = 0f;
@@ -718,8 +718,7 @@ public class EnemyAI : MonoBehaviour {
 
 			List<ItemManager> items = new List<ItemManager>();
 			foreach(Item newItem in playerLootItems){
-				ItemManager thisItem = newItem;
-				items.Add(thisItem);
+				items.Add(newItem);
 			}
 			
 			lootScript.defineLootTexture(lootType);
@@ -777,7 +776,7 @@ public class EnemyAI : MonoBehaviour {
 					
 					// Counts failed draws, whether a duplicate or a failed chance. Stopping at
 					// items.Length keeps the loop finite even when nothing qualifies.
-					int itemAlreadyExist = 0;
+					int failedItemDraws = 0;
 					
 					while(!finish){
 						
@@ -795,8 +794,8 @@ public class EnemyAI : MonoBehaviour {
 								}
 							}
 							if(itemExist){
-								itemAlreadyExist ++;
-								if(itemAlreadyExist >= items.Length){
+								failedItemDraws ++;
+								if(failedItemDraws >= items.Length){
 									finish = true;
 									break;
 								}
@@ -831,8 +830,8 @@ public class EnemyAI : MonoBehaviour {
 							itemsToDrop ++;
 							
 						}else{
-							itemAlreadyExist ++;
-							if(itemAlreadyExist >= items.Length){
+							failedItemDraws ++;
+							if(failedItemDraws >= items.Length){
 								finish = true;
 								break;
 							}
@@ -870,8 +869,8 @@ public class EnemyAI : MonoBehaviour {
 					finish = false;
 					
 					// iterations if control
-					int itemWasHardcoded = 0;
-					int weaponAlreadyOwned = 0;
+					int ownedWeaponSkips = 0;
+					int weaponMisses = 0;
 					while(!finish){
 	
 						// what weapon will be chosen?
@@ -882,8 +881,8 @@ public class EnemyAI : MonoBehaviour {
 						// The weapon loop ends after one weapon, or after weapons.Length misses,
 						// whether those come from duplicates, failed rolls or owned weapons.
 						if(loot.Count > 0 && loot.Contains(weapon)){
-							weaponAlreadyOwned ++;
-							if(weaponAlreadyOwned >= weapons.Length){
+							weaponMisses ++;
+							if(weaponMisses >= weapons.Length){
 								finish = true;
 								break;
 							}else{
@@ -899,11 +898,11 @@ public class EnemyAI : MonoBehaviour {
 							   weapon.itemMaxLevelOnLoot >= playerLevel && weapon.itemLevel <= playerLevel && (int)weapon.lootType <= (int)lootType
 							){
 								
-								// melee weapons (weapon type 0) the player already owns are skipped
-								if((int)weapon.weaponType == 0 && Character.GetInstance().checkIfWeaponExists(weapon)){
+								// melee weapons (weapon type mainWeapon) the player already owns are skipped
+								if(weapon.weaponType == Weapon.WeaponType.mainWeapon && Character.GetInstance().checkIfWeaponExists(weapon)){
 									
-									itemWasHardcoded ++;
-									if(itemWasHardcoded >= weapons.Length) {
+									ownedWeaponSkips ++;
+									if(ownedWeaponSkips >= weapons.Length) {
 										finish = true;
 										break;
 									}else{
@@ -928,8 +927,8 @@ public class EnemyAI : MonoBehaviour {
 								
 								
 							}else{
-								weaponAlreadyOwned ++;
-								if(weaponAlreadyOwned >= weapons.Length){
+								weaponMisses ++;
+								if(weaponMisses >= weapons.Length){
 									finish = true;
 								}
 							}
@@ -973,7 +972,7 @@ public class EnemyAI : MonoBehaviour {
 			// IF i have graphical adjustments due to enviroment, then i need to adapt to healthbar height
 			float heightAdjust = 0.1f;
 			
-			if(GameManager.levelToLoad == 4){
+			if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){
 				heightAdjust = .30f;
 			}
 			if(enemyType == EnemyType.DragonBoss){
@@ -990,9 +989,9 @@ public class EnemyAI : MonoBehaviour {
 	/// </summary>
 	protected bool canIPlaceMageHere(Vector3 _pos){
 		
-		Collider[] items = Physics.OverlapSphere(_pos, 2, affectedLayers);
+		Collider[] colliders = Physics.OverlapSphere(_pos, 2, affectedLayers);
 		
-		if(items.Length > 0){
+		if(colliders.Length > 0){
 			return false;
 		}
 		
@@ -1098,7 +1097,7 @@ public class EnemyAI : MonoBehaviour {
 		// get the Navmesh
 		AIAgent = GetComponent<NavMeshAgent>();
 		
-		if(GameManager.levelToLoad == 4){ // sewer
+		if(GameManager.levelToLoad == (int)GameManager.Scenes.OverWorld){ // sewer
 			AIAgent.baseOffset = -.3f;
 		}else{
 			AIAgent.baseOffset = 0f;
@@ -1461,9 +1460,9 @@ public class EnemyAI : MonoBehaviour {
 			
 			// in this case, mage will teleport on hit
 			bool frozen = hasDeBuff(DeBuff.ice);
-			// A mage that is not frozen and is hit by weapon type 0 teleports instead of taking
+			// A mage that is not frozen and is hit by weapon type mainWeapon teleports instead of taking
 			// damage. The return skips the health loss completely.
-			if(enemyClass == EnemyClass.mage && !frozen && _weaponType == 0){	
+			if(enemyClass == EnemyClass.mage && !frozen && _weaponType == Weapon.WeaponType.mainWeapon){	
 				// only normal attacks will make teleport a mage, if can from a boss
 				mageMakeTeleport();
 				return;
@@ -1841,19 +1840,19 @@ public class EnemyAI : MonoBehaviour {
 		if(dropExperience > 0){
 			
 			int difference = 0;
-			int experience = Character.GetInstance().level;
+			int playerLevel = Character.GetInstance().level;
 			int newExperience = dropExperience;
 			
 			// An enemy 5 or more levels below the player gives dropExperience divided by the gap,
 			// using integer division, and drops no loot. Example: 100 xp with a gap of 6 gives 16.
-			if(enemyLevel < experience){
-				difference = experience - enemyLevel;
+			if(enemyLevel < playerLevel){
+				difference = playerLevel - enemyLevel;
 				if(difference >= 5){
 					newExperience = Mathf.RoundToInt( dropExperience/difference );						
 					generateLootFinally = false;
 				}
 			}else{
-				difference = enemyLevel - experience;
+				difference = enemyLevel - playerLevel;
 				if(difference < 0){
 					difference = 0;
 				}
