@@ -44,8 +44,6 @@ public class EnemySpawner : MonoBehaviour {
 	private Transform thisTransform;
 	private int totalEnemiesSpawned;
 	
-	private float lastTimeSpawned;
-	
 	private float lastTimeTicked;
 	private float repeatInterval;
 	
@@ -395,8 +393,6 @@ public class EnemySpawner : MonoBehaviour {
 			ai.randomizeAttackRate();
 			
 			totalEnemiesSpawned = totalEnemiesSpawned + 1;
-			
-			lastTimeSpawned = Time.time;
 		}
 	}
 	
