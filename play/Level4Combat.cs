@@ -1,10 +1,11 @@
 // Level 4: enemies, spawners and what fighting needs. Everything here lies south of the spawn point
 // (z < 0), off the road east to checkpoint 1: a safe zone round the spawn point, the guard camp,
 // two goblins asleep, the goblin ambush (EnemySpawner) and the hunter who offers its kill quest,
-// the guard post (SingleSpawner), the golden knight, the watch tower, the crusader's shrine, the dragon's pass, the dragon's lair and the
-// undead knight by checkpoint 1, the goblin archer on its rise. Enemies have their origin at their feet. CombatPrefabs fills the
-// pools ("Enemies", "Effects", "Weapons") with what fighting spawns (PlayerRig calls it where it
-// builds them); PhysicsLayers is the project's layer collision matrix (Scenes.Register sets it).
+// the guard post (SingleSpawner), the golden knight, the watch tower, the crusader's shrine, the
+// dragon's pass, the dragon's lair and the undead knight by checkpoint 1, the goblin archer on its
+// rise. Enemies have their origin at their feet. CombatPrefabs fills the pools ("Enemies",
+// "Effects", "Weapons") with what fighting spawns (PlayerRig calls it where it builds them);
+// PhysicsLayers is the project's layer collision matrix (Scenes.Register sets it).
 using System.Collections.Generic;
 using UnityEngine;
 
