@@ -589,8 +589,7 @@ public class FullMap : MonoBehaviour {
 	}
 	
 	private void pinchToZoom(){
-		// Distances and speeds are only refreshed while a finger moves; otherwise the previous
-		// values are reused.
+		// Distances, speeds and the zoom only change while a finger moves.
 		if(Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved){
 			Vector2 pinch1 = Input.GetTouch(0).position - Input.GetTouch(1).position;
 	        Vector2 pinch2 = Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition);
@@ -599,16 +598,16 @@ public class FullMap : MonoBehaviour {
 			
 			speedTouch0 = Input.GetTouch(0).deltaPosition.magnitude / Input.GetTouch(0).deltaTime;
             speedTouch1 = Input.GetTouch(1).deltaPosition.magnitude / Input.GetTouch(1).deltaTime;         
-		}
 		
-		// With varianceInDistances 5, shrinks under -4 pixels count as pinch in and zoom out;
-		// anything larger zooms in. Both fingers must exceed minPinchSpeed.
-		if((touchDelta + varianceInDistances) <= 1 && speedTouch0 > minPinchSpeed && speedTouch1 > minPinchSpeed){ 
-			cameraMap.orthographicSize = Mathf.Clamp(cameraMap.orthographicSize + speed, minZoom, maxZoom);	
+			// With varianceInDistances 5, shrinks under -4 pixels count as pinch in and zoom out;
+			// anything larger zooms in. Both fingers must exceed minPinchSpeed.
+			if((touchDelta + varianceInDistances) <= 1 && speedTouch0 > minPinchSpeed && speedTouch1 > minPinchSpeed){ 
+				cameraMap.orthographicSize = Mathf.Clamp(cameraMap.orthographicSize + speed, minZoom, maxZoom);	
+			}
+			if((touchDelta + varianceInDistances) > 1 && speedTouch0 > minPinchSpeed && speedTouch1 > minPinchSpeed){			
+				cameraMap.orthographicSize =  Mathf.Clamp(cameraMap.orthographicSize - speed, minZoom, maxZoom);	
+			}	
 		}
-		if((touchDelta + varianceInDistances) > 1 && speedTouch0 > minPinchSpeed && speedTouch1 > minPinchSpeed){			
-			cameraMap.orthographicSize =  Mathf.Clamp(cameraMap.orthographicSize - speed, minZoom, maxZoom);	
-		}	
 	}
 	
 	#endregion

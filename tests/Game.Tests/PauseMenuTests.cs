@@ -90,6 +90,9 @@ public class PauseMenuTests : GameTest
 		Input.QueueTouch(0, new Vector2(280f, 240f), TouchPhase.Moved);
 		Touch(1, 520f, 240f, TouchPhase.Moved);
 		Assert.Equal(size - 4f, map.orthographicSize);
+		Input.QueueTouch(0, new Vector2(280f, 240f), TouchPhase.Stationary);
+		Touch(1, 520f, 240f, TouchPhase.Stationary);
+		Assert.Equal(size - 4f, map.orthographicSize);
 		Tap("Map Center Quest");
 		Assert.True(RunUntil(() => (map.transform.position - new Vector3(60f, 140f, 30f)).magnitude < 1f, 5f));
 
